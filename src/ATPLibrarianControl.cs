@@ -1,0 +1,90 @@
+using UnityEngine;
+
+/// <summary>
+/// Moves the librarian's rigidbody toward a point with a bounded acceleration.
+/// </summary>
+public class ATPLibrarianControl : StateMachine
+{
+  public ATPLibrarian ControlledObject;
+
+  public float MaxSpeed = 12.0f;
+  public Vector3 Forward = new Vector3(0, 0.42f, -1);
+
+  // -------------------------------------------------------
+  // Functions
+  // -------------------------------------------------------
+  public bool MoveToPosition3D(Vector3 position, float acceleration, float maxSpeed)
+  {
+    bool isAtdestination = false;
+    Vector3 toPosition = position - transform.position;
+    Vector3 currentVelocity = ControlledObject.rigidbody.velocity;
+    Vector3 DIRECTION = toPosition.normalized;
+    // This cross product is zero when velocity is zero or parallel to the target direction.
+    Vector3 orthoDIRECTION = Vector3.Cross(currentVelocity, toPosition);
+
+    if (orthoDIRECTION.sqrMagnitude == 0)
+    {
+      // The fallback perpendicular lies in the xz plane; for a purely vertical direction it
+      // becomes up.
+      orthoDIRECTION = new Vector3(DIRECTION.z, 0, -DIRECTION.x).normalized;
+
+      if (orthoDIRECTION.sqrMagnitude == 0)
+      {
+        orthoDIRECTION.y = 1;
+      }
+    }
+    else
+    {
+      orthoDIRECTION = (Vector3.Cross(orthoDIRECTION, toPosition)).normalized;
+    }
+
+    float orthoSpeed = Vector3.Dot(currentVelocity, orthoDIRECTION);
+    float toPositionSqrMagnitude = toPosition.magnitude;
+    float currentSpeedMagnitude = currentVelocity.magnitude;
+    // Distance needed to stop is v squared over a; at 6 speed and 3 acceleration that is 12.
+    float brakingDistance = Mathf.Abs(currentSpeedMagnitude / acceleration * currentSpeedMagnitude);
+
+    // Brakes only while moving toward the target and already within stopping distance.
+    bool applySlowingForce = Vector3.Dot(toPosition, currentVelocity) >= 0 && toPositionSqrMagnitude < brakingDistance;
+    // Subtracting the sideways velocity steers the librarian back onto the straight line.
+    Vector3 final = toPosition * (applySlowingForce ? -1 : 1) - orthoSpeed * orthoDIRECTION;
+
+    final = final.normalized * acceleration * Time.fixedDeltaTime;
+
+    Vector3 finalVelocity = final + currentVelocity;
+
+    // Caps the resulting velocity at maxSpeed instead of simply limiting the added change.
+    if (finalVelocity.sqrMagnitude > maxSpeed * maxSpeed)
+    {
+      Vector3 finalVelocityClamped = finalVelocity.normalized * maxSpeed;
+
+      final = finalVelocityClamped - currentVelocity;
+    }
+
+    // Arrival needs both being within about 0.32 units and a slow enough velocity; then it stops
+    // dead.
+    if (toPosition.sqrMagnitude < 0.1f)
+    {
+      if ((final + currentVelocity).sqrMagnitude < 0.5f)
+      {
+        final = -currentVelocity;
+
+        isAtdestination = true;
+      }
+    }
+
+    ControlledObject.rigidbody.AddForce(final, ForceMode.VelocityChange);
+
+
+    return isAtdestination;
+  }
+
+
+  // -------------------------------------------------------
+  // StateMachine overrides
+  // -------------------------------------------------------
+  public override bool CheckAndExecuteTransition(int au16_TransitionID)
+  {
+    return false;
+  }
+}

@@ -1,0 +1,12 @@
+#if UNITY_ANDROID
+using UnityEngine;
+
+
+public class ComScoreWrapper : MonoBehaviour
+{
+	void Start ()
+	{
+        SellariaComScorePlugin.LoadComScore();
+	}
+}
+#endif

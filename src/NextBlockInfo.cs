@@ -1,0 +1,22 @@
+using UnityEngine;
+
+// Class to handle generating the next block of course
+public class NextBlockInfo {
+	private PathComponent mo_Prefab;
+	private Vector3 mv_LocalRotationEulerAngles;
+
+	public NextBlockInfo(PathComponent prefab, Vector3 localRotation) {
+		mo_Prefab = prefab;
+		mv_LocalRotationEulerAngles = localRotation;
+	}
+
+	// Property for prefab
+	public PathComponent Prefab {
+		get {return mo_Prefab;}
+	}
+
+	// Property for localRotation
+	public Vector3 LocalRotationEulerAngles {
+		get {return mv_LocalRotationEulerAngles;}
+	}
+}

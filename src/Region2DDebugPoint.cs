@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// This class has no members and only marks a GameObject.
+/// </summary>
+public class Region2DDebugPoint : MonoBehaviour {
+
+}

@@ -1,0 +1,112 @@
+using UnityEngine;
+
+/// <summary>
+/// Sets the camera on the lane spline at the target's projected point. Adds a sideways offset and a
+/// yaw eased toward how far the target sits off the lane.
+/// </summary>
+public class ToxicityChallengeCamera : Sellaria_Camera
+{
+	public const float kCameraAdjustmentDeadZone = 1f;
+
+	public const float kPerpendicularDistanceForMaxPositionOffset = 1.5f;
+
+	public const float kMaxPositionOffset = 0.95f;
+
+	public const float kf_MaxRotation = 5f;
+
+	public const float kf_PerpendicularDistanceForMaxRotationOffset = 1.5f;
+
+	private const float kf_PositionOffsetCorrectionSpeed = 2.85f;
+
+	private const float kf_RotationOffsetCorrectionSpeed = 15f;
+
+	[SerializeField]
+	private Transform _target;
+
+	[SerializeField]
+	private ToxicityChallengeMC _mc;
+
+	private Vector3 mv3_PositionOffset;
+
+	private float mf_RotationOffset;
+
+	public Transform Target
+	{
+		get
+		{
+			return _target;
+		}
+		set
+		{
+			_target = value;
+		}
+	}
+
+	public ToxicityChallengeMC MC
+	{
+		get
+		{
+			return _mc;
+		}
+		set
+		{
+			_mc = value;
+		}
+	}
+
+	protected void LateUpdate()
+	{
+		// Does nothing while paused or with no target; the camera keeps its last pose.
+		if (GameFlowManager.IsPaused() || !(Target != null))
+		{
+			return;
+		}
+		Quaternion identity = Quaternion.identity;
+		SplineFollowerData po_SplineFollowerData = MC.po_SplineFollowerData;
+		if (po_SplineFollowerData != null)
+		{
+			PathComponent path = po_SplineFollowerData.GetPath();
+			if (path != null)
+			{
+				Vector3 splinePosition;
+				Vector3 splineNextPosition;
+				ManagerSingleton<TrackGenerator>.Instance.GetProjectedSplinePositions(path, SplineType.eToxicityChallengeLane_03, Target.position, 2f, out splinePosition, out splineNextPosition);
+				Vector2 vector = VectorTools.Vector3ToXZVector2(Target.position);
+				Vector2 normalized = VectorTools.Vector3ToXZVector2(splineNextPosition - splinePosition).normalized;
+				// Splits the target's XZ offset from the spline point into an along-track part and
+				// the perpendicular remainder in vector3.
+				Vector2 vector2 = VectorTools.Project(vector - VectorTools.Vector3ToXZVector2(splinePosition), normalized);
+				Vector2 vector3 = vector - (vector2 + VectorTools.Vector3ToXZVector2(splinePosition));
+				// The Vector2s widen with z = 0, so the cross product's z sign tells which side of
+				// the lane the target is on. That side flips the yaw.
+				bool flag = Vector3.Cross(vector3, normalized).z < 0f;
+				float magnitude = vector3.magnitude;
+				// These literals repeat the constants above (1.5, 5, 0.95), so editing a constant
+				// alone changes nothing here.
+				float num = Tools.ToClampedPercent(magnitude, 1.5f) * 5f;
+				if (flag)
+				{
+					num *= -1f;
+				}
+				float num2 = Tools.ToClampedPercent(magnitude, 1.5f) * 0.95f;
+				Vector3 vector4 = VectorTools.XZVector2ToVector3(vector3).normalized * num2;
+				Quaternion inForwardRotationQuaternion = path.GetInForwardRotationQuaternion();
+				Quaternion outForwardRotationQuaternion = path.GetOutForwardRotationQuaternion();
+				// Blends the path's in and out rotations by distance travelled along the spline;
+				// halfway along gives the midway rotation.
+				identity = Quaternion.Slerp(inForwardRotationQuaternion, outForwardRotationQuaternion, po_SplineFollowerData.SplineDistance / po_SplineFollowerData.GetSpline().GetMaxSplineDistance());
+				// Dead zone of 1 unit. Inside it the offsets are frozen at their last values, not
+				// reset, yet they are still applied below.
+				if (Mathf.Abs(magnitude) > 1f)
+				{
+					// Eased at 2.85 units and 15 degrees per second.
+					mv3_PositionOffset = VectorTools.MoveToward(mv3_PositionOffset, vector4, 2.85f * Time.deltaTime);
+					mf_RotationOffset = Tools.MoveToTargetValue(mf_RotationOffset, num, 15f * Time.deltaTime);
+				}
+				VectorTools.RotateToward(ref identity, Vector3.up, mf_RotationOffset);
+				SetPosition(splinePosition + mv3_PositionOffset);
+				SetRotation(identity);
+			}
+		}
+	}
+}

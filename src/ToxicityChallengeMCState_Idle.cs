@@ -1,0 +1,42 @@
+using UnityEngine;
+
+/// <summary>
+/// Idle does nothing but evaluate transitions.
+/// </summary>
+public class ToxicityChallengeMCState_Idle : State
+{
+	private ToxicityChallengeMCControl mo_Control;
+
+	private ToxicityChallengeMC mo_ControlledObject;
+
+	public void Start()
+	{
+		mo_Control = GetComponent<ToxicityChallengeMCControl>();
+		DebugTools.Assert(mo_Control != null, $"{DebugTools.GetHierarchy(base.gameObject)} has no mo_Control for state {GetStateName()}\n");
+		mo_ControlledObject = mo_Control.ControlledObject;
+		DebugTools.Assert(mo_ControlledObject != null, $"{DebugTools.GetHierarchy(base.gameObject)} has no mo_ControlledObject for state {GetStateName()}\n");
+	}
+
+	public override bool In()
+	{
+		return false;
+	}
+
+	public override bool Execute()
+	{
+		// Uses the wide 65535u mask, against Hurt's 5u, so far more transitions can leave Idle.
+		if (GetSM().ExecuteTransitions(65535u))
+		{
+			return false;
+		}
+		return true;
+	}
+
+	public override void FixedExecute()
+	{
+	}
+
+	public override void Out()
+	{
+	}
+}
