@@ -1,4 +1,3 @@
-using Sellaria.Kernel;
 using UnityEngine;
 
 /// <summary>

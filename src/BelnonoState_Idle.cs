@@ -28,7 +28,7 @@ public class BelnonoState_Idle : State
         // Every transition is allowed here, so any one that fires ends this frame's work and
         // reports false.
         if (GetSM().ExecuteTransitions(
-          (int)eAllTransitions.le_TransitionMask))
+          (int)BelnonoControl.eTransitions.ke_All))
             return false;
 
         return true;

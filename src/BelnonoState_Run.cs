@@ -89,11 +89,11 @@ public class BelnonoState_Run : State
 
     public override bool Execute()
     {
-        // Transitions that start from the run state are masked out, so this state cannot re-enter
+        // The transition into the run state is masked out, so this state cannot re-enter
         // itself.
         if (GetSM().ExecuteTransitions(
-            (int)(eAllTransitions.le_TransitionMask &
-            ~eAllTransitions.le_FromRun)))
+            (int)(BelnonoControl.eTransitions.ke_All &
+            ~BelnonoControl.eTransitions.ke_Run)))
             return false;
 
         if (mo_Control.MainCharacterControl.StatusFlags.GetFlag(ChaseBelnonoMCControl.eStatusFlags.ke_RidingBelnono))

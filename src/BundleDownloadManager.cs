@@ -281,7 +281,7 @@ public class BundleDownloadManager : UnityService<BundleDownloadManager>
 		}
 	}
 
-	public void LoadBundle(string bundleID, bool updateIfAvailable, BundleInfo.OnBundleLoadSucceededDelegate successCallback, BundleInfo.OnBundleLoadFailedDelegate failureCallback, object customData)
+	public void LoadBundle(string bundleID, bool updateIfAvailable, BundleInfo.OnBundleLoadSucceededDelegate successCallback = null, BundleInfo.OnBundleLoadFailedDelegate failureCallback = null, object customData = null)
 	{
 		// A standalone load commits remote data to local itself, since no helper is there to do
 		// it.

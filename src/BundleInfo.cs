@@ -534,7 +534,7 @@ public class BundleInfo
             {
                 inWeight += BundleConfig.Instance.WeightOfLanguage;
             }
-            else if (BundleConfig.Instance.CurrentiDeviceGeneration != BundleConfig.iDeviceGeneration.Unknown && tag == iDeviceGen)
+            else if (BundleConfig.Instance.CurrentiDeviceGeneration != BundleTags.iDeviceGeneration.Unknown && tag == iDeviceGen)
             {
                 inWeight += BundleConfig.Instance.WeightOfiDeviceGeneration;
             }

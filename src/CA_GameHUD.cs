@@ -317,7 +317,7 @@ public class CA_GameHUD : UIWindow
 		if (_currentPowerup != data.CurrentPowerup)
 		{
 			// turn off our current power-up
-			if ((_currentPowerup != CollectableType.None) && ((int)_currentPowerup <= (int)CollectableType.InfiniteRide))
+			if ((_currentPowerup != CollectableType.None) && ((int)_currentPowerup < (int)CollectableType.Count))
 			{
 				// Indexes past the end of the array are skipped instead of throwing.
 				if ((_PowerUpIndicators.Length > 0) && ((int)_currentPowerup < _PowerUpIndicators.Length))
@@ -339,7 +339,7 @@ public class CA_GameHUD : UIWindow
 		// Should we show the power-up?
 		bool showPowerup = false;
 		// With no power-up, or one outside the indicator range, nothing is shown.
-		if (_currentPowerup != CollectableType.None && (int)_currentPowerup <= (int)CollectableType.InfiniteRide)
+		if (_currentPowerup != CollectableType.None && (int)_currentPowerup < (int)CollectableType.Count)
 		{
 			// If the power-up has been paused, hide it
 			if (data.IsPowerupPaused)

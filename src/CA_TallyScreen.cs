@@ -701,7 +701,7 @@ public class CA_TallyScreen : UIWindow
 			if (GameData.Instance.CurrentRunData.HasLevelledUp == true)
 			{
 				_unlockTextLabels[index].text = string.Format(SellariaLocalization.Instance.GetValue("CA_LevelUp_Description"), (GameData.Instance.GetCurrentCharacterLevelProgression().Level + 1));
-				SellariaLocalize.AutoFitLabel(_unlockTextLabels[index]);
+				SellariaLocalizeScale.AutoFitLabel(_unlockTextLabels[index]);
 				_unlockIconSprites[index].spriteName = "Icon_LevelUp";
 				_unlockTextLabels[index].enabled = true;
 				_unlockIconSprites[index].enabled = true;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GameStateInternal;
 
 public class ChaseBelnonoCameraManager : CameraManager
 {
@@ -157,7 +156,7 @@ public class ChaseBelnonoCameraManager : CameraManager
   {
     // A name counts as a side camera only if some side from Forward up to count maps to it; every
     // side other than Left maps to Normal.
-    for (CameraSideType camSide = CameraSideType.Forward; camSide < CameraSideType.count; camSide++)
+    for (CameraSideType camSide = CameraSideType.Forward; camSide < CameraSideType.Last; camSide++)
     {
       if (GetNameByCameraSide(camSide) == _currentCameraType)
       {

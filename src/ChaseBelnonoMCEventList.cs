@@ -1,5 +1,4 @@
 using UnityEngine;
-using PELVAVIOToolbox;
 
 /// <summary>
 /// Events the character state machine reacts to; ke_Count marks the end.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PELVAVIOToolbox;
 
 /// <summary>
 /// End-of-track state. On a win the character rides the companion and is snapped to it; otherwise

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PELVAVIOToolbox;
 
 /// <summary>
 /// Falling-off-the-companion state: after 0.45 s of tumbling it always goes to Stunned.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PELVAVIOToolbox;
 
 /// <summary>
 /// Obstacle-hit state: speed holds, ramps down, then stays at zero until the 2 s timer ends and Run

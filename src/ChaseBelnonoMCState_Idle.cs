@@ -1,5 +1,4 @@
 using UnityEngine;
-using PELVAVIOToolbox;
 
 /// <summary>
 /// Waiting state with no movement of its own; it leaves only through the transition checked in
@@ -29,7 +28,7 @@ public class ChaseBelnonoMCState_Idle : State {
     {
         // Returning false as soon as a transition fires stops this state from doing more work in
         // the same frame.
-        if(GetSM().ExecuteTransitions((uint) ChaseBelnonoMC.eEvents.ke_InputHorizontalUpdate))
+        if(GetSM().ExecuteTransitions((uint)ChaseBelnonoMCControl.eTransitions.ke_Run))
         {
             return false;
         }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PELVAVIOToolbox;
 
 /// <summary>
 /// Jump state: one impulse on entry, then normal running control until it lands after at least 0.25
@@ -52,7 +51,7 @@ public class ChaseBelnonoMCState_Jump : State {
             return false;
         }
 
-        if(GetSM().ExecuteTransitions((uint)ChaseBelnonoMC.eEvents.ke_Slide))
+        if(GetSM().ExecuteTransitions((uint)ChaseBelnonoMCControl.eTransitions.ke_Slide))
         {
             return false;
         }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PELVAVIOToolbox;
 
 /// <summary>
 /// Pounce state: a kinematic arc in XZ toward the companion, handed to RideBelnono at 95% of the

@@ -195,7 +195,7 @@ public class ChaseBelnonoMCState_RideBelnono : State
 			mo_ControlledObject.SetPosition(mo_Control.po_Belnono.CharacterSnapPosition.position);
 			mo_ControlledObject.SetRotation(mo_Control.po_Belnono.CharacterSnapPosition.rotation);
 
-            if (mo_Control.ExecuteTransitions((uint)ChaseBelnonoMCControl.eExecuteTransitions.ke_RideBelnonoEndTransition))
+            if (mo_Control.ExecuteTransitions((uint)ChaseBelnonoMCControl.eTransitions.ke_End))
             {
                 //We need to tell the chaseObject to play the win animation here.
                 mo_ControlledObject.po_Animator.SetBool("Win", true);

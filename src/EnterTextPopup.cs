@@ -156,17 +156,17 @@ public class EnterTextPopup : UIWindow
 
 			_okButtonLabel.text = SellariaLocalization.Instance.GetValue(yesOrOkButtonText, out isEmptyKey);
 			// Fitting runs after the text is set, so it works on the new text.
-			SellariaLocalize.AutoFitLabel(_okButtonLabel);
+			SellariaLocalizeScale.AutoFitLabel(_okButtonLabel);
 		}
 		else
 		{
 			_yesButton.SetActive(true);
 			_yesButtonLabel.text = SellariaLocalization.Instance.GetValue(yesOrOkButtonText, out isEmptyKey);
-			SellariaLocalize.AutoFitLabel(_yesButtonLabel);
+			SellariaLocalizeScale.AutoFitLabel(_yesButtonLabel);
 
 			_noButton.SetActive(true);
 			_noButtonLabel.text = SellariaLocalization.Instance.GetValue(noButtonTextIfApplicable, out isEmptyKey);
-			SellariaLocalize.AutoFitLabel(_noButtonLabel);
+			SellariaLocalizeScale.AutoFitLabel(_noButtonLabel);
 
 			_okButton.SetActive(false);
 		}

@@ -1,5 +1,4 @@
 using System;
-using Sellaria.Kernel;
 using UnityEngine;
 using System.Collections.Generic;
 

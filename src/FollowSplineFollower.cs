@@ -1,5 +1,5 @@
 using UnityEngine;
-using Tools;
+using static Tools;
 
 /// <summary>
 /// Moves and turns the camera toward a look-ahead point on the chosen spline, nearest the

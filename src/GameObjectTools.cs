@@ -72,7 +72,7 @@ public static class GameObjectTools
 		return list;
 	}
 
-	public static void ChangeTransformToIndentity(Transform transf)
+	public static void ChangeTransformToIndentity(this Transform transf)
 	{
 		transf.localPosition = Vector3.zero;
 		transf.localRotation = Quaternion.identity;
@@ -82,7 +82,7 @@ public static class GameObjectTools
 	/// <summary>
 	/// Adds T to every descendant at any depth but not to the parent itself.
 	/// </summary>
-	public static void AddComponentOnAllChilds<T>(Transform parentTransform) where T : Component
+	public static void AddComponentOnAllChilds<T>(this Transform parentTransform) where T : Component
 	{
 		foreach (Transform transf in parentTransform)
 		{

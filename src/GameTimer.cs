@@ -16,6 +16,12 @@ public class GameTimer
     _autoRestart = autoRestart;
   }
 
+  public GameTimer(float duration, bool initialTimeAtMax, bool autoRestart = false) : this(duration, autoRestart)
+  {
+    if (initialTimeAtMax)
+      _time = duration;
+  }
+
   public void Restart(float newMaxTime = -1f)
   {
     IsPaused = false;

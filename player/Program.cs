@@ -1,0 +1,115 @@
+// The start: plays Unity's part for the game. It builds the boot scene as Unity starts the first
+// scene of the build, runs frames, and reads the player's typed commands from standard input.
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static class Player
+{
+	public const string BootScene = "DevSplash";
+
+	static readonly Assembly GameAssembly = typeof(GameFlowManager).Assembly;
+
+	// Scenes and prefabs are built by the classes of src/Scenes: "UIWindow/PopupMenu" is built by
+	// Scenes.UIWindow.PopupMenu.Build().
+	static MethodInfo Builder(string name)
+	{
+		Type type = GameAssembly.GetType("Scenes." + name.Replace('/', '.'));
+		return type == null ? null : type.GetMethod("Build", BindingFlags.Public | BindingFlags.Static);
+	}
+
+	public static void InstallHooks()
+	{
+		StandIn.SceneHook = name =>
+		{
+			MethodInfo build = Builder(name);
+			if (build == null || build.ReturnType != typeof(void))
+				return false;
+			build.Invoke(null, null);
+			Console.WriteLine("[Scene] " + name);
+			return true;
+		};
+		StandIn.PrefabHook = name =>
+		{
+			MethodInfo build = Builder(name);
+			return build == null || build.ReturnType == typeof(void) ? null : (UnityEngine.Object)build.Invoke(null, null);
+		};
+	}
+
+	public static int Main()
+	{
+		InstallHooks();
+		if (Builder(BootScene) != null)
+			StandIn.LoadFirstScene(BootScene);
+		else
+			Console.WriteLine("No boot scene " + BootScene + " yet: running an empty world.");
+
+		string line;
+		while (!StandIn.QuitRequested && (line = Console.ReadLine()) != null)
+		{
+			if (!Run(line.Trim()))
+				break;
+		}
+		return 0;
+	}
+
+	static float F(string s)
+	{
+		return float.Parse(s, CultureInfo.InvariantCulture);
+	}
+
+	// Runs one typed command; false ends the player.
+	public static bool Run(string line)
+	{
+		string[] w = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0 || w[0].StartsWith("#"))
+			return true;
+		try
+		{
+			switch (w[0])
+			{
+			case "frames": StandIn.RunFrames(int.Parse(w[1])); break;
+			case "seconds": StandIn.RunSeconds(F(w[1])); break;
+			case "click":
+				string objectName = string.Join(" ", w.Skip(1).Take(w.Length - 2));
+				GameObject target = GameObject.Find(objectName);
+				if (target == null)
+					Console.WriteLine("No active object named " + objectName);
+				else
+					target.SendMessage(w[w.Length - 1], SendMessageOptions.DontRequireReceiver);
+				StandIn.Frame();
+				break;
+			case "key": StandIn.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); break;
+			case "touch": StandIn.Touch(F(w[1]), F(w[2])); break;
+			case "drag": StandIn.Drag(F(w[1]), F(w[2]), F(w[3]), F(w[4])); break;
+			case "swipe": StandIn.Swipe(w[1]); break;
+			case "tilt": StandIn.Tilt(F(w[1])); break;
+			case "show": Show(); break;
+			case "quit": return false;
+			default: Console.WriteLine("Unknown command: " + line); break;
+			}
+		}
+		catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+		{
+			Console.WriteLine("Bad command: " + line);
+		}
+		return !StandIn.QuitRequested;
+	}
+
+	// The stand-in for looking at the screen: the active objects, with the text their labels show.
+	static void Show()
+	{
+		foreach (GameObject go in StandIn.SceneObjects().Where(o => o.activeInHierarchy))
+		{
+			int depth = 0;
+			for (Transform t = go.transform.parent; t != null; t = t.parent)
+				depth++;
+			UILabel label = go.GetComponent<UILabel>();
+			TextMesh mesh = go.GetComponent<TextMesh>();
+			string text = label != null && label.enabled ? label.text : mesh != null ? mesh.text : null;
+			Console.WriteLine(new string(' ', depth * 2) + go.name + (text != null ? ": \"" + text + "\"" : ""));
+		}
+	}
+}

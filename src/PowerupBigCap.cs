@@ -1,0 +1,6 @@
+/// <summary>
+/// Big coin pickup; ChaseBelnonoMCControl.CollectPowerupBigCap applies the effect.
+/// </summary>
+public class PowerupBigCap : Collectable
+{
+}

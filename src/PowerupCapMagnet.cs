@@ -1,0 +1,6 @@
+/// <summary>
+/// Magnet pickup; ChaseBelnonoMCControl.CollectPowerupCapMagnet applies the effect.
+/// </summary>
+public class PowerupCapMagnet : Collectable
+{
+}
