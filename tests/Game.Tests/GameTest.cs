@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 
 // The base of the tests that run the game: each starts from a new process state, as a new start
@@ -14,6 +15,12 @@ public abstract class GameTest : IDisposable
 	{
 		Directory.CreateDirectory(DataPath);
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
+		NewStart();
+	}
+
+	// A new start of the game over the same save folder.
+	protected static void NewStart()
+	{
 		StandIn.Reset();
 		ResetStatics(typeof(GameFlowManager).Assembly, t => true);
 		ResetStatics(typeof(StandIn).Assembly, t => t.Namespace != "UnityEngine");
@@ -40,7 +47,15 @@ public abstract class GameTest : IDisposable
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				if (!f.IsLiteral && !f.IsInitOnly)
 					f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-			t.TypeInitializer?.Invoke(null, null);
+			// Reflection does not run a type initializer twice; a call from IL does.
+			if (t.TypeInitializer != null)
+			{
+				DynamicMethod rerun = new DynamicMethod("cctor", null, Type.EmptyTypes, t.Module, true);
+				ILGenerator il = rerun.GetILGenerator();
+				il.Emit(OpCodes.Call, t.TypeInitializer);
+				il.Emit(OpCodes.Ret);
+				rerun.Invoke(null, null);
+			}
 		}
 	}
 
