@@ -132,9 +132,9 @@ public class ATPGameManager : GameManager
 
     foreach (var student in Students)
     {
-      // The student being thrown out is skipped so culling cannot reactivate it after Kill has
-      // deactivated it.
-      if (Librarian.CharacterToThrowOut != student)
+      // The student being thrown out, or already thrown out, is skipped so culling cannot
+      // reactivate it after Kill has deactivated it.
+      if (Librarian.CharacterToThrowOut != student && !student.Killed)
       {
         student.CachedGameObject.SetActive(Mathf.Abs(student.CachedTransform.position.x - _cameraTransform.position.x) < minDistance);
       }
