@@ -319,8 +319,9 @@ public class ToxicityChallengeMCControl :
 		// completes in FixedUpdateRun or FixedUpdateJump.
 		if ( !pb_ChangeLaneRequested )
 		{
-			//Check that a change of lane, or use lane is requested
-			if ( pe_TargetLane != pe_CurrentLane )
+			// A target off the followed spline needs a change, also a target set back to the current
+			// lane while the last change was under way.
+			if ( ToxicityChallengeMCController.GetSplineFromLane( pe_TargetLane ) != ControlledObject.po_SplineFollowerData.SplineType )
 			{
 				SplineType lo_TargetSpline = ToxicityChallengeMCController.GetSplineFromLane( pe_TargetLane );
 				//If from current lane and new one are in diferent splines, begin the lane change
@@ -348,9 +349,9 @@ public class ToxicityChallengeMCControl :
 			mo_ControlledObject.RunSpeed,
 			mo_ControlledObject.po_RigidBody ) )
 		{
-			// If the target changed back to the current lane mid-move, the request flag stays set
-			// here and blocks later changes.
-			if ( pb_ChangeLaneRequested && pe_CurrentLane != pe_TargetLane )
+			// The target is committed even if it changed mid-move; UpdateLaneChange then moves to
+			// its spline if that is not the one followed.
+			if ( pb_ChangeLaneRequested )
 			{
 				pe_CurrentLane = pe_TargetLane;
 				pb_ChangeLaneRequested = false;
@@ -367,7 +368,7 @@ public class ToxicityChallengeMCControl :
 			mo_ControlledObject.RunSpeed,
 			mo_ControlledObject.po_RigidBody ) )
 		{
-			if ( pb_ChangeLaneRequested && pe_CurrentLane != pe_TargetLane )
+			if ( pb_ChangeLaneRequested )
 			{
 				pe_CurrentLane = pe_TargetLane;
 				pb_ChangeLaneRequested = false;

@@ -63,6 +63,8 @@ public class ToxicityChallengeMCState_Slide : State
 		if ( GetSM().ExecuteTransitions( ( uint ) ( ToxicityChallengeMCControl.eTransitions.ke_All & ~( ToxicityChallengeMCControl.eTransitions.ke_Jump | ToxicityChallengeMCControl.eTransitions.ke_Slide | ToxicityChallengeMCControl.eTransitions.ke_Run ) ) ) )
 			return false;
 		
+		mo_Control.UpdateRemoveUrchin();
+
 		mo_StateTimer.Update( Time.deltaTime );
 
 		// The slide always lasts mf_StateTime, 0.75 s, then returns to Run. Unlike Jump, it has no
