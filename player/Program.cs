@@ -86,6 +86,7 @@ public static class Player
 			case "drag": StandIn.Drag(F(w[1]), F(w[2]), F(w[3]), F(w[4])); break;
 			case "swipe": StandIn.Swipe(w[1]); break;
 			case "tilt": StandIn.Tilt(F(w[1])); break;
+			case "background": StandIn.Background(F(w[1])); break;
 			case "show": Show(); break;
 			case "quit": return false;
 			default: Console.WriteLine("Unknown command: " + line); break;
@@ -98,18 +99,23 @@ public static class Player
 		return !StandIn.QuitRequested;
 	}
 
-	// The stand-in for looking at the screen: the active objects, with the text their labels show.
+	// The stand-in for looking at the screen: the active objects, each under its parent, with the
+	// text their labels show.
 	static void Show()
 	{
-		foreach (GameObject go in StandIn.SceneObjects().Where(o => o.activeInHierarchy))
-		{
-			int depth = 0;
-			for (Transform t = go.transform.parent; t != null; t = t.parent)
-				depth++;
-			UILabel label = go.GetComponent<UILabel>();
-			TextMesh mesh = go.GetComponent<TextMesh>();
-			string text = label != null && label.enabled ? label.text : mesh != null ? mesh.text : null;
-			Console.WriteLine(new string(' ', depth * 2) + go.name + (text != null ? ": \"" + text + "\"" : ""));
-		}
+		foreach (GameObject go in StandIn.SceneObjects().Where(o => o.activeInHierarchy && o.transform.parent == null))
+			Show(go.transform, 0);
+	}
+
+	static void Show(Transform t, int depth)
+	{
+		GameObject go = t.gameObject;
+		UILabel label = go.GetComponent<UILabel>();
+		TextMesh mesh = go.GetComponent<TextMesh>();
+		string text = label != null && label.enabled ? label.text : mesh != null ? mesh.text : null;
+		Console.WriteLine(new string(' ', depth * 2) + go.name + (text != null ? ": \"" + text + "\"" : ""));
+		foreach (Transform child in t)
+			if (child.gameObject.activeSelf)
+				Show(child, depth + 1);
 	}
 }

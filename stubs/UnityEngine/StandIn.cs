@@ -101,5 +101,19 @@ namespace UnityEngine
 		public static void UnitySendMessage(string objectName, string method, string message) => Engine.javaMessages.Add(new[] { objectName, method, message });
 
 		public static void SetLayerName(int layer, string name) => Physics.layerNames[layer] = name;
+
+		// The app sent to the background for that many seconds of real time, in which no frame runs, and back:
+		// OnApplicationPause(true), then (false), to every active object.
+		public static void Background(float seconds)
+		{
+			ApplicationPause(true);
+			Time.rt += seconds;
+			ApplicationPause(false);
+		}
+		static void ApplicationPause(bool pause)
+		{
+			foreach (GameObject g in SceneObjects())
+				if (g.activeInHierarchy) g.SendMessage("OnApplicationPause", pause, SendMessageOptions.DontRequireReceiver);
+		}
 	}
 }

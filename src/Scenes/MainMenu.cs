@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Scenes
+{
+	/// <summary>
+	/// The main menu: the living room with Mike, its camera, the pre-game ad, and the version label.
+	/// The buttons' handlers (Play, OnSettingsClicked, OnClickMoreMonsters, OnClickMoreCytera,
+	/// ChaseBelnono, ToxicityChallenge, AvoidTheParent, HideNSneak, GotoLivingRoom, GotoSecondFloor,
+	/// GotoBasement) are on the object MainMenu.
+	/// </summary>
+	public static class MainMenu
+	{
+		public static void Build()
+		{
+			GameObject ui = new GameObject("UIManager");
+			GameObject root = Inspector.Child(ui, "MainMenu");
+			global::MainMenu menu = root.AddComponent<global::MainMenu>();
+
+			Camera camera = new GameObject("MainCamera").AddComponent<Camera>();
+			camera.tag = "MainCamera";
+			Inspector.Set(menu, "_cameraTransform", camera.transform);
+			menu.CameraToDisable = new[] { camera };
+			menu.LivingRoomCameraPosition = new GameObject("LivingRoomCameraPosition").transform;
+
+			GameObject livingRoom = Inspector.Child(root, "LivingRoomUI");
+			menu.LivingRoomUI = livingRoom.transform;
+			Inspector.Set(menu, "_mikeAnimator", Inspector.Child(livingRoom, "Mike").AddComponent<Animator>());
+			GameObject version = Inspector.Child(livingRoom, "Version");
+			version.AddComponent<UILabel>();
+			version.AddComponent<VersionNumberString>().key = "MainMenu_Version";
+
+			BurstlyInterstitial ad = new GameObject("PreGameAd").AddComponent<BurstlyInterstitial>();
+			ad.Zone = BurstlyIds.ZoneIdTypes.PreGame;
+			menu.BurstlyPreGameAd = ad;
+
+			UIManager manager = ui.AddComponent<UIManager>();
+			Inspector.Set(manager, "_windowList", new List<global::UIWindow> { menu });
+			manager.StartWindow = root.name;
+		}
+	}
+}
