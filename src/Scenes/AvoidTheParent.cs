@@ -14,9 +14,9 @@ namespace Scenes
 		static TrackGenerator Generator(string name, int preloadCount, params string[] paths)
 		{
 			TrackGenerator generator = new GameObject(name).AddComponent<TrackGenerator>();
-			Parts.Set(generator, "mto_PathComponentPaths", new List<string>(paths));
-			Parts.Set(generator, "mi_InitialBlockToSpawnCount", 0);
-			Parts.Set(generator, "mi_PrefabsPreloadCount", preloadCount);
+			Inspector.Set(generator, "mto_PathComponentPaths", new List<string>(paths));
+			Inspector.Set(generator, "mi_InitialBlockToSpawnCount", 0);
+			Inspector.Set(generator, "mi_PrefabsPreloadCount", preloadCount);
 			return generator;
 		}
 
@@ -29,7 +29,7 @@ namespace Scenes
 			// floor contact reports.
 			TrackGenerator floors = Generator("FloorGenerator", 2, "ATP/Floor_Library_01", "ATP/Floor_Library_02");
 			floors.gameObject.AddComponent<Rigidbody>().isKinematic = true;
-			Parts.Set(floors, "mto_EndingBlockPrefab", new List<PathComponent> { Resources.Load<PathComponent>("ATP/Floor_Library_End") });
+			Inspector.Set(floors, "mto_EndingBlockPrefab", new List<PathComponent> { Resources.Load<PathComponent>("ATP/Floor_Library_End") });
 			TrackGenerator walls = Generator("BackGroundGenerator", 1, "ATP/Background_Library_01");
 			walls.IsTheSingleton = false;
 

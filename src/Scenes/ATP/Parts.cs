@@ -1,29 +1,14 @@
-using System.Reflection;
 using UnityEngine;
 
 namespace Scenes.ATP
 {
 	/// <summary>
-	/// What the Avoid The Parent builders share: setting a serialized private field as the inspector
-	/// does, a library floor piece with its markers, and an obstacle body.
+	/// What the Avoid The Parent builders share: a library floor piece with its markers, and an
+	/// obstacle body.
 	/// </summary>
 	static class Parts
 	{
 		public const float FloorLength = 39f;
-
-		public static void Set(object target, string field, object value)
-		{
-			for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null)
-				{
-					f.SetValue(target, value);
-					return;
-				}
-			}
-			throw new System.MissingFieldException(target.GetType().Name, field);
-		}
 
 		public static GameObject Child(GameObject parent, string name, Vector3 localPosition)
 		{
@@ -43,7 +28,7 @@ namespace Scenes.ATP
 			PathComponent path = go.AddComponent<PathComponent>();
 			path.PathInInfo = new PathInOutInfo();
 			path.PathOutInfo = new PathInOutInfo { LocalPosition = new Vector3(length, 0, 0) };
-			Set(path, "_levels", new System.Collections.Generic.List<int> { 0 });
+			Inspector.Set(path, "_levels", new System.Collections.Generic.List<int> { 0 });
 			if (floor)
 			{
 				go.AddComponent<global::Floor>();
