@@ -52,6 +52,7 @@ public static class Player
 			if (!Run(line.Trim()))
 				break;
 		}
+		StandIn.Quit();
 		return 0;
 	}
 

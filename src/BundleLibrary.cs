@@ -10,7 +10,8 @@ using System.Xml.Serialization;
 /// The bundles on the device are listed in the local dictionary (BundlesDictionaryName in the cache
 /// folder), read when the library wakes and saved when one is added and when the application
 /// pauses or quits. With UseRemoteDictionary, the dictionary at the remote path adds the bundles
-/// that can be downloaded.
+/// that can be downloaded, and a cached bundle older than its remote version is downloaded again at
+/// once.
 /// </summary>
 public class BundleLibrary : UnityService<BundleLibrary>
 {
@@ -151,7 +152,20 @@ public class BundleLibrary : UnityService<BundleLibrary>
 				}
 				else
 				{
+					// The variant choice weighs the local tags; a bundle not on the device is weighed
+					// by its remote ones.
+					remote.LocalTags = remote.RemoteTags;
 					Add(remote);
+				}
+			}
+			foreach (BundleDictionary variants in _bundleInfos.Values)
+			{
+				foreach (BundleInfo bundleInfo in variants.Values)
+				{
+					if (bundleInfo.HasLocalBundle && bundleInfo.LocalVersion < bundleInfo.RemoteVersion)
+					{
+						UnityService<BundleDownloadManager>.Instance.LoadBundle(bundleInfo.Name, true);
+					}
 				}
 			}
 		}

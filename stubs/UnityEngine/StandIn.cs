@@ -110,6 +110,12 @@ namespace UnityEngine
 			Time.rt += seconds;
 			ApplicationPause(false);
 		}
+		// The app quits (the player's end): OnApplicationQuit to every active object, as Unity sends it.
+		public static void Quit()
+		{
+			foreach (GameObject g in SceneObjects())
+				if (g.activeInHierarchy) g.SendMessage("OnApplicationQuit", SendMessageOptions.DontRequireReceiver);
+		}
 		static void ApplicationPause(bool pause)
 		{
 			foreach (GameObject g in SceneObjects())
