@@ -20,8 +20,16 @@ public static class Player
 		return type == null ? null : type.GetMethod("Build", BindingFlags.Public | BindingFlags.Static);
 	}
 
+	// The project settings a Unity build carries outside the scripts: the named layers.
+	static void ProjectSettings()
+	{
+		StandIn.SetLayerName(8, "c_Object");
+		StandIn.SetLayerName(9, "c_Environment");
+	}
+
 	public static void InstallHooks()
 	{
+		ProjectSettings();
 		StandIn.SceneHook = name =>
 		{
 			MethodInfo build = Builder(name);

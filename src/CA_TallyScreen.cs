@@ -515,11 +515,11 @@ public class CA_TallyScreen : UIWindow
 		_stageLabel.enabled = true;
 		_highScoreLabel.text = SellariaLocalization.Instance.GetFormattedInt(sLastHighScore);
 
-		bool foundValue;
-		string stageText = SellariaLocalization.Instance.GetValue("CA_Message_Stage", out foundValue);
+		bool keyMissing;
+		string stageText = SellariaLocalization.Instance.GetValue("CA_Message_Stage", out keyMissing);
 
 		// Falls back to a built-in format so a missing key still yields a readable stage label.
-		if (foundValue == false)
+		if (keyMissing)
 		{
 			Debug.LogError(string.Format("TallyScreen - key {0} not found in {1}", "CA_Message_Stage", SellariaLocalization.Instance.CurrentLanguage));
 			stageText = "Stage {0}";

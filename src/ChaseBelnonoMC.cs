@@ -785,10 +785,9 @@ public class ChaseBelnonoMC : Sellaria_GameObject
         // Example: with table speeds 0, 0.5 and 1, a ratio of 0.375 stops at i = 1 and lies three
         // quarters of the way from 0 to 0.5. A zero TopSpeed would divide by zero here.
         float runPercent      = Tools.ToClampedPercent(RunSpeed / TopSpeed, accelerationValues[i - 1].Speed, accelerationValues[i].Speed);
-        // The position is inverted before mapping, so a ratio at the upper end of the segment maps
-        // toward the lower entry's Acceleration. At the defaults above the value passed on is
-        // 0.25.
-        float accelerationPct = 1 - runPercent;
+        // A ratio at the upper end of the segment maps toward the upper entry's Acceleration. At
+        // the defaults above the value passed on is 0.75.
+        float accelerationPct = runPercent;
 
         return Tools.PercentToRange(accelerationPct, accelerationValues[i - 1].Acceleration, accelerationValues[i].Acceleration);
     }

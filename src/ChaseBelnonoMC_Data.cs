@@ -80,7 +80,7 @@ public class ChaseBelnonoMC_Data : AssetBundleJSONDataLoader<ChaseBelnonoMC_Data
 		new AccelerationValues(0.5f, 10f),
 		new AccelerationValues(0.75f, 3.5f),
 		new AccelerationValues(0.875f, 1.5f),
-		new AccelerationValues(0.1f, 0f)
+		new AccelerationValues(1f, 0f)
 	};
 
 	protected override string ResourcesFileName

@@ -45,6 +45,14 @@ namespace Scenes
 
 			new GameObject("UrbanAirship").AddComponent<UrbanAirshipWrapper>();
 
+			AudioTree();
+		}
+
+		/// <summary>
+		/// The AudioManager with its sound tree; it lives for the whole run.
+		/// </summary>
+		public static void AudioTree()
+		{
 			GameObject audio = new GameObject("AudioManager");
 			foreach (string path in Sounds)
 			{
