@@ -1,6 +1,7 @@
 // The start: plays Unity's part for the game. It builds the boot scene as Unity starts the first
 // scene of the build, runs frames, and reads the player's typed commands from standard input.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -82,12 +83,15 @@ public static class Player
 			case "frames": StandIn.RunFrames(int.Parse(w[1])); break;
 			case "seconds": StandIn.RunSeconds(F(w[1])); break;
 			case "click":
-				string objectName = string.Join(" ", w.Skip(1).Take(w.Length - 2));
-				GameObject target = GameObject.Find(objectName);
-				if (target == null)
-					Console.WriteLine("No active object named " + objectName);
-				else
+				GameObject target = Target(w.Skip(1).Take(w.Length - 2));
+				if (target != null)
 					target.SendMessage(w[w.Length - 1], SendMessageOptions.DontRequireReceiver);
+				StandIn.Frame();
+				break;
+			case "slide":
+				GameObject slider = Target(w.Skip(1).Take(w.Length - 2));
+				if (slider != null)
+					slider.GetComponent<UISlider>().sliderValue = F(w[w.Length - 1]);
 				StandIn.Frame();
 				break;
 			case "key": StandIn.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); break;
@@ -108,8 +112,21 @@ public static class Player
 		return !StandIn.QuitRequested;
 	}
 
+	// The active object of that name (or path); NAME#N is the Nth of the copies of one prefab
+	// (the stage capsules, the difficulty bubbles), in the order they were made.
+	static GameObject Target(IEnumerable<string> words)
+	{
+		string name = string.Join(" ", words);
+		int hash = name.LastIndexOf('#');
+		GameObject target = hash < 0 ? GameObject.Find(name)
+			: StandIn.SceneObjects().Where(o => o.activeInHierarchy && o.name == name.Substring(0, hash)).Skip(int.Parse(name.Substring(hash + 1)) - 1).FirstOrDefault();
+		if (target == null)
+			Console.WriteLine("No active object named " + name);
+		return target;
+	}
+
 	// The stand-in for looking at the screen: the active objects, each under its parent, with the
-	// text their labels show.
+	// text their labels show and where their sliders stand.
 	static void Show()
 	{
 		foreach (GameObject go in StandIn.SceneObjects().Where(o => o.activeInHierarchy && o.transform.parent == null))
@@ -122,7 +139,9 @@ public static class Player
 		UILabel label = go.GetComponent<UILabel>();
 		TextMesh mesh = go.GetComponent<TextMesh>();
 		string text = label != null && label.enabled ? label.text : mesh != null ? mesh.text : null;
-		Console.WriteLine(new string(' ', depth * 2) + go.name + (text != null ? ": \"" + text + "\"" : ""));
+		UISlider slider = go.GetComponent<UISlider>();
+		Console.WriteLine(new string(' ', depth * 2) + go.name + (text != null ? ": \"" + text + "\"" : "")
+			+ (slider != null ? " (slider at " + slider.sliderValue.ToString(CultureInfo.InvariantCulture) + ")" : ""));
 		foreach (Transform child in t)
 			if (child.gameObject.activeSelf)
 				Show(child, depth + 1);

@@ -150,9 +150,9 @@ public class GameSetupMenu : MonstersUniversityMenu
         if (_characterInput.AssignedTouches != null && _characterInput.AssignedTouches.Count > 0)
         {
             TouchInfo touchInfo = _characterInput.AssignedTouches[0].GetTouchInfo();
-            // A swipe with x below 0.5 moves to the next character; x above 0.5 moves to the
-            // previous one; exactly 0.5 does neither.
-            if (touchInfo.IsSwiped() && touchInfo.GetSwipeDirection().x < 0.5f)
+            // A swipe left (x below -0.5) moves to the next character; a swipe right (x above 0.5)
+            // moves to the previous one; a mostly vertical swipe does neither.
+            if (touchInfo.IsSwiped() && touchInfo.GetSwipeDirection().x < -0.5f)
             {
                 NextCharacter();
             }

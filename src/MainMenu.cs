@@ -63,6 +63,8 @@ public class MainMenu : UIWindow
 	}
 	
 	public Transform LivingRoomCameraPosition;
+	public Transform BedRoomCameraPosition;
+	public Transform BasementCameraPosition;
 	
 	public GameObject MovieTextureObject;
 	
@@ -122,8 +124,8 @@ public class MainMenu : UIWindow
 		QualityManager.Instantiate();		
 
 		// MainMenu needs to specify the order
-		_roomTransforms     = new Transform[] { LivingRoomCameraPosition };
-		_roomUIs            = new Transform[] { LivingRoomUI };
+		_roomTransforms     = new Transform[] { LivingRoomCameraPosition, BedRoomCameraPosition, BasementCameraPosition };
+		_roomUIs            = new Transform[] { LivingRoomUI, BedRoomUI, BasementUI };
 
 		_roomTransitionTimer                = new Timer(kf_RoomTransitionTime); 
 		// Stopped so that no camera move runs until TransitionToRoom resets the timer.
@@ -358,8 +360,7 @@ public class MainMenu : UIWindow
             // snaps exactly to the target and CurrentRoom turns on the matching room UI.
             if (!_roomTransitionTimer.IsDone())
             {
-                // Indexing needs _roomTransforms to hold one entry per Rooms value used; Awake
-                // fills it with the living room only.
+                // _roomTransforms holds one entry per Rooms value, in the enum's order.
                 VectorTools.LerpTransform(ref _cameraTransform, _roomTransforms[(int)CurrentRoom], _roomTransforms[(int)TargetRoom], _roomTransitionTimer.GetPercentTimeElapsed());
             }
             else

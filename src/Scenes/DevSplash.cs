@@ -24,6 +24,9 @@ namespace Scenes
 			"SFX.UI.Tally.StarPop",
 			"SFX.UI.Tally.XPBar",
 			"SFX.UI.Tally.HighScore",
+			"SFX.UI.Settings.FX_UI_Slider_Down",
+			"SFX.UI.Settings.FX_UI_Slider_Up",
+			"SFX.UI.Settings.FX_UI_Slider_Slide",
 		};
 
 		static readonly string[] LoopingSounds = { "Music.Menu.MU_MonsU_MainMenu", "Music.Game.Run.MU_ChaseBelnono_Loop" };

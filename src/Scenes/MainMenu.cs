@@ -4,8 +4,8 @@ using UnityEngine;
 namespace Scenes
 {
 	/// <summary>
-	/// The main menu: the living room with Mike, its camera, the pre-game ad, and the version label.
-	/// The buttons' handlers (Play, OnSettingsClicked, OnClickMoreMonsters, OnClickMoreCytera,
+	/// The main menu: the living room with Mike, the bedroom and the basement with the camera's
+	/// place in each, the pre-game ad, and the version label. The buttons' handlers (Play, OnSettingsClicked, OnClickMoreMonsters, OnClickMoreCytera,
 	/// ChaseBelnono, ToxicityChallenge, AvoidTheParent, HideNSneak, GotoLivingRoom, GotoSecondFloor,
 	/// GotoBasement) are on the object MainMenu.
 	/// </summary>
@@ -22,6 +22,10 @@ namespace Scenes
 			Inspector.Set(menu, "_cameraTransform", camera.transform);
 			menu.CameraToDisable = new[] { camera };
 			menu.LivingRoomCameraPosition = new GameObject("LivingRoomCameraPosition").transform;
+			menu.BedRoomCameraPosition = Room("BedRoomCameraPosition", 10f);
+			menu.BasementCameraPosition = Room("BasementCameraPosition", -10f);
+			menu.BedRoomUI = Inspector.Child(root, "BedRoomUI").transform;
+			menu.BasementUI = Inspector.Child(root, "BasementUI").transform;
 
 			GameObject livingRoom = Inspector.Child(root, "LivingRoomUI");
 			menu.LivingRoomUI = livingRoom.transform;
@@ -37,6 +41,14 @@ namespace Scenes
 			UIManager manager = ui.AddComponent<UIManager>();
 			Inspector.Set(manager, "_windowList", new List<global::UIWindow> { menu });
 			manager.StartWindow = root.name;
+		}
+
+		// The camera's place in a room of the house, one floor up or down.
+		static Transform Room(string name, float height)
+		{
+			Transform t = new GameObject(name).transform;
+			t.position = new Vector3(0f, height, 0f);
+			return t;
 		}
 	}
 }
