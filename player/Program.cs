@@ -94,6 +94,12 @@ public static class Player
 					slider.GetComponent<UISlider>().sliderValue = F(w[w.Length - 1]);
 				StandIn.Frame();
 				break;
+			case "type":
+				GameObject field = Target(w.Skip(1).Take(1));
+				if (field != null)
+					field.GetComponent<UILabel>().text = line.Split((char[])null, 3, StringSplitOptions.RemoveEmptyEntries)[2];
+				StandIn.Frame();
+				break;
 			case "key": StandIn.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); break;
 			case "touch": StandIn.Touch(F(w[1]), F(w[2])); break;
 			case "drag": StandIn.Drag(F(w[1]), F(w[2]), F(w[3]), F(w[4])); break;

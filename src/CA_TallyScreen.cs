@@ -987,6 +987,7 @@ public class CA_TallyScreen : UIWindow
 				string titleText = SellariaLocalization.Instance.GetValue("RateMyAppTitle", out foundValue);
 				string messageText = SellariaLocalization.Instance.GetValue("RateMyAppMsg", out foundValue);
 				EtceteraAndroid.askForReviewNow(titleText, messageText, false);
+				GameData.Instance.Preferences.RateMeAlreadyShowed = true;
 			}
 
 			break;

@@ -240,7 +240,7 @@ public class MainMenu : UIWindow
         Debug.Log("OnAllowPushNotificationAnswered: " + buttonText);
 
         EtceteraAndroidManager.alertButtonClickedEvent -= OnAllowPushNotificationAnswered;
-        EtceteraAndroidManager.promptCancelledEvent -= OnAllowPushNotificationCancelled;
+        EtceteraAndroidManager.alertCancelledEvent -= OnAllowPushNotificationCancelled;
 
 		bool check;
 		string okButtonValue 		= SellariaLocalization.Instance.GetValue("Popup_ButtonOk", out check);
@@ -262,7 +262,7 @@ public class MainMenu : UIWindow
         Debug.Log("OnAllowPushNotificationCancelled");
 
         EtceteraAndroidManager.alertButtonClickedEvent -= OnAllowPushNotificationAnswered;
-        EtceteraAndroidManager.promptCancelledEvent -= OnAllowPushNotificationCancelled;
+        EtceteraAndroidManager.alertCancelledEvent -= OnAllowPushNotificationCancelled;
 
         GameData.Instance.Preferences.ArePushNotificationsEnabled = false;
         UrbanAirshipWrapper.DisablePushNotification();
@@ -313,7 +313,7 @@ public class MainMenu : UIWindow
             // Both handlers remove both subscriptions, so whichever event fires first detaches the
             // other and the same handler is never subscribed twice.
             EtceteraAndroidManager.alertButtonClickedEvent += OnAllowPushNotificationAnswered;
-            EtceteraAndroidManager.promptCancelledEvent += OnAllowPushNotificationCancelled;
+            EtceteraAndroidManager.alertCancelledEvent += OnAllowPushNotificationCancelled;
 
 			bool check;
 			string titleValue 			= SellariaLocalization.Instance.GetValue("PushNotificationPromptTitle", out check);

@@ -205,9 +205,9 @@ public class SettingsMenu : UIWindow {
         SliderAccelerometerEnable.sliderValue = _currentSettings.UseAccelerometer ? 1 : 0;
         SliderAccelerometerSensitivity.sliderValue = _currentSettings.AccelerometerSensitivity;
 
-        // Only the Twitter visuals are refreshed here; the Facebook buttons are updated only after
-        // a Facebook click or callback.
+        // Both sign-in buttons show the current state.
         UpdateTwitterButtonVisuals();
+        UpdateFacebookButtonVisuals();
     }
 
     void Apply() {

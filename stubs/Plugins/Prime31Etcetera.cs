@@ -1,5 +1,4 @@
 // Stand-in for Prime31's Etcetera Android plugin (outside code): a native alert is an object "NativeAlert" the player answers; review prompts, e-mails and web views print what they would open.
-#pragma warning disable 67 // promptCancelledEvent: no text prompt is ever shown
 using System;
 using UnityEngine;
 
@@ -42,7 +41,6 @@ public static class EtceteraAndroidManager
 {
 	public static event Action<string> alertButtonClickedEvent;
 	public static event Action alertCancelledEvent;
-	public static event Action promptCancelledEvent;
 
 	internal static void alertButtonClicked(string buttonText) { if (alertButtonClickedEvent != null) alertButtonClickedEvent(buttonText); }
 	internal static void alertCancelled() { if (alertCancelledEvent != null) alertCancelledEvent(); }

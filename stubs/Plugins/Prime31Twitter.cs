@@ -8,6 +8,8 @@ namespace Prime31
 	{
 		// The stand-in's own test switch (not Prime31 API): the next login fails.
 		public static bool StandInFailNextLogin;
+		// The stand-in's own test switch (not Prime31 API): the next requests answer Twitter's internal error 131.
+		public static int StandInInternalErrors;
 
 		const string UserId = "1000", UserName = "StandInUser";
 		static bool loggedIn;
@@ -46,6 +48,11 @@ namespace Prime31
 
 		static void Request(Dictionary<string, object> result)
 		{
+			if (StandInInternalErrors > 0)
+			{
+				StandInInternalErrors--;
+				result = new Dictionary<string, object> { { "errors", new Dictionary<string, object> { { "code", 131L } } } };
+			}
 			NativeSide.Later(() =>
 			{
 				if (loggedIn) TwitterAndroidManager.requestSucceeded(result);
