@@ -78,12 +78,13 @@ public static class Player
 			return true;
 		try
 		{
+			GameObject target;
 			switch (w[0])
 			{
 			case "frames": StandIn.RunFrames(int.Parse(w[1])); break;
 			case "seconds": StandIn.RunSeconds(F(w[1])); break;
 			case "click":
-				GameObject target = Target(w.Skip(1).Take(w.Length - 2));
+				target = Target(w.Skip(1).Take(w.Length - 2));
 				if (target != null)
 					target.SendMessage(w[w.Length - 1], SendMessageOptions.DontRequireReceiver);
 				StandIn.Frame();
@@ -106,7 +107,12 @@ public static class Player
 			case "swipe": StandIn.Swipe(w[1]); break;
 			case "tilt": StandIn.Tilt(F(w[1])); break;
 			case "background": StandIn.Background(F(w[1])); break;
-			case "show": Show(); break;
+			case "show":
+				if (w.Length == 1)
+					Show();
+				else if ((target = Target(w.Skip(1))) != null)
+					Show(target.transform, 0, true);
+				break;
 			case "quit": return false;
 			default: Console.WriteLine("Unknown command: " + line); break;
 			}
@@ -132,24 +138,29 @@ public static class Player
 	}
 
 	// The stand-in for looking at the screen: the active objects, each under its parent, with the
-	// text their labels show and where their sliders stand.
+	// text their labels show, where their sliders stand and how full their filled sprites are;
+	// `show NAME` shows one object, with where each part of it stands in the world.
 	static void Show()
 	{
 		foreach (GameObject go in StandIn.SceneObjects().Where(o => o.activeInHierarchy && o.transform.parent == null))
-			Show(go.transform, 0);
+			Show(go.transform, 0, false);
 	}
 
-	static void Show(Transform t, int depth)
+	static void Show(Transform t, int depth, bool where)
 	{
 		GameObject go = t.gameObject;
 		UILabel label = go.GetComponent<UILabel>();
 		TextMesh mesh = go.GetComponent<TextMesh>();
 		string text = label != null && label.enabled ? label.text : mesh != null ? mesh.text : null;
 		UISlider slider = go.GetComponent<UISlider>();
+		UIFilledSprite filled = go.GetComponent<UIFilledSprite>();
+		Vector3 p = t.position;
 		Console.WriteLine(new string(' ', depth * 2) + go.name + (text != null ? ": \"" + text + "\"" : "")
-			+ (slider != null ? " (slider at " + slider.sliderValue.ToString(CultureInfo.InvariantCulture) + ")" : ""));
+			+ (slider != null ? " (slider at " + slider.sliderValue.ToString(CultureInfo.InvariantCulture) + ")" : "")
+			+ (filled != null ? " (filled " + filled.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) + ")" : "")
+			+ (where ? string.Format(CultureInfo.InvariantCulture, " at ({0:0.00}, {1:0.00}, {2:0.00})", p.x, p.y, p.z) : ""));
 		foreach (Transform child in t)
 			if (child.gameObject.activeSelf)
-				Show(child, depth + 1);
+				Show(child, depth + 1, where);
 	}
 }
