@@ -723,8 +723,11 @@ public class BundleInfo
     {
         if (_www != null)
         {
-            // Implicit wipe of current version
+            // Implicit wipe of current version; the bundle just taken from the download stays loaded
+            AssetBundle downloaded = _unityAssetBundle;
+            _unityAssetBundle = null;
             WipeLocalAsset();
+            _unityAssetBundle = downloaded;
 
             // Commit to disk remote version info
             _localVersion = _remoteVersion;

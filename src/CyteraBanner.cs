@@ -16,6 +16,7 @@ public class CyteraBanner : CDNUITexture
 		base.LoadCurrentAsset(newTexture);
 		if (newTexture != null)
 		{
+			this.Show();
 			// Stretches the banner across the screen width while keeping the texture height.
 			this._texture.transform.localScale = new Vector3((float)Screen.width, (float)this._texture.mainTexture.height, this._texture.transform.localScale.z);
 		}

@@ -5,9 +5,9 @@ namespace Scenes
 {
 	/// <summary>
 	/// The main menu: the living room with Mike, the bedroom and the basement with the camera's
-	/// place in each, the pre-game ad, and the version label. The buttons' handlers (Play, OnSettingsClicked, OnClickMoreMonsters, OnClickMoreCytera,
+	/// place in each, the pre-game ad, the version label and the house banner. The buttons' handlers (Play, OnSettingsClicked, OnClickMoreMonsters, OnClickMoreCytera,
 	/// ChaseBelnono, ToxicityChallenge, AvoidTheParent, HideNSneak, GotoLivingRoom, GotoSecondFloor,
-	/// GotoBasement) are on the object MainMenu.
+	/// GotoBasement) are on the object MainMenu; the banner's tap is CyteraBannerButton OnClick.
 	/// </summary>
 	public static class MainMenu
 	{
@@ -33,6 +33,10 @@ namespace Scenes
 			GameObject version = Inspector.Child(livingRoom, "Version");
 			version.AddComponent<UILabel>();
 			version.AddComponent<VersionNumberString>().key = "MainMenu_Version";
+			GameObject banner = Inspector.Child(livingRoom, "CyteraBanner");
+			banner.AddComponent<UITexture>();
+			banner.AddComponent<CyteraBanner>();
+			Inspector.Child(banner, "CyteraBannerButton").AddComponent<CyteraBannerButton>();
 
 			BurstlyInterstitial ad = new GameObject("PreGameAd").AddComponent<BurstlyInterstitial>();
 			ad.Zone = BurstlyIds.ZoneIdTypes.PreGame;

@@ -232,6 +232,18 @@ public class SocialAdsTests : GameTest
 		Assert.Matches("(?s)ReferralStore\\] open the more games window.*ShowReferralStore True", log);
 	}
 
+	// The house banner shows once its image has come from the CDN; its tap opens its page.
+	[Fact]
+	public void MainMenuShowsTheHouseBannerOnceLoadedAndItsTapOpensItsPage()
+	{
+		FirstMainMenu();
+		Play("click NativeAlert OnPositive");
+		Assert.Equal("Image_CyteraBanner", GameObject.Find("CyteraBanner")?.GetComponent<UITexture>().mainTexture.name);
+		string log = Output("click CyteraBannerButton OnClick", "seconds 1");
+		Assert.Contains("[Analytics] page_view player_id=0123456789abcdef0123456789abcdef location=Cytera Banner page_url=http://cytera.example/games", log);
+		Assert.Contains("[Web] open http://cytera.example/games", log);
+	}
+
 	// 139 characters at most; a longer text gets the length popup and is not sent.
 	[Fact]
 	public void TweetsOverTheLengthAreRefusedWithThePopup()
