@@ -22,7 +22,7 @@ public class BundleLibrary : UnityService<BundleLibrary>
 	/// <summary>
 	/// Nothing in the game installs one; every use checks for it.
 	/// </summary>
-	public static IBundleProvider BundleProvider { get; set; }
+	public static IBundleProvider BundleProvider { get; }
 
 	private Dictionary<string, BundleDictionary> _bundleInfos = new Dictionary<string, BundleDictionary>();
 

@@ -101,7 +101,7 @@ public class InputController : InputControl
 	private TouchTargets mo_TouchTargets = new TouchTargets();
 	private Vector2[] mtv2_Axes = new Vector2[(int)eAxis.ke_Count];
 
-	public InputControl.eControlMode CurrentMode { get; set; }
+	public InputControl.eControlMode CurrentMode { get; }
 
 	public static InputController GetInstance()
 	{

@@ -9,8 +9,7 @@ public class UnityBundleConfig : ScriptableObject
 {
 	public enum VersioningSystems
 	{
-		None,
-		Perforce
+		None
 	}
 
 	[System.Serializable]

@@ -133,49 +133,41 @@ namespace Scenes
 
 		static SimpleObjectSpawnable Coin()
 		{
-			GameObject root = new GameObject("Coin");
-			root.layer = ObjectLayer;
-			SimpleObjectSpawnable spawnable = Inspector.Add<SimpleObjectSpawnable>(root, "OwnItemType", ItemType.Coin);
-			GameObject model = Pickup(root);
-			Coin coin = Inspector.Add<Coin>(root,
-				"_objectsToDeactivateOnCollect", new GameObject[] { model },
-				"_objectsToActivateOnCollect", new GameObject[0],
-				"_renderers", new List<Renderer>(),
-				"_colliders", new List<Collider>());
-			Inspector.Add<Sellaria_Collider>(model, "mo_owner", coin);
-			coin.SoundBank = Sounds(root, "pickup");
-			coin.ModelTransform = model.transform;
-			coin.ShadowTransform = Inspector.Child(root, "Shadow").transform;
+			SimpleObjectSpawnable spawnable = CollectableRoot<Coin>("Coin", ItemType.Coin);
+			Coin coin = spawnable.GetComponent<Coin>();
+			coin.SoundBank = Sounds(spawnable.gameObject, "pickup");
+			coin.ShadowTransform = Inspector.Child(spawnable.gameObject, "Shadow").transform;
 			return spawnable;
 		}
 
 		static CollectableSpawner Powerup<T>(GameObject parent, CollectableType type) where T : Collectable
 		{
-			GameObject root = new GameObject(typeof(T).Name);
-			root.layer = ObjectLayer;
-			SimpleObjectSpawnable spawnable = Inspector.Add<SimpleObjectSpawnable>(root, "OwnItemType", ItemType.Powerup);
-			GameObject model = Pickup(root);
-			T powerup = Inspector.Add<T>(root,
-				"_objectsToDeactivateOnCollect", new GameObject[] { model },
-				"_objectsToActivateOnCollect", new GameObject[0],
-				"_renderers", new List<Renderer>(),
-				"_colliders", new List<Collider>());
-			Inspector.Add<Sellaria_Collider>(model, "mo_owner", powerup);
+			SimpleObjectSpawnable spawnable = CollectableRoot<T>(typeof(T).Name, ItemType.Powerup);
 			CollectableSpawner spawner = Inspector.Add<CollectableSpawner>(Inspector.Child(parent, type.ToString()), "mo_Prefab", spawnable);
 			spawner.CollectableSpawnerType = type;
 			return spawner;
 		}
 
 		/// <summary>
-		/// The part of a pickup the runner touches (it tells whose it is); it goes away once collected.
+		/// A pickup's root: what the spawner places, and the collectable T; its Model is the part the
+		/// runner touches (it tells whose it is), which goes away once collected.
 		/// </summary>
-		static GameObject Pickup(GameObject root)
+		static SimpleObjectSpawnable CollectableRoot<T>(string name, ItemType item) where T : Collectable
 		{
+			GameObject root = new GameObject(name);
+			root.layer = ObjectLayer;
+			SimpleObjectSpawnable spawnable = Inspector.Add<SimpleObjectSpawnable>(root, "OwnItemType", item);
 			GameObject model = Inspector.Child(root, "Model");
 			SphereCollider sphere = model.AddComponent<SphereCollider>();
 			sphere.isTrigger = true;
 			sphere.radius = 0.5f;
-			return model;
+			T collectable = Inspector.Add<T>(root,
+				"_objectsToDeactivateOnCollect", new GameObject[] { model },
+				"_objectsToActivateOnCollect", new GameObject[0],
+				"_renderers", new List<Renderer>(),
+				"_colliders", new List<Collider>());
+			Inspector.Add<Sellaria_Collider>(model, "mo_owner", collectable);
+			return spawnable;
 		}
 
 		/// <summary>

@@ -3,13 +3,8 @@ using UnityEngine;
 
 public class UIAtlas : MonoBehaviour
 {
-	[SerializeField] Material material;
 	[SerializeField] UIAtlas mReplacement;
 
 	public UIAtlas replacement { get { return mReplacement; } set { mReplacement = value; } }
-	public Material spriteMaterial
-	{
-		get { return mReplacement != null ? mReplacement.spriteMaterial : material; }
-		set { material = value; }
-	}
+	public Material spriteMaterial { get { return mReplacement != null ? mReplacement.spriteMaterial : null; } }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the studio's Android broadcast receivers (outside code): headphones, low battery and shutdown menu; they record who registered, and nothing broadcasts.
+// Stand-in for the studio's Android broadcast receivers (outside code): headphones, low battery and shutdown menu; they take the registrations, and nothing broadcasts.
 using UnityEngine;
 
 namespace com.sellaria.headphonedetection
@@ -6,11 +6,8 @@ namespace com.sellaria.headphonedetection
 	[JavaClass("com.sellaria.headphonedetection.HeadphoneBroadcastReceiver")]
 	public sealed class HeadphoneBroadcastReceiver
 	{
-		// The object told of a change, or null.
-		public string Listener { get; private set; }
-
-		public void RegisterReceiver(object activity, string objectName, string pluggedInMethod, string unpluggedMethod) { Listener = objectName; }
-		public void UnregisterReceiver(object activity) { Listener = null; }
+		public void RegisterReceiver(object activity, string objectName, string pluggedInMethod, string unpluggedMethod) { }
+		public void UnregisterReceiver(object activity) { }
 	}
 }
 
@@ -19,10 +16,8 @@ namespace com.sellaria.lowbatterydetection
 	[JavaClass("com.sellaria.lowbatterydetection.LowBatteryBroadcastReceiver")]
 	public sealed class LowBatteryBroadcastReceiver
 	{
-		public string Listener { get; private set; }
-
-		public void RegisterReceiver(object activity, string objectName, string method) { Listener = objectName; }
-		public void UnregisterReceiver(object activity) { Listener = null; }
+		public void RegisterReceiver(object activity, string objectName, string method) { }
+		public void UnregisterReceiver(object activity) { }
 	}
 }
 
@@ -31,9 +26,7 @@ namespace com.sellaria.shutdowndetection
 	[JavaClass("com.sellaria.shutdowndetection.ShutdownBroadcastReceiver")]
 	public sealed class ShutdownBroadcastReceiver
 	{
-		public string Listener { get; private set; }
-
-		public void RegisterReceiver(object activity, string objectName, string method) { Listener = objectName; }
-		public void UnregisterReceiver(object activity) { Listener = null; }
+		public void RegisterReceiver(object activity, string objectName, string method) { }
+		public void UnregisterReceiver(object activity) { }
 	}
 }

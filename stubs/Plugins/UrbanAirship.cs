@@ -1,4 +1,4 @@
-// Stand-in for the studio's UrbanAirship push Android bridge (outside code): com.sellaria.UrbanAirship.UrbanAirshipForUnity records the player's choice and prints it.
+// Stand-in for the studio's UrbanAirship push Android bridge (outside code): com.sellaria.UrbanAirship.UrbanAirshipForUnity prints the player's choice.
 using System;
 using UnityEngine;
 
@@ -9,8 +9,6 @@ namespace com.sellaria.UrbanAirship
 	{
 		public static readonly UrbanAirshipForUnity instance = new UrbanAirshipForUnity();
 
-		public bool PushEnabled { get; private set; }
-
 		public void Init(bool enableLogs)
 		{
 			Console.WriteLine("[Push] init");
@@ -18,13 +16,11 @@ namespace com.sellaria.UrbanAirship
 
 		public void EnablePushNotification()
 		{
-			PushEnabled = true;
 			Console.WriteLine("[Push] enabled");
 		}
 
 		public void DisablePushNotification()
 		{
-			PushEnabled = false;
 			Console.WriteLine("[Push] disabled");
 		}
 	}

@@ -95,9 +95,6 @@ namespace UnityEngine
 
 		public void Call(string methodName, params object[] args) => Forward(methodName, args, false);
 		public ReturnType Call<ReturnType>(string methodName, params object[] args) => As<ReturnType>(Forward(methodName, args, false));
-		public void CallStatic(string methodName, params object[] args) => Forward(methodName, args, true);
-		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) => As<ReturnType>(Forward(methodName, args, true));
-		public FieldType Get<FieldType>(string fieldName) => As<FieldType>(Forward(fieldName, null, false));
 		public FieldType GetStatic<FieldType>(string fieldName) => As<FieldType>(Forward(fieldName, null, true));
 		public void Dispose() { }
 	}

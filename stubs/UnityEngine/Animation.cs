@@ -1,11 +1,11 @@
-// Stand-in for the Unity engine (outside code): Animator (parameter store), legacy Animation with play state over clip lengths, AnimationCurve.
+// Stand-in for the Unity engine (outside code): Animator (parameter store), legacy Animation with play state (blank clips: only a looping one keeps playing), AnimationCurve.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
 	public sealed class Animator : Behaviour
 	{
@@ -15,48 +15,23 @@ namespace UnityEngine
 		public bool GetBool(string name) => Get<bool>(name);
 		public void SetFloat(string name, float value) => parameters[name] = value;
 		public float GetFloat(string name) => Get<float>(name);
-		public void SetInteger(string name, int value) => parameters[name] = value;
-		public int GetInteger(string name) => Get<int>(name);
-		public void SetTrigger(string name) => parameters[name] = true;
 	}
 
-	public sealed class AnimationClip : Object
-	{
-		internal float len;
-		public WrapMode wrapMode;
-		public float length => len;
-		// The clip lasts until the last key of its longest curve.
-		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
-		{
-			if (curve != null && curve.keys.Length > 0) len = Math.Max(len, curve.keys[curve.keys.Length - 1].time);
-		}
-	}
+	public sealed class AnimationClip : Object { }
 
 	public sealed class AnimationState
 	{
 		internal Animation owner;
 		internal bool playing;
-		internal double start;
 		public AnimationClip clip { get; internal set; }
-		public string name { get; internal set; }
 		public float speed { get; set; } = 1f;
 		public int layer { get; set; }
-		public WrapMode wrapMode { get; set; }
-		public float length => clip.length;
-		public bool enabled { get => playing; set { if (value && !playing) start = Time.t; playing = value; } }
-		public float time
-		{
-			get => playing ? (float)((Time.t - start) * speed) : 0f;
-			set => start = Time.t - value / (speed != 0f ? speed : 1f);
-		}
-		internal WrapMode Wrap => wrapMode != WrapMode.Default ? wrapMode : owner.wrapMode != WrapMode.Default ? owner.wrapMode : clip.wrapMode;
 		internal bool Running
 		{
 			get
 			{
-				if (!playing) return false;
-				WrapMode w = Wrap;
-				return w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever || Math.Abs(time) < length;
+				WrapMode w = owner.wrapMode;
+				return playing && (w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever);
 			}
 		}
 	}
@@ -77,7 +52,7 @@ namespace UnityEngine
 				if (states != null) return states;
 				states = new Dictionary<string, AnimationState>();
 				for (int i = 0; i < clips.Count; i++)
-					if (clips[i] != null) states[clipNames[i]] = new AnimationState { owner = this, clip = clips[i], name = clipNames[i] };
+					if (clips[i] != null) states[clipNames[i]] = new AnimationState { owner = this, clip = clips[i] };
 				return states;
 			}
 		}
@@ -88,11 +63,10 @@ namespace UnityEngine
 		{
 			clips.Add(clip);
 			clipNames.Add(newName);
-			States[newName] = new AnimationState { owner = this, clip = clip, name = newName };
+			States[newName] = new AnimationState { owner = this, clip = clip };
 		}
 		public AnimationState this[string name] => name != null && States.TryGetValue(name, out AnimationState s) ? s : null;
 		public AnimationClip GetClip(string name) => this[name]?.clip;
-		public bool isPlaying { get { foreach (AnimationState s in States.Values) if (s.Running) return true; return false; } }
 		public bool IsPlaying(string name) => this[name] != null && this[name].Running;
 		public bool Play(string animation)
 		{
@@ -104,7 +78,6 @@ namespace UnityEngine
 			}
 			foreach (AnimationState o in States.Values) if (o.layer == s.layer) o.playing = false;
 			s.playing = true;
-			s.start = Time.t;
 			return true;
 		}
 		public void CrossFade(string animation, float fadeLength) => Play(animation);
@@ -116,7 +89,6 @@ namespace UnityEngine
 	public struct Keyframe
 	{
 		public float time, value, inTangent, outTangent;
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0f; }
 		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
 	}
 
@@ -125,7 +97,6 @@ namespace UnityEngine
 	{
 		public Keyframe[] keys;
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; Array.Sort(this.keys, (a, b) => a.time.CompareTo(b.time)); }
-		public AnimationCurve() : this(new Keyframe[0]) { }
 
 		// Cubic Hermite between neighbouring keys, using the out-tangent of the left key and the in-tangent of the right key;
 		// clamped outside the key range.

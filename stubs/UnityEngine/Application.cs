@@ -6,28 +6,21 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-	public enum SystemLanguage
-	{
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-		Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
-		Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-		Ukrainian, Vietnamese, Unknown
-	}
-	public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, Inversed = 1, Small = 2, InversedSmall = 3 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
+	public enum SystemLanguage { Chinese, Dutch, English, French, German, Italian, Japanese, Korean, Portuguese, Russian, Spanish }
+	public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0 }
 
 	public sealed class Application
 	{
 		internal static string levelName = "", dataPath;
 		internal static bool loading, quit;
-		internal static NetworkReachability reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 
 		public static RuntimePlatform platform => RuntimePlatform.Android;
 		public static bool isEditor => false;
 		public static string unityVersion => "4.3.4f1";
 		public static SystemLanguage systemLanguage => SystemLanguage.English;
-		public static NetworkReachability internetReachability => reachability;
+		public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static string loadedLevelName => levelName;
 		public static bool isLoadingLevel => loading;
 		public static string persistentDataPath
@@ -119,13 +112,8 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) => Prefs.ContainsKey(key);
 		public static void SetInt(string key, int value) => Set(key, value.ToString());
-		public static int GetInt(string key, int defaultValue = 0) => int.TryParse(Get(key), out int v) ? v : defaultValue;
-		public static void SetFloat(string key, float value) => Set(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
-		public static float GetFloat(string key, float defaultValue = 0f) =>
-			float.TryParse(Get(key), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float v) ? v : defaultValue;
 		public static void SetString(string key, string value) => Set(key, value ?? "");
 		public static string GetString(string key, string defaultValue = "") => Get(key) ?? defaultValue;
-		public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
 		public static void Save()
 		{
 			List<string> lines = new List<string>();

@@ -15,17 +15,17 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f, pitch = 1f;
-		public bool loop, mute, playOnAwake = true, ignoreListenerPause;
-		[NonSerialized] bool playing, paused;
-		[NonSerialized] double start, pausedAt, oneShotEnd;
+		public bool loop, mute, playOnAwake = true;
+		[NonSerialized] bool playing;
+		[NonSerialized] double start, oneShotEnd;
 
 		static double Now => Time.rt;
 		float Length => clip == null ? 0f : clip.length / Math.Max(Math.Abs(pitch), 1e-3f);
-		double Elapsed => playing ? (paused ? pausedAt : Now) - start : 0;
+		double Elapsed => playing ? Now - start : 0;
 
 		internal override void EngineAwake() { if (playOnAwake && enabled && clip != null) Play(); }
 
-		public bool isPlaying => (playing && !paused && (loop || Elapsed < Length)) || Now < oneShotEnd;
+		public bool isPlaying => (playing && (loop || Elapsed < Length)) || Now < oneShotEnd;
 		public float time
 		{
 			get
@@ -34,20 +34,18 @@ namespace UnityEngine
 				double pos = Elapsed * Math.Abs(pitch);
 				return (float)(loop ? pos % Math.Max(clip.length, 1e-3f) : Math.Min(pos, clip.length));
 			}
-			set { if (playing) start = (paused ? pausedAt : Now) - value / Math.Max(Math.Abs(pitch), 1e-3f); }
+			set { if (playing) start = Now - value / Math.Max(Math.Abs(pitch), 1e-3f); }
 		}
 
 		public void Play()
 		{
 			if (clip == null) return;
-			playing = true; paused = false; start = Now;
+			playing = true; start = Now;
 		}
-		public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
 		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
 			if (clip != null) oneShotEnd = Math.Max(oneShotEnd, Now + clip.length / Math.Max(Math.Abs(pitch), 1e-3f));
 		}
-		public void Stop() { playing = paused = false; oneShotEnd = 0; }
-		public void Pause() { if (playing && !paused) { paused = true; pausedAt = Now; } }
+		public void Stop() { playing = false; oneShotEnd = 0; }
 	}
 }

@@ -25,13 +25,6 @@ namespace UnityEngine
 		public Component GetComponentInChildren(Type t) => go.GetComponentInChildren(t);
 		public T GetComponentInChildren<T>() where T : Component => go.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>() where T : Component => go.GetComponentsInChildren<T>();
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component => go.GetComponentsInChildren<T>(includeInactive);
-		public T GetComponentInParent<T>() where T : Component => go.GetComponentInParent<T>();
-
-		public void SendMessage(string methodName) => go.SendMessage(methodName);
-		public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
-		public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => go.BroadcastMessage(methodName, parameter, options);
 	}
 
 	public class Behaviour : Component
@@ -76,6 +69,5 @@ namespace UnityEngine
 	{
 		internal int readyFrame = int.MaxValue;
 		public bool isDone => Time.frameCount >= readyFrame;
-		public float progress => isDone ? 1f : 0f;
 	}
 }

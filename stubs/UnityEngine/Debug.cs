@@ -12,11 +12,8 @@ namespace UnityEngine
 			Console.WriteLine("[" + kind + "] " + text.Replace("\r\n", " | ").Replace("\n", " | ").Replace("\r", " | "));
 		}
 		public static void Log(object message) => Write("Log", message);
-		public static void Log(object message, Object context) => Write("Log", message);
 		public static void LogWarning(object message) => Write("Warning", message);
-		public static void LogWarning(object message, Object context) => Write("Warning", message);
 		public static void LogError(object message) => Write("Error", message);
-		public static void LogError(object message, Object context) => Write("Error", message);
 		public static void LogException(Exception exception)
 		{
 			string trace = exception.StackTrace ?? "";

@@ -73,15 +73,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>() where T : Component => GetComponentInChildren(typeof(T)) as T;
 		public T[] GetComponentsInChildren<T>() where T : Component => Engine.Collect<T>(this, true, false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component => Engine.Collect<T>(this, true, includeInactive);
-		public T GetComponentInParent<T>() where T : Component
-		{
-			for (Transform t = tr; t != null; t = t.parentT)
-			{
-				T c = t.go.activeInHierarchy ? t.go.GetComponent<T>() : null;
-				if (c != null) return c;
-			}
-			return null;
-		}
 
 		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
 		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
@@ -91,8 +82,6 @@ namespace UnityEngine
 			if (!Engine.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
 		public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
 		{

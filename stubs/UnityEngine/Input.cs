@@ -3,23 +3,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum KeyCode
-	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Menu = 319
-	}
+	public enum KeyCode { Escape = 27, G = 103, H = 104, I = 105, M = 109, S = 115, U = 117, RightArrow = 275, LeftArrow = 276 }
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Ended, Canceled }
 
 	public struct Touch
 	{
 		public int fingerId { get; internal set; }
 		public Vector2 position { get; internal set; }
-		public Vector2 deltaPosition { get; internal set; }
-		public float deltaTime { get; internal set; }
-		public int tapCount { get; internal set; }
 		public TouchPhase phase { get; internal set; }
 	}
 
@@ -58,7 +49,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition => mouse;
 		public static int touchCount => cur.touches.Count;
 		public static Touch GetTouch(int index) => cur.touches[index];
-		public static Touch[] touches => cur.touches.ToArray();
 		public static Vector3 acceleration => accel;
 		public static void ResetInputAxes()
 		{

@@ -10,18 +10,12 @@ namespace UnityEngine
 
 	public struct ContactPoint
 	{
-		public Vector3 point { get; internal set; }
 		public Vector3 normal { get; internal set; }
-		public Collider thisCollider { get; internal set; }
-		public Collider otherCollider { get; internal set; }
 	}
 
 	public class Collision
 	{
 		public Vector3 relativeVelocity { get; internal set; }
-		public Rigidbody rigidbody { get; internal set; }
-		public Collider collider { get; internal set; }
-		public Transform transform => gameObject != null ? gameObject.transform : null;
 		public GameObject gameObject { get; internal set; }
 		public ContactPoint[] contacts { get; internal set; }
 		public Vector3 impactForceSum { get; internal set; }
@@ -37,7 +31,6 @@ namespace UnityEngine
 		public Vector3 velocity { get => v; set { v = value; sleeping = false; } }
 		public Vector3 angularVelocity { get => w; set { w = value; sleeping = false; } }
 		public Vector3 position { get => transform.position; set => transform.position = value; }
-		public void MovePosition(Vector3 position) => transform.position = position;
 		public void Sleep() { sleeping = true; v = w = Vector3.zero; }
 		public void WakeUp() => sleeping = false;
 		public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
@@ -144,7 +137,6 @@ namespace UnityEngine
 			ignoreLayers[layer1, layer2] = ignoreLayers[layer2, layer1] = ignore;
 		}
 		public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ValidLayer(layer1) && ValidLayer(layer2) && ignoreLayers[layer1, layer2];
-		public static void IgnoreCollision(Collider collider1, Collider collider2) => IgnoreCollision(collider1, collider2, true);
 		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore)
 		{
 			if (ignore) { ignorePairs.Add((collider1, collider2)); ignorePairs.Add((collider2, collider1)); }
@@ -193,16 +185,7 @@ namespace UnityEngine
 				if (b.Contains(origin) || !b.IntersectRay(ray, out float d) || d > best) continue;
 				best = d;
 				hit = true;
-				Vector3 p = ray.GetPoint(d), rel = p - b.center, n = Vector3.zero;
-				int axis = 0;
-				float bestFace = float.MaxValue;
-				for (int i = 0; i < 3; i++)
-				{
-					float face = Math.Abs(b.extents[i] - Math.Abs(rel[i]));
-					if (face < bestFace) { bestFace = face; axis = i; }
-				}
-				n[axis] = Math.Sign(rel[axis]);
-				hitInfo = new RaycastHit { point = p, normal = n, distance = d, collider = c };
+				hitInfo = new RaycastHit { point = ray.GetPoint(d) };
 			}
 			return hit;
 		}
@@ -265,18 +248,17 @@ namespace UnityEngine
 						if (into < 0f) rb.v -= nrm * into;
 						if (nowContacts.ContainsKey(Key(a, b))) continue;
 						Vector3 impulse = nrm * (-Math.Min(into, 0f) * rb.mass);
-						Vector3 point = ba.center - nrm * ba.extents[axis];
 						nowContacts[Key(a, b)] = true;
 						events.Add((a, b, new Collision
 						{
-							relativeVelocity = before - other, rigidbody = ob, collider = b, gameObject = ob != null ? ob.gameObject : b.gameObject,
-							contacts = new[] { new ContactPoint { point = point, normal = nrm, thisCollider = a, otherCollider = b } },
+							relativeVelocity = before - other, gameObject = ob != null ? ob.gameObject : b.gameObject,
+							contacts = new[] { new ContactPoint { normal = nrm } },
 							impactForceSum = impulse
 						}));
 						events.Add((b, a, new Collision
 						{
-							relativeVelocity = other - before, rigidbody = rb, collider = a, gameObject = rb.gameObject,
-							contacts = new[] { new ContactPoint { point = point, normal = -nrm, thisCollider = b, otherCollider = a } },
+							relativeVelocity = other - before, gameObject = rb.gameObject,
+							contacts = new[] { new ContactPoint { normal = -nrm } },
 							impactForceSum = -impulse
 						}));
 					}
@@ -325,7 +307,7 @@ namespace UnityEngine
 		static Collision Gone(Collider other)
 		{
 			Rigidbody rb = other.attachedRigidbody;
-			return new Collision { collider = other, rigidbody = rb, gameObject = rb != null ? rb.gameObject : other.gameObject, contacts = new ContactPoint[0] };
+			return new Collision { gameObject = rb != null ? rb.gameObject : other.gameObject, contacts = new ContactPoint[0] };
 		}
 
 		// To the collider's object and to its rigidbody's object if that is another one.

@@ -34,13 +34,13 @@ namespace UnityEngine
 		public Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; }
 	}
 
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
+	public enum TextureFormat { RGB24 = 3 }
 
 	public class Texture : Object
 	{
 		internal int w, h;
-		public int width { get => w; set => w = value; }
-		public int height { get => h; set => h = value; }
+		public int width => w;
+		public int height => h;
 	}
 
 	public sealed class Texture2D : Texture
@@ -65,7 +65,7 @@ namespace UnityEngine
 
 	public sealed class Camera : Behaviour
 	{
-		public float fieldOfView = 60f, orthographicSize = 5f, nearClipPlane = 0.3f, farClipPlane = 1000f;
+		public float fieldOfView = 60f, orthographicSize = 5f, nearClipPlane = 0.3f;
 		public bool orthographic;
 		public Rect rect = new Rect(0, 0, 1, 1);
 		public float fov { get => fieldOfView; set => fieldOfView = value; }
@@ -123,7 +123,6 @@ namespace UnityEngine
 		internal float dur = 5f;
 		[NonSerialized] bool playing;
 		[NonSerialized] double start;
-		public float duration => dur;
 		internal override void EngineAwake() { if (playOnAwake) Play(); }
 		public bool isPlaying => playing && (loop || Time.t - start < dur);
 		public bool IsAlive() => isPlaying;
@@ -158,7 +157,7 @@ namespace UnityEngine
 	public class GUI
 	{
 		static GUISkin defaultSkin;
-		public static GUISkin skin { get => defaultSkin ?? (defaultSkin = ScriptableObject.CreateInstance<GUISkin>()); set => defaultSkin = value; }
+		public static GUISkin skin => defaultSkin ?? (defaultSkin = ScriptableObject.CreateInstance<GUISkin>());
 		public static bool Button(Rect position, string text) => false;
 		public static void Label(Rect position, string text) { }
 	}

@@ -17,7 +17,6 @@ namespace UnityEngine
 	public sealed class Resources
 	{
 		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
-		static readonly string[] TextExt = { ".json", ".txt", ".xml", ".bytes", ".csv", ".html", ".htm", ".yaml" };
 		static readonly string[] ImageExt = { ".png", ".jpg", ".jpeg", ".tga", ".psd" };
 		static readonly string[] AudioExt = { ".wav", ".ogg", ".mp3", ".aif" };
 

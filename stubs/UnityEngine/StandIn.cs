@@ -13,7 +13,6 @@ namespace UnityEngine
 		public static string ResourcesFolder = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
 
 		public static bool QuitRequested => Application.quit;
-		public static NetworkReachability Reachability { set => Application.reachability = value; }
 
 		public static void Reset()
 		{
@@ -28,7 +27,6 @@ namespace UnityEngine
 			Application.levelName = "";
 			Application.loading = Application.quit = false;
 			Application.dataPath = null;
-			Application.reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		}
 
 		// As Unity starts the first scene of the build: built at once, then the frames run.
@@ -56,8 +54,7 @@ namespace UnityEngine
 				bool first = i == 0, last = i == path.Count - 1;
 				f.touches.Add(new Touch
 				{
-					fingerId = id, position = path[i], deltaPosition = first ? Vector2.zero : path[i] - path[i - 1], deltaTime = Time.FrameLength,
-					tapCount = 1, phase = first ? TouchPhase.Began : last ? TouchPhase.Ended : TouchPhase.Moved
+					fingerId = id, position = path[i], phase = first ? TouchPhase.Began : last ? TouchPhase.Ended : TouchPhase.Moved
 				});
 				f.mouseDown |= first;
 				f.mouseHeld |= !last;

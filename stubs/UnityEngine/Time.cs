@@ -13,7 +13,7 @@ namespace UnityEngine
 		public static float time => (float)(inFixed ? ft : t);
 		public static float fixedTime => (float)ft;
 		public static float deltaTime => inFixed ? fdt : dt;
-		public static float fixedDeltaTime { get => fdt; set => fdt = value; }
+		public static float fixedDeltaTime => fdt;
 		public static float timeScale { get => scale; set => scale = value; }
 		public static float realtimeSinceStartup => (float)rt;
 		public static int frameCount => frames;

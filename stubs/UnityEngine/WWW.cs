@@ -46,7 +46,6 @@ namespace UnityEngine
 		public float progress => isDone ? 1f : 0f;
 		public string error => isDone ? err : null;
 		public byte[] bytes => isDone && data != null ? data : new byte[0];
-		public string text => Encoding.UTF8.GetString(bytes);
 		public AssetBundle assetBundle => bundle ?? (bundle = isDone && data != null ? AssetBundle.Parse(data) : null);
 		public void Dispose() { data = null; bundle = null; }
 	}
@@ -57,11 +56,7 @@ namespace UnityEngine
 		public AssetBundle assetBundle => bundle;
 	}
 
-	public class AssetBundleRequest : AsyncOperation
-	{
-		internal Object result;
-		public Object asset => result;
-	}
+	public class AssetBundleRequest : AsyncOperation { }
 
 	// The stand-in's bundle: UTF-8 text, one asset a line as "name<TAB>type", the first line the main asset.
 	// A GameObject line is the Resources prefab of that name if the prefab hook knows it, else a blank object.
@@ -108,9 +103,7 @@ namespace UnityEngine
 
 		public Object mainAsset => assets.Count > 0 ? assets[0] : null;
 		public Object[] LoadAll() => assets.ToArray();
-		public Object Load(string name) => assets.Find(a => a.name == name);
-		public Object Load(string name, Type type) => assets.Find(a => a.name == name && type.IsInstanceOfType(a));
-		public AssetBundleRequest LoadAsync(string name, Type type) => new AssetBundleRequest { result = Load(name, type), readyFrame = Time.frameCount + 1 };
+		public AssetBundleRequest LoadAsync(string name, Type type) => new AssetBundleRequest { readyFrame = Time.frameCount + 1 };
 		public void Unload(bool unloadAllLoadedObjects)
 		{
 			if (unloadAllLoadedObjects) foreach (Object a in assets) Object.DestroyImmediate(a);

@@ -17,7 +17,7 @@ public class AvoidTheParentTests : GameTest
 		GameManager.StartGame();
 		Play("seconds 2");
 		Assert.Equal("AvoidTheParent", Application.loadedLevelName);
-		Manager = Object.FindObjectOfType<ATPGameManager>();
+		Manager = Find<ATPGameManager>();
 	}
 
 	ATPMainCharacter Player => Manager.MainCharacter;
@@ -165,7 +165,7 @@ public class AvoidTheParentTests : GameTest
 		StartLevel();
 		var floors = Manager.FloorGenerator.PathElementsObjects;
 		Assert.Equal(Manager.PathCount, floors.Count);
-		Assert.Equal(new[] { 0f, 39f, 78f, 117f, 156f }, floors.Select(f => Mathf.Round(f.transform.position.x)));
+		Assert.Equal(new[] { 0f, 39f, 78f, 117f, 156f }, floors.Select(f => (float)System.Math.Round(f.transform.position.x)));
 		Assert.Equal(new[] { false, false, false, false, true }, floors.Select(f => f.GetComponentInChildren<EndLevelZone>() != null));
 		Assert.Single(Manager.BackGroundGenerator.PathElementsObjects);
 

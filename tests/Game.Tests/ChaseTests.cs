@@ -236,7 +236,7 @@ public class ChaseTests : GameTest
 		Assert.Equal(CollectableType.None, Manager.GetUnlockedPowerUpAtLevel(5));
 		Assert.Equal(CollectableType.BigCoin, Manager.GetNextUnlockablePowerUpAtLevel(4));
 		Assert.Equal(CollectableType.None, Manager.GetNextUnlockablePowerUpAtLevel(16));
-		var spawners = TrackGenerator.Instance.GetComponentsInChildren<CollectableSpawner>(true).Take(6).ToList();
+		var spawners = TrackGenerator.Instance.gameObject.GetComponentsInChildren<CollectableSpawner>(true).Take(6).ToList();
 		CollectableType chosen = CollectableType.Count;
 		Assert.False(Manager.RequestMultiCollectableSpawnerSpawn(spawners, ref chosen));
 		GameData.Instance.AddScore(70000);

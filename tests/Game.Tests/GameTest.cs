@@ -59,6 +59,10 @@ public abstract class GameTest : IDisposable
 		}
 	}
 
+	// The active objects of that type, as the game's FindObjectsOfType finds them, and the first.
+	protected static T[] All<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
+	protected static T Find<T>() where T : UnityEngine.Object => All<T>().FirstOrDefault();
+
 	// A line of the player's typed commands, as the player runs it.
 	protected static void Play(params string[] commands)
 	{

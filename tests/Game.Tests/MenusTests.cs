@@ -10,8 +10,8 @@ public class MenusTests : GameTest
 	const string Chase = "ChaseBelnono_GameplaySetup";
 
 	string SettingsFile => Path.Combine(DataPath, "SavedGameSettings");
-	static GameSetupMenu Setup => Object.FindObjectOfType<GameSetupMenu>();
-	static LevelCapsule[] Capsules => Object.FindObjectsOfType<LevelCapsule>();
+	static GameSetupMenu Setup => Find<GameSetupMenu>();
+	static LevelCapsule[] Capsules => All<LevelCapsule>();
 
 	// A start from the boot with nothing new on the content server, to the main menu.
 	void ToMainMenu()
@@ -264,7 +264,7 @@ public class MenusTests : GameTest
 		ToMainMenu();
 		Play("click MainMenu AvoidTheParent", "frames 3");
 		Assert.Equal(3, Setup.SelectedDifficulty);
-		Assert.Equal(4, Object.FindObjectsOfType<DifficultyBubble>().Length);
+		Assert.Equal(4, All<DifficultyBubble>().Length);
 		Play("click GameSetupMenu IncreaseDifficulty");
 		Assert.Equal(3, Setup.SelectedDifficulty);
 		Play("click GameSetupMenu DecreaseDifficulty", "click GameSetupMenu DecreaseDifficulty", "click GameSetupMenu DecreaseDifficulty",
@@ -274,10 +274,10 @@ public class MenusTests : GameTest
 		Assert.Equal(2, Setup.SelectedDifficulty);
 
 		Play("click GameSetupMenu ToggleUnlockAllDifficulties", "frames 1");
-		Assert.Equal(11, Object.FindObjectsOfType<DifficultyBubble>().Length);
+		Assert.Equal(11, All<DifficultyBubble>().Length);
 		Play("click DifficultyBubble(Clone)#9 OnClick", "click GameSetupMenu ToggleUnlockAllDifficulties", "frames 1");
 		Assert.Equal(3, Setup.SelectedDifficulty);
-		Assert.Equal(4, Object.FindObjectsOfType<DifficultyBubble>().Length);
+		Assert.Equal(4, All<DifficultyBubble>().Length);
 
 		Play("swipe up", "frames 3");
 		Assert.Equal("Mike", Text("CharacterName"));

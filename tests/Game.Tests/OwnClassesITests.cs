@@ -31,7 +31,7 @@ public class OwnClassesITests : GameTest
 		runner.Control.ControlledObject = runner;
 		runner.Control.mo_StartState = go.AddComponent<ATPMainCharacterState_Idle>();
 		go.AddComponent<ATPMainCharacterState_Walk>();
-		go.AddComponent<ATPMainCharacterState_Jump>().JumpCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f));
+		go.AddComponent<ATPMainCharacterState_Jump>().JumpCurve = new AnimationCurve(new Keyframe(0f, 0f, 0f, 0f), new Keyframe(0.5f, 1f, 0f, 0f), new Keyframe(1f, 0f, 0f, 0f));
 		go.AddComponent<ATPMainCharacterState_Caught>();
 		go.AddComponent<ATPMainCharacterController_Human>().Control = runner.Control;
 		go.SetActive(true);

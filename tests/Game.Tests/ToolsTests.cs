@@ -115,6 +115,6 @@ public class ToolsTests
 		Assert.Equal(10f, angles.z, 2);
 		Quaternion rotation = Quaternion.Euler(10f, 40f, 0f);
 		Quaternion fromMatrix = QuaternionTools.QuaternionFromMatrix(Matrix4x4.TRS(Vector3.zero, rotation, Vector3.one));
-		Assert.True(Quaternion.Angle(rotation, fromMatrix) < 0.1f);
+		Assert.True(Mathf.Abs(Quaternion.Dot(rotation, fromMatrix)) > 0.9999996f);
 	}
 }

@@ -7,7 +7,7 @@ public class ToxicityChallengeTests : GameTest
 {
 	const string Scene = "ToxicityChallenge_GameplaySetup";
 
-	static ToxicityChallengeMCControl Control => Object.FindObjectOfType<ToxicityChallengeMCControl>();
+	static ToxicityChallengeMCControl Control => Find<ToxicityChallengeMCControl>();
 	static ToxicityChallengeMC MC => Control.ControlledObject;
 	static GameManager Manager => ManagerSingleton<GameManager>.Instance;
 	static State Current => Control.GetCurrentState();
