@@ -107,6 +107,7 @@ public static class Player
 			case "swipe": StandIn.Swipe(w[1]); break;
 			case "tilt": StandIn.Tilt(F(w[1])); break;
 			case "background": StandIn.Background(F(w[1])); break;
+			case "device": Device(w); break;
 			case "show":
 				if (w.Length == 1)
 					Show();
@@ -122,6 +123,21 @@ public static class Player
 			Console.WriteLine("Bad command: " + line);
 		}
 		return !StandIn.QuitRequested;
+	}
+
+	// The phone: its model, and the events Android sends the game, heard on the next frame.
+	static void Device(string[] w)
+	{
+		switch (w[1])
+		{
+		case "model": StandIn.DeviceModel = string.Join(" ", w.Skip(2)); return;
+		case "lowbattery": AndroidBroadcastReceiver.Broadcast<com.sellaria.lowbatterydetection.LowBatteryBroadcastReceiver>(); break;
+		case "shutdownmenu": AndroidBroadcastReceiver.Broadcast<com.sellaria.shutdowndetection.ShutdownBroadcastReceiver>(); break;
+		case "headphones": AndroidBroadcastReceiver.Broadcast<com.sellaria.headphonedetection.HeadphoneBroadcastReceiver>(w[2] == "in" ? 0 : 1); break;
+		case "statusbar": AndroidBroadcastReceiver.StatusBar(w[2] == "shown"); break;
+		default: throw new ArgumentException("device model, lowbattery, shutdownmenu, headphones in/out or statusbar shown/hidden");
+		}
+		StandIn.Frame();
 	}
 
 	// The active object of that name (or path); NAME#N is the Nth of the copies of one prefab

@@ -21,6 +21,7 @@ public class DeviceManager : ManagerSingleton<DeviceManager>
         set
         {
             this._dpi = value;
+            this._dpiInverse = 1.0f / value;
         }
     }
 

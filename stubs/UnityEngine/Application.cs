@@ -54,7 +54,9 @@ namespace UnityEngine
 
 	public sealed class SystemInfo
 	{
-		public static string deviceModel => "StandIn Phone X1";
+		internal const string DefaultModel = "StandIn Phone X1";
+		internal static string model = DefaultModel;
+		public static string deviceModel => model;
 		public static string deviceUniqueIdentifier => "0123456789abcdef0123456789abcdef";
 	}
 
@@ -64,7 +66,12 @@ namespace UnityEngine
 		internal static int level = DefaultLevel;
 		public static string[] names => new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
 		public static int GetQualityLevel() => level;
-		public static void SetQualityLevel(int index) => level = Mathf.Clamp(index, 0, names.Length - 1);
+		// The level shows on the screen: it is printed.
+		public static void SetQualityLevel(int index)
+		{
+			level = Mathf.Clamp(index, 0, names.Length - 1);
+			Console.WriteLine("[Quality] " + names[level]);
+		}
 	}
 
 	public sealed class Handheld

@@ -24,6 +24,7 @@ namespace UnityEngine
 			PlayerPrefs.Drop();
 			Random.rng = new System.Random(Random.Seed);
 			QualitySettings.level = QualitySettings.DefaultLevel;
+			SystemInfo.model = SystemInfo.DefaultModel;
 			Application.levelName = "";
 			Application.loading = Application.quit = false;
 			Application.dataPath = null;
@@ -96,6 +97,9 @@ namespace UnityEngine
 
 		// A Java plugin's answer: SendMessage(method, message) to the active object of that name on the next frame.
 		public static void UnitySendMessage(string objectName, string method, string message) => Engine.javaMessages.Add(new[] { objectName, method, message });
+
+		// The phone the game runs on, as SystemInfo.deviceModel gives it ("LGE Nexus 5").
+		public static string DeviceModel { set => SystemInfo.model = value; }
 
 		public static void SetLayerName(int layer, string name) => Physics.layerNames[layer] = name;
 

@@ -386,6 +386,30 @@ public class ChaseTests : GameTest
 		Assert.Equal(19, GameData.Instance.GetCurrentCharacterLevelProgression().Level);
 	}
 
+	[Fact]
+	public void LowBatteryDuringARunOpensThePauseMenu()
+	{
+		StartRun(1);
+		Until(() => Manager.IsInPlayableGamePhase(), 8f);
+		Play("device lowbattery", "frames 1");
+		Assert.True(GameFlowManager.IsPaused() && IsOpen("PauseMenu"));
+	}
+
+	// The phone's shutdown menu and its status bar shown pause the run as low battery does; the bar hidden does not.
+	[Theory]
+	[InlineData("device shutdownmenu", true)]
+	[InlineData("device statusbar shown", true)]
+	[InlineData("device statusbar hidden", false)]
+	public void TheShutdownMenuAndTheStatusBarShownPauseTheRun(string device, bool pauses)
+	{
+		ManagerSingleton<AndroidSettingsManager>.Instance.ApplySettings();
+		StartRun(1);
+		Until(() => Manager.IsInPlayableGamePhase(), 8f);
+		Play(device, "frames 1");
+		Assert.Equal(pauses, GameFlowManager.IsPaused());
+		Assert.Equal(pauses, IsOpen("PauseMenu"));
+	}
+
 	// The menu scenes are written elsewhere: the chase asks for them, whether or not they load.
 	[Theory]
 	[InlineData("Home", "MainMenu")]

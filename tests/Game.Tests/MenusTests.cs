@@ -258,6 +258,51 @@ public class MenusTests : GameTest
 	}
 
 	[Fact]
+	public void TheDebugMenuOfADebugBuildRaisesThePlayerLevelByOneAndNotBelowTheFirst()
+	{
+		SaveWithUnlocked(1);
+		ToMainMenu();
+		BuildConfig_Data.Instance.LevelSelectDebugMenu = true;
+		Play("click MainMenu Play", "seconds 3");
+		Assert.True(GameObject.Find("DebugMenuButtonOn") != null && GameObject.Find("DebugMenuObject") == null);
+
+		Play("click LevelSelect ShowDebugMenu", "click DebugMenuObject IncreasePlayerLevel", "frames 1");
+		Assert.Equal(1, GameData.Instance.GetCurrentCharacterLevelProgression().Level);
+		Assert.Equal("2", Text("PlayerLevel"));
+		Play("click DebugMenuObject DecreasePlayerLevel", "click DebugMenuObject DecreasePlayerLevel", "frames 1");
+		Assert.Equal(0, GameData.Instance.GetCurrentCharacterLevelProgression().Level);
+		Assert.Equal("1", Text("PlayerLevel"));
+	}
+
+	// Heard once a stage is picked, before its run: the run pauses as soon as it can.
+	[Fact]
+	public void LowBatteryAfterAStageIsPickedPausesItsRun()
+	{
+		ToStageSelection(1);
+		Play("click LevelCapsule(Clone)#1 OnButtonClick", "device lowbattery", "seconds 10");
+		Assert.Equal(Chase, Application.loadedLevelName);
+		Assert.True(GameFlowManager.IsPaused() && GameObject.Find("PauseMenu").GetComponent<UIWindow>().IsOpenedOrOpening);
+	}
+
+	[Fact]
+	public void APhoneInTheQualityTableGetsTheHighestQualityLevel()
+	{
+		Play("device model LGE Nexus 5");
+		ToMainMenu();
+		Assert.Equal(QualitySettings.names.Length - 1, QualitySettings.GetQualityLevel());
+	}
+
+	// A phone is found in the table whatever the case; one that is not gets the lowest level.
+	[Fact]
+	public void TheQualityTableIgnoresCaseAndGivesOtherPhonesTheLowestLevel()
+	{
+		Play("device model lge NEXUS 5");
+		Assert.Equal(QualitySettings.names.Length - 1, QualityManager.Instance.GetQualityForCurrentDevice());
+		Play("device model samsung GT-I9300");
+		Assert.Equal(0, QualityManager.Instance.GetQualityForCurrentDevice());
+	}
+
+	[Fact]
 	public void GameSetupKeepsTheDifficultyWithinTheUnlockedStagesAndTurnsCharactersOnASidewaysSwipeOnly()
 	{
 		SaveWithUnlocked(3);

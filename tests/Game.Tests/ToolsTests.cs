@@ -117,4 +117,38 @@ public class ToolsTests
 		Quaternion fromMatrix = QuaternionTools.QuaternionFromMatrix(Matrix4x4.TRS(Vector3.zero, rotation, Vector3.one));
 		Assert.True(Mathf.Abs(Quaternion.Dot(rotation, fromMatrix)) > 0.9999996f);
 	}
+
+	// Sizes on the screen by its DPI (240 on the stand-in phone), and by a DPI set later.
+	[Fact]
+	public void SizesConvertByTheScreensDpiAndByADpiSetLater()
+	{
+		DeviceManager device = new GameObject("DeviceManager").AddComponent<DeviceManager>();
+		Assert.Equal(2f, device.GetInches(480f), 4);
+		device.Dpi = 130f;
+		Assert.Equal(2f, device.GetInches(260f), 4);
+		Assert.Equal(5.08f, device.GetCentimeters(260f), 4);
+	}
+
+	// The frame rate over each half second, in green above 25, yellow above 10, red at 10 or less.
+	[Fact]
+	public void FrameRateShowsGreenAbove25YellowUpTo25AndRedUpTo10()
+	{
+		GameObject go = new GameObject("FPS");
+		go.AddComponent<MeshRenderer>();
+		TextMesh text = go.AddComponent<TextMesh>();
+		FPS fps = go.AddComponent<FPS>();
+		StandIn.RunFrames(16);
+		Assert.Equal("30.00 FPS", text.text);
+		Assert.Equal(Color.green, text.renderer.material.color);
+		// One frame at 30 completes an interval whose frames so far averaged to the rate wanted.
+		foreach ((float rate, Color colour) in new[] { (25f, Color.yellow), (10f, Color.red) })
+		{
+			Scenes.Inspector.Set(fps, "accum", rate - 30f);
+			Scenes.Inspector.Set(fps, "frames", 0);
+			Scenes.Inspector.Set(fps, "timeleft", 0f);
+			StandIn.Frame();
+			Assert.Equal(rate.ToString("F2") + " FPS", text.text);
+			Assert.Equal(colour, text.renderer.material.color);
+		}
+	}
 }
