@@ -50,13 +50,14 @@ public static class EtceteraAndroidManager
 // title, the message and each button; the player answers it with `click NativeAlert OnPositive|OnNegative|OnCancel`.
 public class NativeAlert : MonoBehaviour
 {
+	static NativeAlert open;
 	string positive, negative;
 
 	internal static void Show(string title, string message, string positiveButton, string negativeButton)
 	{
 		GameObject go = new GameObject("NativeAlert");
 		DontDestroyOnLoad(go);
-		NativeAlert alert = go.AddComponent<NativeAlert>();
+		NativeAlert alert = open = go.AddComponent<NativeAlert>();
 		alert.positive = positiveButton;
 		alert.negative = negativeButton;
 		alert.Label("Title", title);
@@ -84,8 +85,18 @@ public class NativeAlert : MonoBehaviour
 	// The back key.
 	void OnCancel() { Close(); EtceteraAndroidManager.alertCancelled(); }
 
+	// The alert is modal: Android gives it the back key, not the game, and the key's release cancels it.
+	internal static void TakeBackKey(Input.FrameInput keys)
+	{
+		if (open == null) return;
+		keys.down.Remove(KeyCode.Escape);
+		keys.held.Remove(KeyCode.Escape);
+		if (keys.up.Remove(KeyCode.Escape)) open.gameObject.SendMessage("OnCancel");
+	}
+
 	void Close()
 	{
+		if (open == this) open = null;
 		gameObject.SetActive(false);
 		Destroy(gameObject);
 	}

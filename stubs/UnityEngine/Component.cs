@@ -40,6 +40,7 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		[NonSerialized] internal bool awoken, started, onEnabled;
+		[NonSerialized] internal int enabledFrame = -1;   // an object enabled during a frame gets its first Update on the next
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 	}

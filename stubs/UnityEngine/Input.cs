@@ -37,6 +37,7 @@ namespace UnityEngine
 		internal static void BeginFrame()
 		{
 			if (queue.Count > 0) { cur = queue[0]; queue.RemoveAt(0); } else cur = new FrameInput();
+			NativeAlert.TakeBackKey(cur);
 			if (cur.touches.Count > 0) mouse = cur.touches[0].position;
 		}
 

@@ -109,7 +109,7 @@ namespace UnityEngine
 			if (mb.destroyed) return;
 			if (!mb.awoken) { mb.awoken = true; Invoke(mb, "Awake", null); }
 			if (mb.destroyed || !mb.go.activeInHierarchy) return;
-			if (mb.enabledField && !mb.onEnabled) { mb.onEnabled = true; Invoke(mb, "OnEnable", null); }
+			if (mb.enabledField && !mb.onEnabled) { mb.onEnabled = true; mb.enabledFrame = Time.frameCount; Invoke(mb, "OnEnable", null); }
 		}
 
 		static void Sleep(MonoBehaviour mb)
@@ -280,7 +280,7 @@ namespace UnityEngine
 				List<Component> cs = g.comps;
 				for (int i = 0; i < cs.Count; i++)
 				{
-					if (!(cs[i] is MonoBehaviour mb) || mb.destroyed || !mb.onEnabled || (start ? mb.started : !mb.started)) continue;
+					if (!(cs[i] is MonoBehaviour mb) || mb.destroyed || !mb.onEnabled || (start ? mb.started : !mb.started || mb.enabledFrame == Time.frameCount)) continue;
 					if (start) mb.started = true;
 					Invoke(mb, message, null);
 				}

@@ -37,14 +37,14 @@ public class MenusTests : GameTest
 	{
 		SaveWithUnlocked(unlocked);
 		ToMainMenu();
-		Play("click MainMenu Play", "seconds 3");
+		Play("click NativeAlert OnPositive", "click MainMenu Play", "seconds 3");
 		Assert.Equal("LevelSelection", Application.loadedLevelName);
 	}
 
 	void ToSettings()
 	{
 		ToMainMenu();
-		Play("click MainMenu OnSettingsClicked", "seconds 3");
+		Play("click NativeAlert OnPositive", "click MainMenu OnSettingsClicked", "seconds 3");
 		Assert.Equal("Settings", Application.loadedLevelName);
 	}
 
@@ -222,7 +222,9 @@ public class MenusTests : GameTest
 		start.Environment["GAME_DATA_PATH"] = DataPath;
 		using (Process player = Process.Start(start))
 		{
-			player.StandardInput.Write("seconds 12\nclick PopupMenuSingleton ClickOnNo\nseconds 12\nkey Escape\nframes 2\n"
+			// Each "No" keeps the popup, which the next back key opens again.
+			string no = "key Escape\nframes 2\nclick PopupMenuSingleton ClickOnNo\nseconds 2\n";
+			player.StandardInput.Write("seconds 12\nclick PopupMenuSingleton ClickOnNo\nseconds 12\nclick NativeAlert OnPositive\n" + no + no + "key Escape\nframes 2\n"
 				+ "click PopupMenuSingleton ClickOnYes\nframes 5\nshow\n");
 			player.StandardInput.Close();
 			string output = player.StandardOutput.ReadToEnd();

@@ -212,7 +212,7 @@ public class SocialAdsTests : GameTest
 		});
 		Assert.Matches("(?s)action=game_start type=restart.*action=fail type=out of time message= level=1.*timing .*location=Chase Belnono elapsed_time=", lost);
 		StartRun(2);
-		string quit = Output("key Escape", "frames 2", "click PauseMenu Home", "click PopupMenuSingleton ClickOnYes", "seconds 3");
+		string quit = Output("click HUD Pause", "frames 2", "click PauseMenu Home", "click PopupMenuSingleton ClickOnYes", "seconds 3");
 		Assert.Matches("(?s)action=fail type=quit message= level=2.*timing ", quit);
 	}
 
@@ -313,15 +313,17 @@ public class SocialAdsTests : GameTest
 		Assert.Equal(new[] { false, true, false, true }, Looks());
 	}
 
-	// The OK answer is MenusTests'; the other answers turn notifications off, and are saved too.
+	// The OK answer is MenusTests'; the other answers turn notifications off, and are saved too. The
+	// back key cancels the alert and does not reach the main menu, which would ask to quit.
 	[Theory]
-	[InlineData("OnNegative")]
-	[InlineData("OnCancel")]
+	[InlineData("click NativeAlert OnNegative")]
+	[InlineData("key Escape")]
 	public void PushPromptRefusedOrCancelledTurnsNotificationsOffAndIsSaved(string answer)
 	{
 		FirstMainMenu();
-		string log = Output("click NativeAlert " + answer);
+		string log = Output(answer, "frames 3");
 		Assert.Contains("[Push] disabled", log);
+		Assert.Null(GameObject.Find("PopupMenuSingleton"));
 		GameData.PlayerPreferences saved = Saved().Preferences;
 		Assert.True(saved.PushNotificationPromptAlreadyShown && !saved.ArePushNotificationsEnabled);
 	}
