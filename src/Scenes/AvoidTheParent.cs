@@ -7,7 +7,7 @@ namespace Scenes
 	/// <summary>
 	/// The Avoid The Parent level: the game manager that generates the library from the floor and
 	/// wall generators, the player's character, the librarian, the following camera, the touch hub
-	/// and the HUD's suspicion meter and timer.
+	/// and the HUD's suspicion meter, timer and buttons.
 	/// </summary>
 	public static class AvoidTheParent
 	{
@@ -95,6 +95,7 @@ namespace Scenes
 			manager.MainCamera.mo_StartState = follow;
 
 			GameObject hud = new GameObject("HUD");
+			hud.AddComponent<ATPHud>().GameManager = manager;
 			manager.DetectometerSprite = Parts.Child(hud, "Detectometer", Vector3.zero).AddComponent<UIFilledSprite>();
 			manager.TimeLabel = Parts.Child(hud, "Time", Vector3.zero).AddComponent<UILabel>();
 		}

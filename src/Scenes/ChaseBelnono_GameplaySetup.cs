@@ -81,6 +81,9 @@ namespace Scenes
 			SphereCollider magnet = Collider<SphereCollider>(runner, "Magnet", true).GetComponent<SphereCollider>();
 			magnet.radius = 4f;
 			magnet.center = new Vector3(0f, 1f, 0f);
+			// On the object layer, which the game keeps from meeting itself and the floor: of the track's
+			// triggers only the coins and power-ups (default layer) meet it, and only coins are pulled.
+			magnet.gameObject.layer = ChaseTrack.ObjectLayer;
 			return Inspector.With(runner,
 				"mo_ModelAndAnimatorPrefab", model,
 				"msz_ShadowSnapPointTransformName", "ShadowSnap",

@@ -109,6 +109,7 @@ namespace Scenes
 		public static PathComponent Tutorial(PathComponent block, string window)
 		{
 			GameObject zone = Inspector.Child(block.gameObject, "Zone", 0f, 1f, 2f);
+			zone.layer = ObjectLayer;
 			BoxCollider box = zone.AddComponent<BoxCollider>();
 			box.isTrigger = true;
 			box.size = new Vector3(Width, 2f, 1f);
@@ -155,7 +156,6 @@ namespace Scenes
 		static SimpleObjectSpawnable CollectableRoot<T>(string name, ItemType item) where T : Collectable
 		{
 			GameObject root = new GameObject(name);
-			root.layer = ObjectLayer;
 			SimpleObjectSpawnable spawnable = Inspector.Add<SimpleObjectSpawnable>(root, "OwnItemType", item);
 			GameObject model = Inspector.Child(root, "Model");
 			SphereCollider sphere = model.AddComponent<SphereCollider>();

@@ -3,7 +3,8 @@ using UnityEngine;
 namespace Scenes
 {
 	/// <summary>
-	/// The menus' loading screen: it covers the scene change, then goes.
+	/// The menus' loading screen: it covers the scene change, then goes. Its background is the CDN
+	/// texture named after the bundle that the menus fetch for it.
 	/// </summary>
 	public static class LoadingScreen_Black
 	{
@@ -13,6 +14,9 @@ namespace Scenes
 			NGUILoadingScreen screen = go.AddComponent<NGUILoadingScreen>();
 			screen.mto_TweensOnLoadComplete = new UITweener[0];
 			screen.mto_TweensOnTransitionOut = new UITweener[0];
+			GameObject background = Inspector.Child(go, "Image_Background_Loading");
+			background.AddComponent<UITexture>();
+			background.AddComponent<CDNUITexture>();
 			return go;
 		}
 	}

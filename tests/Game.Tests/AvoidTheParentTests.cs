@@ -50,6 +50,21 @@ public class AvoidTheParentTests : GameTest
 		Assert.Equal("MainMenu", SceneAskedFor());
 	}
 
+	// The HUD's buttons: Retry puts the character back at the start, unheard; Main menu leaves.
+	[Fact]
+	public void TheHudRetriesTheRunAndLeavesForTheMainMenu()
+	{
+		StartLevel();
+		Vector3 start = Player.transform.position;
+		RunKeeping(5.5f, 6f, 5);
+		Assert.True(Player.transform.position.x > start.x + 5f && Ratio(Player) > 0.2f);
+		Play("click HUD RetryClicked");
+		Assert.Equal(start, Player.transform.position);
+		Assert.Equal(0f, Ratio(Player));
+		Play("click HUD MainMenuClicked");
+		Assert.Equal("MainMenu", SceneAskedFor());
+	}
+
 	[Fact]
 	public void ASprintIsHeardAndTheLibrarianThrowsThePlayerOut()
 	{

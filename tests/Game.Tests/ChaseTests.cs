@@ -271,6 +271,26 @@ public class ChaseTests : GameTest
 		Assert.Equal(1f, Hud.GameTimerRatio);
 	}
 
+	// The coin magnet (debug key M) reaches 4 units around the runner; only coins react to it, so a
+	// timed jump clears a hurdle with it on.
+	[Fact]
+	public void WithTheCoinMagnetOnATimedJumpStillClearsAHurdle()
+	{
+		StartRun(1);
+		Transform runner = Runner.ControlledObject.transform;
+		GameObject magnet = runner.Find("Magnet").gameObject, hurdle = null;
+		bool hit = false;
+		PlayChase(() =>
+		{
+			if (!magnet.activeSelf)
+				Play("key M");
+			hit |= Runner.GetCurrentState() is ChaseBelnonoMCState_HitObstacle;
+			hurdle ??= StandIn.SceneObjects().FirstOrDefault(o => o.activeInHierarchy && o.name == "Hurdle" && o.transform.position.z > runner.position.z);
+			return hurdle != null && hurdle.transform.position.z < runner.position.z - 2f;
+		}, 60f, false);
+		Assert.False(hit);
+	}
+
 	// Within reach in the second half of the clock, Belnono can be grabbed for his grab time (2.5 s
 	// at stage 1); then he bursts out of reach.
 	[Fact]
