@@ -171,6 +171,8 @@ public class ATPGameManager : GameManager
     BackGroundGenerator.InitLevel(16777215, 0);
     FloorGenerator.InitLevel(16777215, 0);
 
+    _floors.Clear();
+
     for (int i = 0; i < PathCount; i++)
     {
       AddPath();

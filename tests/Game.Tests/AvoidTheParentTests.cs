@@ -61,6 +61,9 @@ public class AvoidTheParentTests : GameTest
 		Play("click HUD RetryClicked");
 		Assert.Equal(start, Player.transform.position);
 		Assert.Equal(0f, Ratio(Player));
+		// A new game builds the library again, of new floor pieces only.
+		Play("click HUD NewGameClicked");
+		Assert.Equal(Manager.PathCount, Manager.Floors.Count);
 		Play("click HUD MainMenuClicked");
 		Assert.Equal("MainMenu", SceneAskedFor());
 	}
