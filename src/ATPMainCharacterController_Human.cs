@@ -11,7 +11,8 @@ public class ATPMainCharacterController_Human : ATPMainCharacterController
             return;
 
         // Set every frame so decay returns as soon as the finger stops dragging.
-        Control.CanSlowDown = true;
+        if (Control != null)
+            Control.CanSlowDown = true;
 
         if (Control != null && InputController.GetInstance() != null)
         {
