@@ -65,6 +65,7 @@ public class AudioSample : MonoBehaviour, IPlayableAudio
                     {
                         // Clearing the sample drops the player; the next assignment builds a fresh
                         // one.
+                        _audioSample.Stop();
                         _audioSample = null;
                     }
                 }
