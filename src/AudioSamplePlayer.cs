@@ -75,7 +75,7 @@ public class AudioSamplePlayer
         _fadeVolume = 1f;
         //start playing
         _source.time = 0f;
-        _source.Play();
+        _source.PlayDelayed(delay);
         UpdateVolume();
     }
 

@@ -21,7 +21,7 @@ namespace UnityEngine
 
 		static double Now => Time.rt;
 		float Length => clip == null ? 0f : clip.length / Math.Max(Math.Abs(pitch), 1e-3f);
-		double Elapsed => playing ? Now - start : 0;
+		double Elapsed => playing ? Math.Max(Now - start, 0) : 0;
 
 		internal override void EngineAwake() { if (playOnAwake && enabled && clip != null) Play(); }
 
@@ -41,6 +41,10 @@ namespace UnityEngine
 		{
 			if (clip == null) return;
 			playing = true; start = Now;
+		}
+		public void PlayDelayed(float delay)
+		{
+			Play(); start += delay;
 		}
 		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
