@@ -22,9 +22,8 @@ public class BasicSpline : MonoBehaviour {
 
 	public Vector3 GetDataSpline(int index)
 	{
-		// Only the upper bound is checked, and against the point count rather than the sampled
-		// count.
-		if (index >= GetPointSplineCount())
+		// Both bounds are checked against the sampled count.
+		if (index < 0 || index >= dataSpline.Count)
 		{
 			Debug.Log("GetDataSpline - invalid index");
 			return Vector3.zero;
