@@ -76,7 +76,7 @@ public class BundleDownloadManager : UnityService<BundleDownloadManager>
 			_errorCount++;
 			
 			// This is a bit stupid, but we only want to call it only if it is the very first error, not when subsequent bundles error
-			if (_errorCount == 1 && TotalCompleted == 1 && _onBundleLoadFailed != null)
+			if (_errorCount == 1 && _onBundleLoadFailed != null)
 			{
 				_onBundleLoadFailed.Invoke(MainBundleInfo, errorCode, error, _customData);
 			}
@@ -249,6 +249,10 @@ public class BundleDownloadManager : UnityService<BundleDownloadManager>
 			if (_paused)
 			{
 				_downloadStatus = DownloadStatus.Paused;
+			}
+			else if (_downloadStatus == DownloadStatus.Paused)
+			{
+				_downloadStatus = DownloadStatus.Idle;
 			}
 		}
 	}
@@ -440,6 +444,13 @@ public class BundleDownloadManager : UnityService<BundleDownloadManager>
 		while(_currentDownloads.Count >= kNumberOfParallelDownloads || _downloadStatus == DownloadStatus.Paused)
 		{
 			yield return null;
+		}
+
+		// Another request may have started this bundle while we waited
+		if (bundleInfo.IsLoading)
+		{
+			bundleInfo.AddLoadingRequest(successCallback, failureCallback, customData);
+			yield break;
 		}
 
 		if (BundleConfig.Instance.IsVerbose)
