@@ -71,7 +71,7 @@ public class CDNAssetInfo<T> : MonoBehaviour, ICDNAssetInterface where T: Object
 	    }
 
 		// Stays null for bundle types other than Prefab and Texture2D, and for Texture2D when T is
-		// not Texture2D. It is still passed to IsNewAsset and LoadCurrentAsset.
+		// not Texture2D. In that case the method returns before IsNewAsset and LoadCurrentAsset.
 		T asset = null;
 		switch (bundleInfo.BundleType)
 		{
@@ -106,6 +106,11 @@ public class CDNAssetInfo<T> : MonoBehaviour, ICDNAssetInterface where T: Object
 		        break;
 		}
 		
+		if (null == asset)
+		{
+			return;
+		}
+
 		if (IsNewAsset(asset))
 		{
 			// The old asset is unloaded before the new one is loaded.
