@@ -182,8 +182,8 @@ public class CDNBundleManager : ManagerSingleton<CDNBundleManager>
 	
 	public void Register(ICDNAssetInterface assetInfo)
 	{
-		// Duplicates are detected by AssetName, but Unregister below matches the same instance.
-		if (_assetsInfos.Exists(p=> p.AssetName == assetInfo.AssetName))
+		// Duplicates are detected by instance, as Unregister below matches the same instance.
+		if (_assetsInfos.Exists(p=> p == assetInfo))
 		{
 			Debug.LogError(string.Format("CDNBundleManager - You registered CDNAssetInfo {0} twice", assetInfo.GameObjectName));
 			return;

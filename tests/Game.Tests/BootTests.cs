@@ -43,9 +43,22 @@ public class BootTests : GameTest
 		Assert.Equal("DownloadScene", Application.loadedLevelName);
 		Assert.Equal("New Content", Text("PopupMenuSingleton/Title"));
 
-		Play("click PopupMenuSingleton ClickOnYes", "seconds 12");
+		StringWriter log = new StringWriter();
+		TextWriter console = System.Console.Out;
+		System.Console.SetOut(log);
+		try
+		{
+			Play("click PopupMenuSingleton ClickOnYes", "seconds 12");
+		}
+		finally
+		{
+			System.Console.SetOut(console);
+		}
 
 		Assert.Equal("MainMenu", Application.loadedLevelName);
+		// The intro movie's loading screen comes while the last one still fades out: each shows the
+		// loading background.
+		Assert.Equal(2, log.ToString().Split("OnAssetLoaded - bundleInfo.Name : Image_Background_Loading").Length - 1);
 		Assert.Equal(" Version 1.0.0", Text("Version"));
 		string local = File.ReadAllText(Path.Combine(DataPath, "LocalAssetPathInfoList"));
 		Assert.Contains(Path.Combine(DataPath, "amps", "LanguagePack_en"), local);
