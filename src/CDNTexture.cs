@@ -7,7 +7,7 @@ public class CDNTexture : MonoBehaviour
 	{
 		get
 		{
-			return OwnTexture.mainTexture.name;
+			return OwnTexture.mainTexture ? OwnTexture.mainTexture.name : null;
 		}
 		private set
 		{
