@@ -52,6 +52,8 @@ public class CameraLookAtTarget : CameraComponent
 
     public override void StartWithTransition(Transform targetTransform)
     {
+        if (_target == null)
+            _target = targetTransform;
         _transitionTimer.Restart();
     }
 
