@@ -252,6 +252,9 @@ public class ChaseBelnonoGameManager : GameManager
 	
 	void OnDestroy()
 	{
+		SimpleObjectSpawnable.CanSpawnRequest -= new SimpleObjectSpawnable.SpawnRequest(RequestSpawnableSpawn);
+		MultiCollectableSpawner.CanSpawnRequest -= new MultiCollectableSpawner.SpawnRequest(RequestMultiCollectableSpawnerSpawn);
+
 		if (_timerTickAudioSample != null)
 		{
 			if (_timerTickAudioSample.IsPlaying() == true)

@@ -449,6 +449,9 @@ public class ChaseTests : GameTest
 			Console.SetOut(console);
 		}
 		Assert.Matches("\\[Scene\\] " + scene + "|Level '" + scene + "' \\(-1\\) couldn't be loaded", log.ToString());
+		// The run's spawn rules leave with it.
+		Assert.Null(SimpleObjectSpawnable.CanSpawnRequest);
+		Assert.Null(MultiCollectableSpawner.CanSpawnRequest);
 	}
 
 	[Fact]
