@@ -441,10 +441,11 @@ public class ChaseBelnonoMCState_RideBelnono : State
             
             const float lf_InterpolateSpeed = 2.0f;
 
-            // The pull toward the tilt target scales with the target and with Belnono's speed,
-            // while Belnono's drift is added unconditionally after it.
+            // The pull toward the tilt target (mapped from -1..1 onto the 0..1 lean) scales with
+            // the tilt and with Belnono's speed, while Belnono's drift is added unconditionally
+            // after it.
             float lf_LeanSpeedToAdd = mf_CharacterTargetLean * mf_BelnonoLeanSpeed * lf_InterpolateSpeed;
-            mf_CurrentLean = Tools.MoveToTargetValue(mf_CurrentLean, mf_CharacterTargetLean, lf_LeanSpeedToAdd * Time.deltaTime);
+            mf_CurrentLean = Tools.MoveToTargetValue(mf_CurrentLean, 0.5f + 0.5f * mf_CharacterTargetLean, lf_LeanSpeedToAdd * Time.deltaTime);
 			mf_CurrentLean += mf_BelnonoLeanSpeed * Time.deltaTime;
 			mo_ControlledObject.po_Animator.SetFloat("RideLean", mf_CurrentLean);
         }
