@@ -14,8 +14,8 @@ public class CrackFloorObstacle : Obstacle
     {
         if (otherCollider.gameObject == GameManager.MainCharacter.Collider.gameObject)
         {
-            // Uses signed x velocity, so moving left gives negative values.
-            float sound = GameManager.MainCharacter.CachedRigidbody.velocity.x * 0.1f * Time.fixedDeltaTime;
+            // Uses the magnitude of x velocity, so moving either way makes noise.
+            float sound = Mathf.Abs(GameManager.MainCharacter.CachedRigidbody.velocity.x) * 0.1f * Time.fixedDeltaTime;
             GameManager.SoundEvent(GameManager.MainCharacter, sound);
         }
     }
