@@ -25,6 +25,7 @@ public class DevSplash : SceneLoader
 		if (!this._startDownload)
 		{
 			// With nothing new to download the download states are skipped and the scene finishes.
+			Handheld.StopActivityIndicator();
 			this._state = DevSplash.State.Finish;
 		}
 	}
@@ -46,6 +47,7 @@ public class DevSplash : SceneLoader
 		}
 		else
 		{
+			Handheld.StopActivityIndicator();
 			this._state = DevSplash.State.Finish;
 		}
 	}
@@ -85,6 +87,7 @@ public class DevSplash : SceneLoader
 			}
 			else
 			{
+				Handheld.StopActivityIndicator();
 				this._state = DevSplash.State.Finish;
 			}
 		}
