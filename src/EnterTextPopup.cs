@@ -258,24 +258,28 @@ public class EnterTextPopup : UIWindow
 	}
 
 	/// <summary>
-	/// Yes/no callbacks fire before OK callbacks, both with the label text as it is now; each is
-	/// cleared after firing, then the window closes.
+	/// Yes/no callbacks fire before OK callbacks, both with the label text as it is now; both are
+	/// cleared and the window closes before they fire, so a callback may open the popup again.
 	/// </summary>
 	private void Dispose(bool clickResult)
 	{
-		if (_clickEvent != null)
-		{
-			_clickEvent(clickResult, _contentLabel.text);
-		}
+		string text = _contentLabel.text;
+		PopupMenuClickDelegate clickEvent = _clickEvent;
+		PopupMenuOkDelegate clickOkEvent = _clickOkEvent;
 		_clickEvent = null;
-
-		if (_clickOkEvent != null)
-		{
-			_clickOkEvent(_contentLabel.text);
-		}
 		_clickOkEvent = null;
 
 		Close();
+
+		if (clickEvent != null)
+		{
+			clickEvent(clickResult, text);
+		}
+
+		if (clickOkEvent != null)
+		{
+			clickOkEvent(text);
+		}
 	}
 	#endregion
 }
