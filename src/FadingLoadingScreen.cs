@@ -68,7 +68,7 @@ public class FadingLoadingScreen : LoadingScreen
 	
 	protected override bool UpdateTransitionOut()
 	{
-		bool lb_res = base.UpdateTransitionIn();
+		bool lb_res = base.UpdateTransitionOut();
 		
 		// Fades out from 1 to 0; at 25% progress alpha is 0.75.
 		m_alpha = 1f - GetTransitionInPercent() * 1f;
