@@ -18,10 +18,8 @@ public static class GameObjectTools
 			{
 				// An inactive child's component is skipped when asked, but its children are still
 				// searched below.
-				if (skipDisableIfInstantiated && component.gameObject && !component.gameObject.activeSelf)
-					continue;
-				
-				list.Add(component);
+				if (!(skipDisableIfInstantiated && component.gameObject && !component.gameObject.activeSelf))
+					list.Add(component);
 			}
 			
 			// Recursion runs even when the child has no matching component, so gaps in the
