@@ -39,9 +39,12 @@ public abstract class Interstitial : MonoBehaviour
         }
     }
 
-    private void Destroy()
+    private void OnDestroy()
     {
-        InternalHideAd();
+        if (_query!=null)
+        {
+            InternalHideAd();
+        }
     }
 
     private void Update()
