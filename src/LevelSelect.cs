@@ -259,6 +259,9 @@ public class LevelSelect : UIWindow
         }
         else
         {
+            if (_isBusy)
+                return;
+
             // Stays busy until the locked-level popup closes and resets the flag.
             _isBusy=true;
             PopupMenu.ShowPopup( "PopupLockedLevel_Title", "PopupLockedLevel_Content", _closePopupMenuOkDelegate);

@@ -77,7 +77,11 @@ public class MenusTests : GameTest
 		ToStageSelection(3);
 		Play("click LevelCapsule(Clone)#5 OnButtonClick");
 		Assert.Equal("Locked", Text("PopupMenuSingleton/Title"));
-		Play("click PopupMenuSingleton ClickOnOk", "click LevelCapsule(Clone)#2 OnButtonClick", "seconds 2");
+		Play("click PopupMenuSingleton ClickOnOk", "click LevelCapsule(Clone)#2 OnButtonClick");
+		// Once a stage starts, a locked one no longer answers.
+		Play("click LevelCapsule(Clone)#5 OnButtonClick");
+		Assert.False(PopupMenu.PopupActive);
+		Play("seconds 2");
 		Assert.Equal(Chase, Application.loadedLevelName);
 		Assert.Equal(2, GameManager.SelectedDifficulty);
 	}
