@@ -122,6 +122,10 @@ public class PopupMenu : UIWindow
     public void Reopen(string title, string content, PopupMenuClickDelegate delegateEvent)
     {
         bool oneButtonMode = false;
+        if (delegateEvent != null)
+        {
+            _clickEvent += delegateEvent;
+        }
         Init(title, content, oneButtonMode);
         Open();
     }
@@ -201,24 +205,27 @@ public class PopupMenu : UIWindow
     }
 
     /// <summary>
-    /// Yes/no callbacks fire before OK callbacks; each is cleared after firing so it runs once,
-    /// then the window closes.
+    /// Yes/no callbacks fire before OK callbacks; both are cleared and the window closes before
+    /// they fire, so each runs once.
     /// </summary>
     private void Dispose(bool clickResult)
     {
-        if (_clickEvent != null)
-        {
-            _clickEvent(clickResult);
-        }
+        PopupMenuClickDelegate clickEvent = _clickEvent;
+        PopupMenuOkDelegate clickOkEvent = _clickOkEvent;
         _clickEvent = null;
-
-        if (_clickOkEvent != null)
-        {
-            _clickOkEvent();
-        }
         _clickOkEvent = null;
 
         Close();
+
+        if (clickEvent != null)
+        {
+            clickEvent(clickResult);
+        }
+
+        if (clickOkEvent != null)
+        {
+            clickOkEvent();
+        }
     }
     #endregion
 
