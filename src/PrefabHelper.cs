@@ -43,7 +43,10 @@ public static class PrefabHelper
 			return;
 		}
 		Paths.Remove(ressourcePath);
-		// The object is destroyed immediately, not at the end of the frame.
-		Object.DestroyImmediate(prefab);
+		// The asset is unloaded through the resources system rather than destroyed.
+		if(prefab is GameObject || prefab is Component)
+			Resources.UnloadUnusedAssets();
+		else
+			Resources.UnloadAsset(prefab);
 	}
 }
