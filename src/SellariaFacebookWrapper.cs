@@ -86,11 +86,17 @@ public class SellariaFacebookWrapper
 				Debug.Log (string.Format ("FB_COMMAND Execute {0}\n", currentCommand.GetType()));
 				currentCommand.Execute();
 
-				// Waits with no time limit; kf_TimeOut and totalTime are not consulted, so a
-				// command that never reports keeps the coroutine waiting forever.
+				// Waits until the command reports or kf_TimeOut seconds pass; a command that never
+				// reports is then treated as failed.
 				while(_success == false && _fail == false)
 				{
+					if(totalTime >= kf_TimeOut)
+					{
+						OnFail("Timed out");
+						break;
+					}
 					yield return new WaitForEndOfFrame();
+					totalTime += Time.deltaTime;
 				}
 
 				// Detaches delegates and event handlers so later events from the plugin do not
@@ -142,17 +148,19 @@ public class SellariaFacebookWrapper
 		public abstract void Execute();
 
 		/// <summary>
-		/// Throws if called while the delegates are null, that is before Start or after Stop.
+		/// Does nothing beyond logging while the delegates are null, that is before Start or after Stop.
 		/// </summary>
 		protected virtual void Success ()
 		{
 			Debug.Log ("FACEBOOK COMMAND SUCCESS\n");
-			AttachedOnSuccessDelegate();
+			if(AttachedOnSuccessDelegate != null)
+				AttachedOnSuccessDelegate();
 		}
 		protected virtual void Fail (string error)
 		{
 			Debug.Log ("FACEBOOK COMMAND FAIL\n");
-			AttachedOnFailDelegate(error);
+			if(AttachedOnFailDelegate != null)
+				AttachedOnFailDelegate(error);
 		}
 
 		public void Start(OnSuccessDelegate onSuccessDelegate, OnFailDelegate onFailDelegate)
