@@ -148,7 +148,7 @@ public class SellariaLocalizeScale : MonoBehaviour
                 string.Format(
                     "SellariaLocalizeScale : {0}, with key {1} in {2}, was scaled from {3} to {4}",
                     GetFullPathName(),
-                    localize.Key,
+                    localize != null ? localize.Key : null,
                     SellariaLocalization.Instance.CurrentLanguage,
                     thisTransform.localScale.x,
                     perfectScale
