@@ -134,7 +134,7 @@ public class SellariaTwitterWrapper : ManagerSingleton<SellariaTwitterWrapper>
 			Debug.Log ("\n");
 			Debug.Log ("////////////////////////////\n");
 			Debug.Log ("////////////////////////////\n");
-			twitterDelegate(_success, _error);
+			twitterDelegate(_success && !_fail, _error);
 		}
 		
 		protected void OnSuccess()
@@ -386,7 +386,7 @@ public class SellariaTwitterWrapper : ManagerSingleton<SellariaTwitterWrapper>
 		protected override void Enable ()
 		{
 			// Both the plain Success/Fail handlers and the request handlers are attached, so one
-			// plugin event can report twice; the list only needs the first.
+			// plugin event can report twice; a reported failure outweighs a reported success.
 			TwitterAndroidManager.requestSucceededEvent += this.Success;
 			TwitterAndroidManager.requestFailedEvent += this.Fail;
 			TwitterAndroidManager.requestSucceededEvent += requestDidFinishEvent;
