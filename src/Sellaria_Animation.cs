@@ -78,9 +78,11 @@ public abstract class Sellaria_Animation : MonoBehaviour
 	/// </summary>
 	public void PlayAnim()
 	{
-		// Replaying the current name does nothing, because PlayAnim skips a name that is already
+		// The stored name is cleared first, because PlayAnim skips a name that is already
 		// current.
-		PlayAnim(msz_currentAnimName, WrapMode.Once);
+		string lsz_animName = msz_currentAnimName;
+		msz_currentAnimName = string.Empty;
+		PlayAnim(lsz_animName, WrapMode.Once);
 	}
 
 	/// <summary>
