@@ -60,14 +60,14 @@ public class Sellaria_LocalTransform
 
 
 	/// <summary>
-	/// Local values are written to world position and rotation, so the applied pose matches the
-	/// captured one only when the target has no parent or an identity parent.
+	/// Local values are written to the target's local position, rotation and scale, so the
+	/// applied pose is relative to the target's parent.
 	/// </summary>
 	public void Apply(Transform ao_Transform)
 	{
-		//Note: applying to Transform, so we're using position
-		ao_Transform.position = localPosition;
-		ao_Transform.rotation = localRotation;
+		//Note: applying to Transform, so we're using localPosition
+		ao_Transform.localPosition = localPosition;
+		ao_Transform.localRotation = localRotation;
 		ao_Transform.localScale = localScale;
 	}
 
