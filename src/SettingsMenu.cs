@@ -219,6 +219,7 @@ public class SettingsMenu : UIWindow {
 
     void Revert() {
         _currentSettings = _startSettings.Clone() as GameSettings;
+        Apply();
         UpdateInterfaceValues();
     }
 
