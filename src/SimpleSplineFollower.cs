@@ -56,6 +56,7 @@ public class SimpleSplineFollower : MonoBehaviour
                 // Looping and two-way restart from distance 0. One-way stops moving and leaves
                 // distance as it was.
                 if (EndOfPath()) distance = 0;
+                else break;
             } while(true);
         }
 
