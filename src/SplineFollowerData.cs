@@ -135,10 +135,18 @@ public class SplineFollowerData
 			SplineType forceSplineType = _forceSplineType;
 			_forceSplineType = SplineType.eInvalid;
 
-			float tempNearestDistanceNormal = TrackGenerator.Instance.GetDistanceOfNearestPosition(this, currentPosition, out position, out pathComponentFound);
+			Vector3 tempPosition;
+			PathComponent tempPathComponentFound;
+			float tempNearestDistanceNormal = TrackGenerator.Instance.GetDistanceOfNearestPosition(this, currentPosition, out tempPosition, out tempPathComponentFound);
 			if (tempNearestDistanceNormal == -1.0f)
 			{
 				_forceSplineType = forceSplineType;
+			}
+			else
+			{
+				nearestDistance = tempNearestDistanceNormal;
+				pathComponentFound = tempPathComponentFound;
+				position = tempPosition;
 			}
 		}
 
@@ -179,11 +187,11 @@ public class SplineFollowerData
 	public void MimeDatas(SplineFollowerData data)
 	{
 		// Copies progress as a fraction. Distance 5 on a source spline of length 10 gives 0.5,
-		// which is 15 on this follower's spline of length 30. The length is read from the current
-		// path before that path is replaced.
+		// which is 15 on this follower's spline of length 30. The length is read from the copied
+		// path, using this follower's spline type.
 		float ratio = data.SplineDistance / data.GetSpline().GetMaxSplineDistance();
-		_splineDistance = ratio * GetSpline().GetMaxSplineDistance();
 		_pathComponent = data.GetPath();
+		_splineDistance = ratio * GetSpline().GetMaxSplineDistance();
 	}
 	#endregion
 }
