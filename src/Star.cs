@@ -46,6 +46,7 @@ public class Star : MonoBehaviour {
 					Slider.gameObject.SetActive(true);
 					FilledSprite.SetActive(false);
 				}
+				Slider.sliderValue = progression;
 			}
 			else
 			{
