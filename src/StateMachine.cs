@@ -234,6 +234,7 @@ public abstract class StateMachine : MonoBehaviour
 		if (mo_CurrentState != null)
 		{
 			mo_CurrentState.Out();
+			mo_CurrentState = null;
 		}
 		// The start state is entered on the next Update.
 		ChangeState(mo_StartState);
