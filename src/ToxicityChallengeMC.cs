@@ -417,7 +417,7 @@ public class ToxicityChallengeMC :
 		);
 
 		// Return the value on the percent of the aceleration range
-		return Tools.PercentToRange( 1 - lf_Percent,
+		return Tools.PercentToRange( lf_Percent,
 			kts_AccelerationValues[ li_AccelerationIndex - 1 ].mf_Acceleration,
 			kts_AccelerationValues[ li_AccelerationIndex ].mf_Acceleration );
 	} //Ends of: getAcceleration
