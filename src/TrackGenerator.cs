@@ -832,14 +832,14 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
 		PathComponent pathComponent = null;
 		SplineFrom3DPoint splineFrom3DPoint = null;
 		float currentSplineDistance = 0f;
-		// Searches the current block and its two neighbours. The first block is shifted to index 1
-		// so the window stays inside the list, which needs at least three blocks.
+		// Searches the current block and its two neighbours. The first block, or a block no longer
+		// in the list, is shifted to index 1, and the window is clipped at the end of the list.
 		int num = _pathElementObjects.IndexOf(currentBlock);
-		if (num == 0)
+		if (num <= 0)
 		{
 			num = 1;
 		}
-		for (int i = num - 1; i <= num + 1; i++)
+		for (int i = num - 1; i <= Mathf.Min(num + 1, _pathElementObjects.Count - 1); i++)
 		{
 			SplineFrom3DPoint splineFrom3DPoint2 = _pathElementObjects[i].GetSpline(splineType, false);
 			if (splineFrom3DPoint2 == null)
