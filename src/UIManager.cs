@@ -21,7 +21,7 @@ public class UIManager : ManagerSingleton<UIManager> {
 	{
 		// Windows are looked up by GameObject name, so two windows with the same name resolve to
 		// the first in the list.
-		int idx = _windowList.FindIndex((p) => p.gameObject.name == windowName);
+		int idx = _windowList.FindIndex((p) => p != null && p.gameObject.name == windowName);
 
 		if (idx == -1 || idx >= _windowList.Count || _windowList[idx] == null) {
 				Debug.LogError (string.Format ("Error - UIManager.HideWindowInternal - window : {0} does not exist (or destroyed) on UIManager", windowName));
@@ -55,7 +55,7 @@ public class UIManager : ManagerSingleton<UIManager> {
 	/// </summary>
 	protected void ShowWindowInternal( string windowName, bool isStartCase = false) {
 
-		int idx = _windowList.FindIndex ((p) => p.gameObject.name == windowName);
+		int idx = _windowList.FindIndex ((p) => p != null && p.gameObject.name == windowName);
 
 		if (idx == -1 || idx >= _windowList.Count || _windowList [idx] == null ) {
 			// With an empty StartWindow at startup a missing window is not an error: the others
