@@ -18,25 +18,25 @@ public class CameraLookAtTarget : CameraComponent
 
     /// <summary>
     /// Requires _target to be set. Returns one per-axis step toward facing the target, not the
-    /// final facing, using the same quadratic speed formula as the follow components.
+    /// final facing: elapsedTime times the same quadratic speed formula as the follow components.
     /// </summary>
-    public Quaternion GetRotationTarget()
+    public Quaternion GetRotationTarget(float elapsedTime)
     {
         var targetRotation = Quaternion.LookRotation(_target.position - _cameraTransform.position);
         var oldRotation = _cameraTransform.rotation.eulerAngles;
 
         float diffX = Mathf.Abs(VectorTools.GetAngleBetween(oldRotation.x, targetRotation.eulerAngles.x));
-        // With defaults 0.5, 0.75, 0 and 20 degrees left, the amount is 215. With 2 degrees left
+        // With defaults 0.5, 0.75, 0 and 20 degrees left, the speed is 215. With 2 degrees left
         // it is 3.5.
-        float costXQuad = _followAngularSpeed_Quadratic * diffX * diffX + _followAngularSpeed_Linear * diffX + _followAngularSpeed_Constant;
+        float costXQuad = (_followAngularSpeed_Quadratic * diffX * diffX + _followAngularSpeed_Linear * diffX + _followAngularSpeed_Constant) * elapsedTime;
         oldRotation.x = Tools.MoveToTargetAngle(oldRotation.x, targetRotation.eulerAngles.x, costXQuad);
 
         float diffY = Mathf.Abs(VectorTools.GetAngleBetween(oldRotation.y, targetRotation.eulerAngles.y));
-        float costYQuad = _followAngularSpeed_Quadratic * diffY * diffY + _followAngularSpeed_Linear * diffY + _followAngularSpeed_Constant;
+        float costYQuad = (_followAngularSpeed_Quadratic * diffY * diffY + _followAngularSpeed_Linear * diffY + _followAngularSpeed_Constant) * elapsedTime;
         oldRotation.y = Tools.MoveToTargetAngle(oldRotation.y, targetRotation.eulerAngles.y, costYQuad);
 
         float diffZ = Mathf.Abs(VectorTools.GetAngleBetween(oldRotation.z, targetRotation.eulerAngles.z));
-        float costZQuad = _followAngularSpeed_Quadratic * diffZ * diffZ + _followAngularSpeed_Linear * diffZ + _followAngularSpeed_Constant;
+        float costZQuad = (_followAngularSpeed_Quadratic * diffZ * diffZ + _followAngularSpeed_Linear * diffZ + _followAngularSpeed_Constant) * elapsedTime;
         oldRotation.z = Tools.MoveToTargetAngle(oldRotation.z, targetRotation.eulerAngles.z, costZQuad);
 
 		return Quaternion.Euler(oldRotation);
@@ -47,7 +47,7 @@ public class CameraLookAtTarget : CameraComponent
         // With no target the camera keeps its rotation.
         if (_target == null)
             return;
-        _cameraTransform.rotation = GetRotationTarget();
+        _cameraTransform.rotation = GetRotationTarget(elapsedTime);
     }
 
     public override void StartWithTransition(Transform targetTransform)
@@ -67,7 +67,7 @@ public class CameraLookAtTarget : CameraComponent
         bool ended = _transitionTimer.UpdateTimer(elapsedTime);
 		// This blends from the current rotation, not a saved start, so the effect compounds each
 		// step. At ratio 1 the result is exactly the stepped rotation.
-		_cameraTransform.rotation = Quaternion.Lerp(_cameraTransform.rotation, GetRotationTarget(), _transitionTimer.GetCurrentRatio());
+		_cameraTransform.rotation = Quaternion.Lerp(_cameraTransform.rotation, GetRotationTarget(elapsedTime), _transitionTimer.GetCurrentRatio());
         return ended;
     }
 }
