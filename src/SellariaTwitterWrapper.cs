@@ -101,10 +101,17 @@ public class SellariaTwitterWrapper : ManagerSingleton<SellariaTwitterWrapper>
 				Debug.Log (string.Format ("Twitter_Command Execute {0}\n", currentCommand.GetType()));
 				currentCommand.Execute();
 				
-				// No timeout is applied; kf_TimeOut and totalTime are not used.
+				// Waits until the command reports or kf_TimeOut seconds pass; a command that never
+				// reports is then treated as failed.
 				while(_success == false && _fail == false)
 				{
+					if(totalTime >= kf_TimeOut)
+					{
+						OnFail("Timed out");
+						break;
+					}
 					yield return new WaitForEndOfFrame();
+					totalTime += Time.deltaTime;
 				}
 				
 				currentCommand.Stop();
