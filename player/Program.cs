@@ -13,8 +13,8 @@ public static class Player
 
 	static readonly Assembly GameAssembly = typeof(GameFlowManager).Assembly;
 
-	// Scenes and prefabs are built by the classes of src/Scenes: "UIWindow/PopupMenu" is built by
-	// Scenes.UIWindow.PopupMenu.Build().
+	// Scenes and prefabs are built by the classes of src/Scenes: "UIWindow/PopupDialog" is built by
+	// Scenes.UIWindow.PopupDialog.Build().
 	static MethodInfo Builder(string name)
 	{
 		Type type = GameAssembly.GetType("Scenes." + name.Replace('/', '.'));
@@ -24,8 +24,8 @@ public static class Player
 	// The project settings a Unity build carries outside the scripts: the named layers.
 	static void ProjectSettings()
 	{
-		StandIn.SetLayerName(8, "c_Object");
-		StandIn.SetLayerName(9, "c_Environment");
+		StandIn.SetLayerName(Scenes.ChaseTrack.ObjectLayer, "c_Object");
+		StandIn.SetLayerName(Scenes.ChaseTrack.EnvironmentLayer, "c_Environment");
 	}
 
 	public static void InstallHooks()
@@ -65,7 +65,7 @@ public static class Player
 		return 0;
 	}
 
-	static float F(string s)
+	static float ParseFloat(string s)
 	{
 		return float.Parse(s, CultureInfo.InvariantCulture);
 	}
@@ -82,7 +82,7 @@ public static class Player
 			switch (w[0])
 			{
 			case "frames": StandIn.RunFrames(int.Parse(w[1])); break;
-			case "seconds": StandIn.RunSeconds(F(w[1])); break;
+			case "seconds": StandIn.RunSeconds(ParseFloat(w[1])); break;
 			case "click":
 				target = Target(w.Skip(1).Take(w.Length - 2));
 				if (target != null)
@@ -92,7 +92,7 @@ public static class Player
 			case "slide":
 				GameObject slider = Target(w.Skip(1).Take(w.Length - 2));
 				if (slider != null)
-					slider.GetComponent<UISlider>().sliderValue = F(w[w.Length - 1]);
+					slider.GetComponent<UISlider>().sliderValue = ParseFloat(w[w.Length - 1]);
 				StandIn.Frame();
 				break;
 			case "type":
@@ -102,11 +102,11 @@ public static class Player
 				StandIn.Frame();
 				break;
 			case "key": StandIn.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); break;
-			case "touch": StandIn.Touch(F(w[1]), F(w[2])); break;
-			case "drag": StandIn.Drag(F(w[1]), F(w[2]), F(w[3]), F(w[4])); break;
+			case "touch": StandIn.Touch(ParseFloat(w[1]), ParseFloat(w[2])); break;
+			case "drag": StandIn.Drag(ParseFloat(w[1]), ParseFloat(w[2]), ParseFloat(w[3]), ParseFloat(w[4])); break;
 			case "swipe": StandIn.Swipe(w[1]); break;
-			case "tilt": StandIn.Tilt(F(w[1])); break;
-			case "background": StandIn.Background(F(w[1])); break;
+			case "tilt": StandIn.Tilt(ParseFloat(w[1])); break;
+			case "background": StandIn.Background(ParseFloat(w[1])); break;
 			case "device": Device(w); break;
 			case "show":
 				if (w.Length == 1)

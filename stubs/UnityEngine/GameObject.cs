@@ -92,7 +92,7 @@ namespace UnityEngine
 				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 
-		// Active objects only; a name with '/' is a path from a root object.
+		// Active objects only; a name with '/' is the chain of parents ending at the object, and a leading '/' ties it to a root object.
 		public static GameObject Find(string name)
 		{
 			string[] parts = name.Trim('/').Split('/');

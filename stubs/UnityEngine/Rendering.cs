@@ -50,7 +50,7 @@ namespace UnityEngine
 		// Reads the size from a PNG header if there is one.
 		public bool LoadImage(byte[] data)
 		{
-			if (data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == (byte)'P' && data[2] == (byte)'N' && data[3] == (byte)'G')
+			if (data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
 			{
 				w = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
 				h = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
@@ -82,7 +82,7 @@ namespace UnityEngine
 		public static Camera[] allCameras => Enabled();
 		public static Camera current => null;
 
-		// Viewport-normalised point (-1..1) and the camera-space extents at distance 1 (perspective) or absolute (orthographic).
+		// The camera's pixel rectangle, and its half extents in camera space at distance 1 (perspective) or absolute (orthographic).
 		void Frustum(out float px, out float py, out float pw, out float ph, out float hx, out float hy)
 		{
 			px = rect.x * Screen.width; py = rect.y * Screen.height; pw = rect.width * Screen.width; ph = rect.height * Screen.height;

@@ -20,7 +20,7 @@ public class AvoidTheParentTests : GameTest
 		Manager = Find<ATPGameManager>();
 	}
 
-	ATPMainCharacter Player => Manager.MainCharacter;
+	ATPMainCharacter MainCharacter => Manager.MainCharacter;
 	float Ratio(ATPCharacter character) => Manager.Librarian.GetSuspect(character).DetectedRatio;
 	bool InLevel => Application.loadedLevelName == "AvoidTheParent";
 
@@ -30,9 +30,9 @@ public class AvoidTheParentTests : GameTest
 	{
 		for (int i = 0; i < seconds * 3 && InLevel && (until == null || !until()); i++)
 		{
-			float speed = Player.Control.SideSpeed;
+			float speed = MainCharacter.Control.SideSpeed;
 			if (speed < low)
-				Play($"drag 100 240 {100 + (high - speed) * Screen.width / (Player.Control.MaxSpeed * 1.5f):0} 240");
+				Play($"drag 100 240 {100 + (high - speed) * Screen.width / (MainCharacter.Control.MaxSpeed * 1.5f):0} 240");
 			Play("frames 10");
 		}
 	}
@@ -55,12 +55,12 @@ public class AvoidTheParentTests : GameTest
 	public void TheHudRetriesTheRunAndLeavesForTheMainMenu()
 	{
 		StartLevel();
-		Vector3 start = Player.transform.position;
+		Vector3 start = MainCharacter.transform.position;
 		RunKeeping(5.5f, 6f, 5);
-		Assert.True(Player.transform.position.x > start.x + 5f && Ratio(Player) > 0.2f);
+		Assert.True(MainCharacter.transform.position.x > start.x + 5f && Ratio(MainCharacter) > 0.2f);
 		Play("click HUD RetryClicked");
-		Assert.Equal(start, Player.transform.position);
-		Assert.Equal(0f, Ratio(Player));
+		Assert.Equal(start, MainCharacter.transform.position);
+		Assert.Equal(0f, Ratio(MainCharacter));
 		// A new game builds the library again, of new floor pieces only.
 		Play("click HUD NewGameClicked");
 		Assert.Equal(Manager.PathCount, Manager.Floors.Count);
@@ -73,11 +73,11 @@ public class AvoidTheParentTests : GameTest
 	{
 		StartLevel();
 		RunKeeping(5.5f, 6f, 5);
-		float loud = Ratio(Player);
+		float loud = Ratio(MainCharacter);
 		Assert.True(loud > 0.2f);
 		// Let go: the character slows down to a stop and the librarian forgets.
 		Play("seconds 6");
-		Assert.True(Ratio(Player) < loud - 0.3f);
+		Assert.True(Ratio(MainCharacter) < loud - 0.3f);
 		RunKeeping(5.5f, 6f, 60);
 		Assert.Equal("TempYouLose", Application.loadedLevelName);
 		Assert.Equal(new Vector3(0, -9.81f, 0), Physics.gravity);
@@ -89,8 +89,8 @@ public class AvoidTheParentTests : GameTest
 	public void ATappedStudentIsThrownOutInsteadOfTheNoisyPlayerAndStaysOut()
 	{
 		StartLevel();
-		RunKeeping(5.5f, 6f, 30, () => Ratio(Player) > 0.6f);
-		float heard = Ratio(Player);
+		RunKeeping(5.5f, 6f, 30, () => Ratio(MainCharacter) > 0.6f);
+		float heard = Ratio(MainCharacter);
 		Camera view = Manager.MainCamera.camera;
 		ATPStudent decoy = Manager.Students.Where(s => s.gameObject.activeInHierarchy)
 			.OrderBy(s => Mathf.Abs(s.transform.position.x - view.transform.position.x)).First();
@@ -100,8 +100,8 @@ public class AvoidTheParentTests : GameTest
 		for (int i = 0; i < 30 && !decoy.Killed; i++)
 			Play("frames 10");
 		Assert.True(decoy.Killed);
-		Assert.False(Player.Killed);
-		Assert.True(Ratio(Player) < heard - 0.3f);
+		Assert.False(MainCharacter.Killed);
+		Assert.True(Ratio(MainCharacter) < heard - 0.3f);
 		Play("seconds 2");
 		Assert.False(decoy.gameObject.activeSelf);
 	}
@@ -121,23 +121,23 @@ public class AvoidTheParentTests : GameTest
 		StartLevel();
 		ATPStudent student = Manager.Students[0];
 		Manager.Librarian.GetSuspect(student).DetectedRatio = 0.5f;
-		float floor = Manager.Librarian.GetSuspect(Player).DetectedRatioFloor;
+		float floor = Manager.Librarian.GetSuspect(MainCharacter).DetectedRatioFloor;
 		Play("seconds 1");
 		// 0.2 a second for everyone; the floor of a player standing still creeps up 0.0166 a second.
 		Assert.InRange(Ratio(student), 0.299f, 0.301f);
 		Assert.Equal(0f, Manager.Librarian.GetSuspect(student).DetectedRatioFloor);
-		float standing = Manager.Librarian.GetSuspect(Player).DetectedRatioFloor;
+		float standing = Manager.Librarian.GetSuspect(MainCharacter).DetectedRatioFloor;
 		Assert.InRange(standing - floor, 0.0165f, 0.0167f);
-		Assert.Equal(standing, Ratio(Player));
+		Assert.Equal(standing, Ratio(MainCharacter));
 
 		// Noise counts times every multiplier the character carries.
-		Player.AddMultiplier(Manager.gameObject, 2f);
-		Player.AddMultiplier(student.gameObject, 1.5f);
-		Manager.SoundEvent(Player, 0.1f);
-		Assert.InRange(Ratio(Player) - standing, 0.2999f, 0.3001f);
-		Player.RemoveMultiplier(Manager.gameObject);
-		Manager.SoundEvent(Player, 0.1f);
-		Assert.InRange(Ratio(Player) - standing, 0.4499f, 0.4501f);
+		MainCharacter.AddMultiplier(Manager.gameObject, 2f);
+		MainCharacter.AddMultiplier(student.gameObject, 1.5f);
+		Manager.SoundEvent(MainCharacter, 0.1f);
+		Assert.InRange(Ratio(MainCharacter) - standing, 0.2999f, 0.3001f);
+		MainCharacter.RemoveMultiplier(Manager.gameObject);
+		Manager.SoundEvent(MainCharacter, 0.1f);
+		Assert.InRange(Ratio(MainCharacter) - standing, 0.4499f, 0.4501f);
 	}
 
 	[Fact]
@@ -152,10 +152,10 @@ public class AvoidTheParentTests : GameTest
 		Assert.Null(librarian.CharacterToThrowOut);
 
 		librarian.GetSuspect(student).DetectedRatio = 1f;
-		librarian.GetSuspect(Player).DetectedRatio = 1f;
+		librarian.GetSuspect(MainCharacter).DetectedRatio = 1f;
 		Play("frames 1");
 		Assert.IsType<ATPLibrarianState_ThrowOut>(librarian.Control.GetCurrentState());
-		Assert.Same(Player, librarian.CharacterToThrowOut);
+		Assert.Same(MainCharacter, librarian.CharacterToThrowOut);
 		float before = Ratio(student);
 		Manager.SoundEvent(student, 0.5f);
 		Assert.Equal(before, Ratio(student));
@@ -165,16 +165,16 @@ public class AvoidTheParentTests : GameTest
 	public void DragSpeedIsClampedAndDecaysOnceTheFingerIsOff()
 	{
 		StartLevel();
-		ATPMainCharacterControl control = Player.Control;
+		ATPMainCharacterControl control = MainCharacter.Control;
 		Play("drag 400 240 0 240", "frames 8");
 		Assert.Equal(0f, control.SideSpeed);
 		// A full screen adds 1.5 x MaxSpeed: 9, clamped to 6.
 		Play("drag 0 240 800 240", "frames 8");
 		Assert.Equal(control.MaxSpeed, control.SideSpeed);
-		Assert.Equal(control.SideSpeed, Player.rigidbody.velocity.x);
+		Assert.Equal(control.SideSpeed, MainCharacter.rigidbody.velocity.x);
 		Play("seconds 1");
 		Assert.InRange(control.SideSpeed, control.MaxSpeed - 1.6f, control.MaxSpeed - 1.4f);
-		Assert.Equal(control.SideSpeed, Player.rigidbody.velocity.x);
+		Assert.Equal(control.SideSpeed, MainCharacter.rigidbody.velocity.x);
 	}
 
 	[Fact]
@@ -191,7 +191,7 @@ public class AvoidTheParentTests : GameTest
 		var seated = Manager.Students.Select(s => s.OriginalStartPosition).ToList();
 		Assert.Equal(Manager.StudentCount, seated.Distinct().Count());
 		Assert.All(seated, p => Assert.Contains(p, desks));
-		Assert.Equal(new ATPCharacter[] { Player }.Concat(Manager.Students), Manager.Librarian.Suspects.Keys);
+		Assert.Equal(new ATPCharacter[] { MainCharacter }.Concat(Manager.Students), Manager.Librarian.Suspects.Keys);
 
 		Assert.NotEmpty(Manager.Obstacles);
 		Assert.All(Manager.Obstacles, o => Assert.InRange(o.transform.position.x, 0f, 195f));

@@ -100,7 +100,7 @@ public class ChaseTests : GameTest
 		Assert.Equal(0, Run.StarCount);
 		Assert.Equal(0, Run.TimeBonus + Run.DifficultyBonus);
 		Assert.True(Run.Coins > 0);
-		Assert.Equal((int)Run.DistanceScore + Run.Coins * 550, Run.TotalScore);
+		Assert.Equal((int)Run.DistanceScore + Run.Coins * GameManager.kCoinScore, Run.TotalScore);
 		Assert.True(Shown("TallyScreen/Fail") && !Shown("TallyScreen/Win"));
 
 		Until(() => Shown("TallyScreen/HomeIcon"), 20f);
@@ -126,7 +126,7 @@ public class ChaseTests : GameTest
 		Assert.Equal(5000, Run.DifficultyBonus);
 		Assert.True(Run.TimeBonus > 0 && Run.StarCount >= 1);
 		Assert.Equal(Manager.GetStarCountForScore(Run.TotalScore), Run.StarCount);
-		Assert.Equal((int)Run.DistanceScore + Run.Coins * 550 + 5000 + Run.TimeBonus, Run.TotalScore);
+		Assert.Equal((int)Run.DistanceScore + Run.Coins * GameManager.kCoinScore + 5000 + Run.TimeBonus, Run.TotalScore);
 
 		Until(() => Shown("TallyScreen/HomeIcon"), 20f);
 		Assert.True(Shown("TallyScreen/NextButton") && Shown("TallyScreen/Win"));
@@ -430,7 +430,7 @@ public class ChaseTests : GameTest
 		Assert.Equal(pauses, IsOpen("PauseMenu"));
 	}
 
-	// The menu scenes are written elsewhere: the chase asks for them, whether or not they load.
+	// Leaving from the pause menu asks for the menu scene.
 	[Theory]
 	[InlineData("Home", "MainMenu")]
 	[InlineData("LevelSelection", "LevelSelection")]

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The small rules the jobs rest on: timers, masks, flags, weighted picks, grids, angles.
+// The small rules the game rests on: timers, masks, flags, weighted picks, grids, angles.
 public class ToolsTests
 {
 	public ToolsTests()

@@ -19,7 +19,7 @@ namespace Scenes.ATP
 		}
 
 		/// <summary>
-		/// A track piece of FloorLength along x for level 0 of every environment; with a Floor, it
+		/// A track piece `length` long along x for level 0 of every environment; with a Floor, it
 		/// gets the ground (top at y 0) and its student slots (on the desks, z 3).
 		/// </summary>
 		public static GameObject Piece(string name, float length, bool floor, params float[] studentSlots)

@@ -4,7 +4,7 @@ using Xunit;
 
 // The rules the boot and the menus rest on: tuning files, texts, the volume tree and the choice of a
 // bundle variant, fed as the content service delivers them.
-public class OwnClassesIITests : GameTest
+public class BootAndMenuRulesTests : GameTest
 {
 	// A content server of our own for the AMPS bridge, serving files (name, file, content), before
 	// the boot's content manager starts (it loads the tuning data).

@@ -3,7 +3,7 @@ using Xunit;
 
 // The rules the minigames rest on: states run by their machine, touches sorted by the touch hub,
 // positions along a track block's spline, and the easing curves.
-public class OwnClassesITests : GameTest
+public class MinigameRulesTests : GameTest
 {
 	static InputController BuildTouchHub()
 	{
