@@ -134,7 +134,7 @@ public class MainMenu : UIWindow
 		CurrentRoom = Rooms.LivingRoom;
 
 		// Initialize crittercism plugin
-		CrittersismPlugin.Instance.Init();
+		CrittercismPlugin.Instance.Init();
 
 		_idleBreakTimer = new Timer();
 

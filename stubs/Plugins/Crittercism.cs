@@ -1,10 +1,10 @@
 // Stand-in for the Crittercism crash-reporting plugin (outside code): Init prints one line; nothing is reported.
 using System;
 
-public class CrittersismPlugin
+public class CrittercismPlugin
 {
-	static readonly CrittersismPlugin instance = new CrittersismPlugin();
-	public static CrittersismPlugin Instance { get { return instance; } }
+	static readonly CrittercismPlugin instance = new CrittercismPlugin();
+	public static CrittercismPlugin Instance { get { return instance; } }
 
 	public void Init()
 	{
