@@ -123,11 +123,11 @@ public class ATPGameManager : GameManager
 
     // Objects farther than 14 units in x from the camera are deactivated to keep only nearby ones
     // live.
-    float minDistance = 14.0f;
+    float cullDistance = 14.0f;
 
     foreach (var obstacle in Obstacles)
     {
-      obstacle.CachedGameObject.SetActive(Mathf.Abs(obstacle.CachedTransform.position.x - _cameraTransform.position.x) < minDistance);
+      obstacle.CachedGameObject.SetActive(Mathf.Abs(obstacle.CachedTransform.position.x - _cameraTransform.position.x) < cullDistance);
     }
 
     foreach (var student in Students)
@@ -136,7 +136,7 @@ public class ATPGameManager : GameManager
       // reactivate it after Kill has deactivated it.
       if (Librarian.CharacterToThrowOut != student && !student.Killed)
       {
-        student.CachedGameObject.SetActive(Mathf.Abs(student.CachedTransform.position.x - _cameraTransform.position.x) < minDistance);
+        student.CachedGameObject.SetActive(Mathf.Abs(student.CachedTransform.position.x - _cameraTransform.position.x) < cullDistance);
       }
     }
 
@@ -279,15 +279,15 @@ public class ATPGameManager : GameManager
 
     // The last floor piece's x plus 39 gives the far end, so obstacles cover the whole final
     // piece.
-    float maxPosition = FloorGenerator.PathElementsObjects[FloorGenerator.PathElementsObjects.Count - 1].transform.position.x + 39.0f;
+    float trackEnd = FloorGenerator.PathElementsObjects[FloorGenerator.PathElementsObjects.Count - 1].transform.position.x + 39.0f;
 
-    float minPosition = 0.0f, maxPosition2 = 0.0f;
+    float bandStart = 0.0f, bandEnd = 0.0f;
 
-    while (minPosition < maxPosition)
+    while (bandStart < trackEnd)
     {
-      minPosition = maxPosition2;
+      bandStart = bandEnd;
       // Band width is 39 / ObstacleDensity; with the default 15 each band is 2.6 units wide.
-      maxPosition2 = maxPosition2 + 39.0f / ObstacleDensity;
+      bandEnd = bandEnd + 39.0f / ObstacleDensity;
 
       Array values = Enum.GetValues(typeof(Obstacle.ObstacleTypeMask));
       var typesArray = values.Cast<Obstacle.ObstacleTypeMask>().ToList();
@@ -300,7 +300,7 @@ public class ATPGameManager : GameManager
       {
         int selectedtypeIndex = UnityEngine.Random.Range(0, typesArray.Count);
 
-        if (TryAddObstacle(typesArray[selectedtypeIndex], minPosition, maxPosition2))
+        if (TryAddObstacle(typesArray[selectedtypeIndex], bandStart, bandEnd))
         {
           added = true;
         }
@@ -367,14 +367,14 @@ public class ATPGameManager : GameManager
       if (added)
       {
         var chosenPossibleSlot = possibleSlots[UnityEngine.Random.Range(0, possibleSlots.Count)];
-        var obstacleInstance = perfectFit[randomIndex].Instantiate(ObstaclesObject.transform, chosenPossibleSlot);
+        var obstacleInstances = perfectFit[randomIndex].Instantiate(ObstaclesObject.transform, chosenPossibleSlot);
 
-        foreach (var i in obstacleInstance)
+        foreach (var obstacle in obstacleInstances)
         {
-          i.GameManager = this;
+          obstacle.GameManager = this;
         }
 
-        Obstacles.AddRange(obstacleInstance);
+        Obstacles.AddRange(obstacleInstances);
       }
       else
       {
@@ -481,11 +481,11 @@ public class ATPGameManager : GameManager
   }
 
 
-  public bool ObjectIsFloorCollider(GameObject floorOBject)
+  public bool ObjectIsFloorCollider(GameObject floorObject)
   {
     foreach (var floor in Floors)
     {
-      if (floor.CollisionOwnerObject == floorOBject)
+      if (floor.CollisionOwnerObject == floorObject)
       {
         return true;
       }

@@ -18,36 +18,36 @@ public class ATPLibrarianControl : StateMachine
     bool isAtdestination = false;
     Vector3 toPosition = position - transform.position;
     Vector3 currentVelocity = ControlledObject.rigidbody.velocity;
-    Vector3 DIRECTION = toPosition.normalized;
+    Vector3 direction = toPosition.normalized;
     // This cross product is zero when velocity is zero or parallel to the target direction.
-    Vector3 orthoDIRECTION = Vector3.Cross(currentVelocity, toPosition);
+    Vector3 orthoDirection = Vector3.Cross(currentVelocity, toPosition);
 
-    if (orthoDIRECTION.sqrMagnitude == 0)
+    if (orthoDirection.sqrMagnitude == 0)
     {
       // The fallback perpendicular lies in the xz plane; for a purely vertical direction it
       // becomes up.
-      orthoDIRECTION = new Vector3(DIRECTION.z, 0, -DIRECTION.x).normalized;
+      orthoDirection = new Vector3(direction.z, 0, -direction.x).normalized;
 
-      if (orthoDIRECTION.sqrMagnitude == 0)
+      if (orthoDirection.sqrMagnitude == 0)
       {
-        orthoDIRECTION.y = 1;
+        orthoDirection.y = 1;
       }
     }
     else
     {
-      orthoDIRECTION = (Vector3.Cross(orthoDIRECTION, toPosition)).normalized;
+      orthoDirection = (Vector3.Cross(orthoDirection, toPosition)).normalized;
     }
 
-    float orthoSpeed = Vector3.Dot(currentVelocity, orthoDIRECTION);
-    float toPositionSqrMagnitude = toPosition.magnitude;
+    float orthoSpeed = Vector3.Dot(currentVelocity, orthoDirection);
+    float distanceToPosition = toPosition.magnitude;
     float currentSpeedMagnitude = currentVelocity.magnitude;
     // Distance needed to stop is v squared over a; at 6 speed and 3 acceleration that is 12.
     float brakingDistance = Mathf.Abs(currentSpeedMagnitude / acceleration * currentSpeedMagnitude);
 
     // Brakes only while moving toward the target and already within stopping distance.
-    bool applySlowingForce = Vector3.Dot(toPosition, currentVelocity) >= 0 && toPositionSqrMagnitude < brakingDistance;
+    bool applySlowingForce = Vector3.Dot(toPosition, currentVelocity) >= 0 && distanceToPosition < brakingDistance;
     // Subtracting the sideways velocity steers the librarian back onto the straight line.
-    Vector3 final = toPosition * (applySlowingForce ? -1 : 1) - orthoSpeed * orthoDIRECTION;
+    Vector3 final = toPosition * (applySlowingForce ? -1 : 1) - orthoSpeed * orthoDirection;
 
     final = final.normalized * acceleration * Time.fixedDeltaTime;
 

@@ -12,27 +12,27 @@ public class ATPMainCharacterController_AIAssist : ATPMainCharacterController
         if (GameFlowManager.IsPaused())
             return;
 
-        foreach (Obstacle obstacleInfo in GameManager.Obstacles)
+        foreach (Obstacle obstacle in GameManager.Obstacles)
         {
-            if (obstacleInfo.IsCollidable)
+            if (obstacle.IsCollidable)
             {
-                Bounds b1 = obstacleInfo.GetBounds();
-                Bounds b2 = Control.ControlledObject.Collider.bounds;
+                Bounds obstacleBounds = obstacle.GetBounds();
+                Bounds characterBounds = Control.ControlledObject.Collider.bounds;
 
                 // Overlap is tested on y and z only, meaning the obstacle shares the runner's
                 // lane; x is handled by the jump window below.
-                if (b1.min.y < b2.max.y && b1.max.y > b2.min.y &&
-                    b1.min.z < b2.max.z && b1.max.z > b2.min.z)
+                if (obstacleBounds.min.y < characterBounds.max.y && obstacleBounds.max.y > characterBounds.min.y &&
+                    obstacleBounds.min.z < characterBounds.max.z && obstacleBounds.max.z > characterBounds.min.z)
                 {
-                    if (b1.max.y - b1.min.y < Control.GetCurrentJumpHeight())
+                    if (obstacleBounds.max.y - obstacleBounds.min.y < Control.GetCurrentJumpHeight())
                     {
                         // The window runs from half a jump's travel before the obstacle centre up
                         // to touching distance. With speed 4, jump time 1.8 and centre 10,
                         // endJumpX is 10 - 0.9 * 4 = 6.4.
-                        float startJumpX = b1.center.x - (b1.extents.x + b2.extents.x) * Mathf.Sign(Control.SideSpeed);
-                        float endJumpX = b1.center.x - Control.GetCurrentJumpTime() / 2 * Control.SideSpeed;
+                        float startJumpX = obstacleBounds.center.x - (obstacleBounds.extents.x + characterBounds.extents.x) * Mathf.Sign(Control.SideSpeed);
+                        float endJumpX = obstacleBounds.center.x - Control.GetCurrentJumpTime() / 2 * Control.SideSpeed;
 
-                        float playerPosX = b2.center.x;
+                        float playerPosX = characterBounds.center.x;
 
                         if (playerPosX >= endJumpX && playerPosX < startJumpX)
                         {

@@ -214,8 +214,8 @@ public class AmpsWrapper : ManagerSingletonPlugins<AmpsWrapper>
     private bool IsBundle(string filename, string filePath)
     {
         bool isBundle;
-        string type;
-        BundleInfo.GetTypeFromExtension(System.IO.Path.GetExtension(filePath), out isBundle, out type);
+        string bundleExtension;
+        BundleInfo.GetTypeFromExtension(System.IO.Path.GetExtension(filePath), out isBundle, out bundleExtension);
 
         return isBundle;
     }

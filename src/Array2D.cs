@@ -25,19 +25,19 @@ public class Array2D<T>
 	{
 		// Builds a fresh i * j buffer and copies only the overlap, so growing keeps old cells and
 		// pads with default(T), shrinking drops the cut rows and columns.
-		T[] oldArray = new T[i * j];
+		T[] newArray = new T[i * j];
 		for (int newI = 0; newI < sizeI && newI < i; ++newI)
 		{
 			for (int newJ = 0; newJ < sizeJ && newJ < j; ++newJ)
 			{
 				// The source and target use different strides (sizeI and i), which is why cells
 				// cannot be block-copied when the first dimension changes.
-				oldArray[newI + newJ * i] = mArray[newI + newJ * sizeI];
+				newArray[newI + newJ * i] = mArray[newI + newJ * sizeI];
 			}
 		}
 		sizeI = i;
 		sizeJ = j;
-		mArray = oldArray;
+		mArray = newArray;
 		return;
 	}
 

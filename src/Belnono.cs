@@ -386,8 +386,8 @@ public class Belnono : Sellaria_GameObject
 	/// </summary>
 	private void PutShadowOnGround()
 	{
-		Vector3 lv3 = mo_ShadowAnchorPoint.position;
-		lv3.y = pf_LowresShadowProjectorHeight;
-		mo_ShadowTransform.position = lv3;
+		Vector3 lv3_ShadowPosition = mo_ShadowAnchorPoint.position;
+		lv3_ShadowPosition.y = pf_LowresShadowProjectorHeight;
+		mo_ShadowTransform.position = lv3_ShadowPosition;
 	}
 }

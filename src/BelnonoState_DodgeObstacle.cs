@@ -55,10 +55,10 @@ public class BelnonoState_DodgeObstacle : State
 		if(mo_StateTimer.IsDone())
 		{
 			GetSM().ChangeState(typeof(BelnonoState_Idle));
-			Vector3 lv = mo_ControlledObject.GetPosition();
+			Vector3 lv3_Position = mo_ControlledObject.GetPosition();
 			// Puts Belnono back at the start height so the jump ends level.
-			lv.y = mv3_TempStartPosition.y;
-			mo_ControlledObject.SetPosition(lv);
+			lv3_Position.y = mv3_TempStartPosition.y;
+			mo_ControlledObject.SetPosition(lv3_Position);
 			return false;
 		}
 		return true;
@@ -84,10 +84,10 @@ public class BelnonoState_DodgeObstacle : State
 		}
 
 		// get position on world
-		Vector3 lv3_DeltaMCPosition = mo_Control.po_SplineFollowerData.GetNextPosition(mo_ControlledObject.RunSpeed * Time.fixedDeltaTime * 2.0f);
-		Vector3 lv3_DirectionToMCPosition = lv3_DeltaMCPosition - mo_ControlledObject.GetPosition();
-		lv3_DirectionToMCPosition.y = 0;
-		Vector3 ld3_Distance = lv3_DirectionToMCPosition.normalized * mo_ControlledObject.RunSpeed * Time.fixedDeltaTime;
+		Vector3 lv3_NextSplinePosition = mo_Control.po_SplineFollowerData.GetNextPosition(mo_ControlledObject.RunSpeed * Time.fixedDeltaTime * 2.0f);
+		Vector3 lv3_DirectionToNextPosition = lv3_NextSplinePosition - mo_ControlledObject.GetPosition();
+		lv3_DirectionToNextPosition.y = 0;
+		Vector3 ld3_Distance = lv3_DirectionToNextPosition.normalized * mo_ControlledObject.RunSpeed * Time.fixedDeltaTime;
 
 		// apply position
 		Vector3 ld3_SplinePosition = mo_ControlledObject.GetPosition() + ld3_Distance;

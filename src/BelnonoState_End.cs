@@ -69,10 +69,10 @@ public class BelnonoState_End : State
 		{
 			mo_FailRunSoundFadeTimer.Update(Time.deltaTime);
 			// On a fail, the volume falls linearly to zero over 5 s, then the loop stops.
-			float lf_TimeLeft = mo_FailRunSoundFadeTimer.GetPercentTimeLeft() * mf_StartRunSoundVolume;
-			mo_ControlledObject.po_RunSample.Volume = lf_TimeLeft;
+			float lf_FadedVolume = mo_FailRunSoundFadeTimer.GetPercentTimeLeft() * mf_StartRunSoundVolume;
+			mo_ControlledObject.po_RunSample.Volume = lf_FadedVolume;
 
-			if(lf_TimeLeft == 0.0f)
+			if(lf_FadedVolume == 0.0f)
 			{
 				mo_ControlledObject.po_RunSample.Stop();
 			}

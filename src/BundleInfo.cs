@@ -131,12 +131,12 @@ public class BundleInfo
     }
 
     /// <summary>
-    /// The extension is matched without regard to case, with or without a leading dot. bundleType
-    /// is true only for the bundle-encoded extension. bundleExtension is always the encoded
-    /// extension of that family, for example ".png" gives ".tx2d", and unknown extensions give
-    /// ".na".
+    /// The extension is matched without regard to case, with or without a leading dot.
+    /// isBundleEncoded is true only for the bundle-encoded extension. bundleExtension is always the
+    /// encoded extension of that family, for example ".png" gives ".tx2d", and unknown extensions
+    /// give ".na".
     /// </summary>
-    public static BundleTypes GetTypeFromExtension(string extension, out bool bundleType, out string bundleExtension)
+    public static BundleTypes GetTypeFromExtension(string extension, out bool isBundleEncoded, out string bundleExtension)
     {
         extension = extension.ToLowerInvariant();
         if (!extension.StartsWith("."))
@@ -147,27 +147,27 @@ public class BundleInfo
         {
             // Scenes
             case ".unity3d":
-                bundleType = true;
+                isBundleEncoded = true;
                 bundleExtension = ".unity3d";
                 return BundleTypes.Scene;
             case ".unity":
-                bundleType = false;
+                isBundleEncoded = false;
                 bundleExtension = ".unity3d";
                 return BundleTypes.Scene;
 
             // Prefabs
             case ".bundle":
-                bundleType = true;
+                isBundleEncoded = true;
                 bundleExtension = ".bundle";
                 return BundleTypes.Prefab;
             case ".prefab":
-                bundleType = false;
+                isBundleEncoded = false;
                 bundleExtension = ".bundle";
                 return BundleTypes.Prefab;
 
             // Textures
             case ".tx2d":
-                bundleType = true;
+                isBundleEncoded = true;
                 bundleExtension = ".tx2d";
                 return BundleTypes.Texture2D;
 
@@ -180,39 +180,39 @@ public class BundleInfo
             case ".bmp":
             case ".iff":
             case ".pict":
-                bundleType = false;
+                isBundleEncoded = false;
                 bundleExtension = ".tx2d";
                 return BundleTypes.Texture2D;
 
             // Sound
             case ".audio":
-                bundleType = true;
+                isBundleEncoded = true;
                 bundleExtension = ".audio";
                 return BundleTypes.Audio;
             case ".aiff":
             case ".wav":
             case ".mp3":
             case ".ogg":
-                bundleType = false;
+                isBundleEncoded = false;
                 bundleExtension = ".audio";
                 return BundleTypes.Audio;
 
             // Tracker
             case ".tracker":
-                bundleType = true;
+                isBundleEncoded = true;
                 bundleExtension = ".tracker";
                 return BundleTypes.Tracker;
             case ".xm":
             case ".mod":
             case ".it":
             case ".s3m":
-                bundleType = false;
+                isBundleEncoded = false;
                 bundleExtension = ".tracker";
                 return BundleTypes.Tracker;
 
             // Mesh
             case ".mesh":
-                bundleType = true;
+                isBundleEncoded = true;
                 bundleExtension = ".mesh";
                 return BundleTypes.Mesh;
             case ".fbx":
@@ -227,22 +227,22 @@ public class BundleInfo
             case ".jas":
             case ".lxo":
             case ".blend":
-                bundleType = false;
+                isBundleEncoded = false;
                 bundleExtension = ".mesh";
                 return BundleTypes.Mesh;
 
             // Material
             case ".material":
-                bundleType = true;
+                isBundleEncoded = true;
                 bundleExtension = ".material";
                 return BundleTypes.Material;
             case ".mat":
-                bundleType = false;
+                isBundleEncoded = false;
                 bundleExtension = ".material";
                 return BundleTypes.Material;
 
             default:
-                bundleType = false;
+                isBundleEncoded = false;
                 bundleExtension = ".na";
                 return BundleTypes.NotAvailable;
         }
@@ -328,9 +328,9 @@ public class BundleInfo
             _remoteVersion = version;
         }
 
-        bool bundleEncodedExtension = false;
-        string bundleOriginalExtension = string.Empty;
-        BundleTypes fileExtensionType = GetTypeFromExtension(_bundleExtension, out bundleEncodedExtension, out bundleOriginalExtension);
+        bool isBundleEncoded = false;
+        string encodedExtension = string.Empty;
+        BundleTypes fileExtensionType = GetTypeFromExtension(_bundleExtension, out isBundleEncoded, out encodedExtension);
 
         // bundleType will be 0 is value not explicitly set.
         if (_bundleType == BundleTypes.NotAvailable)
@@ -341,7 +341,7 @@ public class BundleInfo
         // When a raw source extension such as ".png" is used instead of its bundle-encoded form,
         // the type is cleared unless a provider is used in non-normal mode. The reason is that
         // only the provider can read raw formats.
-        if (!_isInitialBundle && !bundleEncodedExtension)
+        if (!_isInitialBundle && !isBundleEncoded)
         {
             // Only use the special libraries for retrieving assets if is not set to NormalBundles
             if (!HasBundleProvider || BundleLibrary.BundleProvider.IsNormalBundles)
@@ -510,7 +510,7 @@ public class BundleInfo
     /// </summary>
     public int CalculateBundleTagWeight()
     {
-        int inWeight = 0;
+        int weight = 0;
         string language = BundleConfig.Instance.CurrentLanguage.ToString();
         string iDeviceGen = BundleConfig.Instance.CurrentiDeviceGeneration.ToString();
         string resolution = BundleConfig.Instance.CurrentResolutionWidth.ToString() + BundleTags.kResolutionDelimiter + BundleConfig.Instance.CurrentResolutionHeight.ToString();
@@ -521,7 +521,7 @@ public class BundleInfo
             {
                 if (BundleConfig.Instance.CurrentRetinaDisplay)
                 {
-                    inWeight += BundleConfig.Instance.WeightOfRetinaDisplay;
+                    weight += BundleConfig.Instance.WeightOfRetinaDisplay;
                 }
                 else if (BundleConfig.Instance.CurrentRetinaDisplayConstrained)
                 {
@@ -532,20 +532,20 @@ public class BundleInfo
             }
             else if (tag == language)
             {
-                inWeight += BundleConfig.Instance.WeightOfLanguage;
+                weight += BundleConfig.Instance.WeightOfLanguage;
             }
             else if (BundleConfig.Instance.CurrentiDeviceGeneration != BundleTags.iDeviceGeneration.Unknown && tag == iDeviceGen)
             {
-                inWeight += BundleConfig.Instance.WeightOfiDeviceGeneration;
+                weight += BundleConfig.Instance.WeightOfiDeviceGeneration;
             }
             else if (tag == resolution)
             {
-                inWeight += BundleConfig.Instance.WeightOfResolution;
+                weight += BundleConfig.Instance.WeightOfResolution;
             }
             else if (BundleConfig.Instance.CurrentTags.Contains(tag) && BundleConfig.Instance.WeightOfTags.ContainsKey(tag))
             {
                 // User defined weights
-                inWeight += BundleConfig.Instance.WeightOfTags[tag];
+                weight += BundleConfig.Instance.WeightOfTags[tag];
             }
         }
 
@@ -554,7 +554,7 @@ public class BundleInfo
         {
             if (!BundleConfig.Instance.CurrentRetinaDisplay)
             {
-                inWeight += BundleConfig.Instance.WeightOfRetinaDisplay;
+                weight += BundleConfig.Instance.WeightOfRetinaDisplay;
             }
             else if (BundleConfig.Instance.CurrentRetinaDisplayConstrained)
             {
@@ -562,7 +562,7 @@ public class BundleInfo
             }
         }
 
-        return inWeight;
+        return weight;
     }
 
     public UnityBundleDictionary.Entry GenerateBundleDictionaryInfo()

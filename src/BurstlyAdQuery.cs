@@ -89,8 +89,8 @@ public class BurstlyAdQuery : AdQuery
     {
         // Timed in real time against 1.5 s, so timeScale does not affect it. Nothing in this class
         // calls CheckTime, so the owner must poll it.
-        bool isWaiting = _isWaiting && (Time.realtimeSinceStartup - _timeAtClick) > CLICK_TIMEOUT_TIME;
-        if (isWaiting)
+        bool isClickWaitOver = _isWaiting && (Time.realtimeSinceStartup - _timeAtClick) > CLICK_TIMEOUT_TIME;
+        if (isClickWaitOver)
         {
             _isWaiting = false;
             if (_isDismissCalled)

@@ -78,7 +78,7 @@ public class CA_GameHUD : UIWindow
 		
 	private bool _powerUpVisible;
     private Timer _powerupBlinkTimer = new Timer();
-	private AudioRouteChange _audioRootChange = null;
+	private AudioRouteChange _audioRouteChange = null;
 	private LowBatteryHandler _lowBatteryHandler = null;
 	private ShutdownMenuHandler _shutdownMenuHandler = null;
 
@@ -130,8 +130,8 @@ public class CA_GameHUD : UIWindow
 
 
 		// Device events are routed to the pause handlers through the components added here.
-		_audioRootChange = base.gameObject.AddComponent<AudioRouteChange>();
-		_audioRootChange.mo_OnAudioDeviceUnpluggedMethod = AudioDeviceUnplugged;
+		_audioRouteChange = base.gameObject.AddComponent<AudioRouteChange>();
+		_audioRouteChange.mo_OnAudioDeviceUnpluggedMethod = AudioDeviceUnplugged;
 
 		_lowBatteryHandler = base.gameObject.AddComponent<LowBatteryHandler>();
 		_lowBatteryHandler.mo_OnLowBatteryMethod = LowBattery;

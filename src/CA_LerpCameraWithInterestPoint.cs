@@ -40,9 +40,9 @@ public class CA_LerpCameraWithInterestPoint : CA_LerpCamera
 
         // Blend weight from the transition timer: 0 keeps targetCameraRotation, 1 looks fully at
         // the interest point, and the default curve eases between them.
-        float distValue = _transitionInterestCurve.Evaluate(_defaultTransitionTimer.GetCurrentRatio());
+        float interestWeight = _transitionInterestCurve.Evaluate(_defaultTransitionTimer.GetCurrentRatio());
 
-        rotation = Quaternion.Lerp(targetCameraRotation, rotation, distValue);
+        rotation = Quaternion.Lerp(targetCameraRotation, rotation, interestWeight);
 
         return rotation;
     }

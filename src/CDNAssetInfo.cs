@@ -57,7 +57,7 @@ public class CDNAssetInfo<T> : MonoBehaviour, ICDNAssetInterface where T: Object
 	/// <summary>
 	/// The base accepts every asset, so each load replaces the current one.
 	/// </summary>
-	protected virtual bool IsNewAsset(T newTexture){return true;}
+	protected virtual bool IsNewAsset(T newAsset){return true;}
 
 	//= CALLBACKS ================================================/
 	public virtual void OnAssetLoaded(BundleInfo bundleInfo, object customData)

@@ -79,14 +79,14 @@ public class CDNTexture : MonoBehaviour
 
 	public void OnTextureLoadFailed(BundleInfo bundleInfo, BundleInfo.ErrorCode errorCode, string error, object customData)
 	{
-		DebugLogCDNAtlasRef(string.Format("OnTextureLoadFailed - {0} - error : {1}", bundleInfo, error));
+		DebugLogCDNTexture(string.Format("OnTextureLoadFailed - {0} - error : {1}", bundleInfo, error));
 	}
 
 	public void Restore()
 	{
 	}
 
-	public static void DebugLogCDNAtlasRef(string message)
+	public static void DebugLogCDNTexture(string message)
 	{
 		if(BundleConfig.Instance.IsVerbose)
 		{

@@ -24,16 +24,16 @@ public class CameraFollowRotation : CameraComponent
         // degrees left that is 57.5; with 1 degree left it is 1.25. Large gaps close fast and
         // small ones ease in.
         float diffX = Mathf.Abs(VectorTools.GetAngleBetween(oldRotation.x, _target.rotation.eulerAngles.x));
-        float costXQuad = (_followSpeedParameter.SpeedQuadratic * diffX * diffX + _followSpeedParameter.SpeedLinear * diffX + _followSpeedParameter.SpeedConstant) * elapsedTime;
-        oldRotation.x = Tools.MoveToTargetAngle(oldRotation.x, _target.rotation.eulerAngles.x, costXQuad);
+        float stepX = (_followSpeedParameter.SpeedQuadratic * diffX * diffX + _followSpeedParameter.SpeedLinear * diffX + _followSpeedParameter.SpeedConstant) * elapsedTime;
+        oldRotation.x = Tools.MoveToTargetAngle(oldRotation.x, _target.rotation.eulerAngles.x, stepX);
 
         float diffY = Mathf.Abs(VectorTools.GetAngleBetween(oldRotation.y, _target.rotation.eulerAngles.y));
-        float costYQuad = (_followSpeedParameter.SpeedQuadratic * diffY * diffY + _followSpeedParameter.SpeedLinear * diffY + _followSpeedParameter.SpeedConstant) * elapsedTime;
-        oldRotation.y = Tools.MoveToTargetAngle(oldRotation.y, _target.rotation.eulerAngles.y, costYQuad);
+        float stepY = (_followSpeedParameter.SpeedQuadratic * diffY * diffY + _followSpeedParameter.SpeedLinear * diffY + _followSpeedParameter.SpeedConstant) * elapsedTime;
+        oldRotation.y = Tools.MoveToTargetAngle(oldRotation.y, _target.rotation.eulerAngles.y, stepY);
 
         float diffZ = Mathf.Abs(VectorTools.GetAngleBetween(oldRotation.z, _target.rotation.eulerAngles.z));
-        float costZQuad = (_followSpeedParameter.SpeedQuadratic * diffZ * diffZ + _followSpeedParameter.SpeedLinear * diffZ + _followSpeedParameter.SpeedConstant) * elapsedTime;
-        oldRotation.z = Tools.MoveToTargetAngle(oldRotation.z, _target.rotation.eulerAngles.z, costZQuad);
+        float stepZ = (_followSpeedParameter.SpeedQuadratic * diffZ * diffZ + _followSpeedParameter.SpeedLinear * diffZ + _followSpeedParameter.SpeedConstant) * elapsedTime;
+        oldRotation.z = Tools.MoveToTargetAngle(oldRotation.z, _target.rotation.eulerAngles.z, stepZ);
         _cameraTransform.rotation = Quaternion.Euler(oldRotation);
     }
 

@@ -28,16 +28,16 @@ public class CameraLookAtTarget : CameraComponent
         float diffX = Mathf.Abs(VectorTools.GetAngleBetween(oldRotation.x, targetRotation.eulerAngles.x));
         // With defaults 0.5, 0.75, 0 and 20 degrees left, the speed is 215. With 2 degrees left
         // it is 3.5.
-        float costXQuad = (_followAngularSpeed_Quadratic * diffX * diffX + _followAngularSpeed_Linear * diffX + _followAngularSpeed_Constant) * elapsedTime;
-        oldRotation.x = Tools.MoveToTargetAngle(oldRotation.x, targetRotation.eulerAngles.x, costXQuad);
+        float stepX = (_followAngularSpeed_Quadratic * diffX * diffX + _followAngularSpeed_Linear * diffX + _followAngularSpeed_Constant) * elapsedTime;
+        oldRotation.x = Tools.MoveToTargetAngle(oldRotation.x, targetRotation.eulerAngles.x, stepX);
 
         float diffY = Mathf.Abs(VectorTools.GetAngleBetween(oldRotation.y, targetRotation.eulerAngles.y));
-        float costYQuad = (_followAngularSpeed_Quadratic * diffY * diffY + _followAngularSpeed_Linear * diffY + _followAngularSpeed_Constant) * elapsedTime;
-        oldRotation.y = Tools.MoveToTargetAngle(oldRotation.y, targetRotation.eulerAngles.y, costYQuad);
+        float stepY = (_followAngularSpeed_Quadratic * diffY * diffY + _followAngularSpeed_Linear * diffY + _followAngularSpeed_Constant) * elapsedTime;
+        oldRotation.y = Tools.MoveToTargetAngle(oldRotation.y, targetRotation.eulerAngles.y, stepY);
 
         float diffZ = Mathf.Abs(VectorTools.GetAngleBetween(oldRotation.z, targetRotation.eulerAngles.z));
-        float costZQuad = (_followAngularSpeed_Quadratic * diffZ * diffZ + _followAngularSpeed_Linear * diffZ + _followAngularSpeed_Constant) * elapsedTime;
-        oldRotation.z = Tools.MoveToTargetAngle(oldRotation.z, targetRotation.eulerAngles.z, costZQuad);
+        float stepZ = (_followAngularSpeed_Quadratic * diffZ * diffZ + _followAngularSpeed_Linear * diffZ + _followAngularSpeed_Constant) * elapsedTime;
+        oldRotation.z = Tools.MoveToTargetAngle(oldRotation.z, targetRotation.eulerAngles.z, stepZ);
 
 		return Quaternion.Euler(oldRotation);
     }

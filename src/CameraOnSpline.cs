@@ -111,9 +111,9 @@ public class CameraOnSpline : CameraComponent
 		Vector3 targetPosition = cameraSpline.transform.TransformPoint(cameraSpline.GetSplinePosition(GetMCCharacterSplineRatio() * cameraSpline.GetMaxSplineDistance()));
 
 		// This is the squared distance, and it is fed as is into ComputeSpeed.
-		float distanceToTargetPosition = (targetPosition - _cameraTransform.position).sqrMagnitude;
+		float sqrDistanceToTargetPosition = (targetPosition - _cameraTransform.position).sqrMagnitude;
 
-		_cameraTransform.position = Vector3.Lerp(_cameraTransform.position, targetPosition, elapsedTime * _speedParameterCamera.ComputeSpeed(distanceToTargetPosition));
+		_cameraTransform.position = Vector3.Lerp(_cameraTransform.position, targetPosition, elapsedTime * _speedParameterCamera.ComputeSpeed(sqrDistanceToTargetPosition));
 		Vector3 targetLookPosition = GetPositionLookAt();
 
 		Quaternion targetRotation = Quaternion.LookRotation(targetLookPosition - _cameraTransform.position);

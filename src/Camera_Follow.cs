@@ -55,24 +55,24 @@ public class Camera_Follow : Sellaria_Camera
             // Example: 3.5 away on x with a dead zone of 1.5 gives an excess of 2, so speed =
             // 0.5*4 + 0.75*2 + constant = 3.5 + constant per second. The step is capped at the
             // excess, so the camera stops at the dead-zone edge instead of overshooting.
-            float mf_DistanceX = Mathf.Max(0, Mathf.Abs(v3_Distance.x) - this.mv3_StartFollowDistance.x);
-            if (mf_DistanceX > 0)
+            float lf_DistanceX = Mathf.Max(0, Mathf.Abs(v3_Distance.x) - this.mv3_StartFollowDistance.x);
+            if (lf_DistanceX > 0)
             {
-                v3_Movement.x += Mathf.Min(mf_DistanceX,(this.mf_FollowSpeed_Quadratic * mf_DistanceX * mf_DistanceX + this.mf_FollowSpeed_Linear * mf_DistanceX + this.mf_FollowSpeed_Constant) * Time.deltaTime) * (v3_Distance.x > 0 ? 1 : -1);
+                v3_Movement.x += Mathf.Min(lf_DistanceX,(this.mf_FollowSpeed_Quadratic * lf_DistanceX * lf_DistanceX + this.mf_FollowSpeed_Linear * lf_DistanceX + this.mf_FollowSpeed_Constant) * Time.deltaTime) * (v3_Distance.x > 0 ? 1 : -1);
             }
 
             // Same rule as x, using the y dead zone.
-            float mf_DistanceY = Mathf.Max(0, Mathf.Abs(v3_Distance.y) - this.mv3_StartFollowDistance.y);
-            if (mf_DistanceY > 0)
+            float lf_DistanceY = Mathf.Max(0, Mathf.Abs(v3_Distance.y) - this.mv3_StartFollowDistance.y);
+            if (lf_DistanceY > 0)
             {
-                v3_Movement.y += Mathf.Min(mf_DistanceY,(this.mf_FollowSpeed_Quadratic * mf_DistanceY * mf_DistanceY + this.mf_FollowSpeed_Linear * mf_DistanceY + this.mf_FollowSpeed_Constant) * Time.deltaTime) * (v3_Distance.y > 0 ? 1 : -1);
+                v3_Movement.y += Mathf.Min(lf_DistanceY,(this.mf_FollowSpeed_Quadratic * lf_DistanceY * lf_DistanceY + this.mf_FollowSpeed_Linear * lf_DistanceY + this.mf_FollowSpeed_Constant) * Time.deltaTime) * (v3_Distance.y > 0 ? 1 : -1);
             }
 
             // Same rule as x, using the z dead zone.
-            float mf_DistanceZ = Mathf.Max(0, Mathf.Abs(v3_Distance.z) - this.mv3_StartFollowDistance.z);
-            if (mf_DistanceZ > 0)
+            float lf_DistanceZ = Mathf.Max(0, Mathf.Abs(v3_Distance.z) - this.mv3_StartFollowDistance.z);
+            if (lf_DistanceZ > 0)
             {
-                v3_Movement.z += Mathf.Min(mf_DistanceZ, (this.mf_FollowSpeed_Quadratic * mf_DistanceZ * mf_DistanceZ + this.mf_FollowSpeed_Linear * mf_DistanceZ + this.mf_FollowSpeed_Constant) * Time.deltaTime) * (v3_Distance.z > 0 ? 1 : -1);
+                v3_Movement.z += Mathf.Min(lf_DistanceZ, (this.mf_FollowSpeed_Quadratic * lf_DistanceZ * lf_DistanceZ + this.mf_FollowSpeed_Linear * lf_DistanceZ + this.mf_FollowSpeed_Constant) * Time.deltaTime) * (v3_Distance.z > 0 ? 1 : -1);
             }
 
             Vector3 target = (this.GetPosition() + v3_Movement);

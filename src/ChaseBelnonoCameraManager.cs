@@ -152,13 +152,13 @@ public class ChaseBelnonoCameraManager : CameraManager
     return _targetControl.StatusFlags.GetFlag(ChaseBelnonoMCControl.eStatusFlags.ke_RidingBelnono);
   }
 
-  public bool IsCurrentSideCamera(string _currentCameraType)
+  public bool IsCurrentSideCamera(string cameraName)
   {
     // A name counts as a side camera only if some side from Forward up to count maps to it; every
     // side other than Left maps to Normal.
     for (CameraSideType camSide = CameraSideType.Forward; camSide < CameraSideType.Last; camSide++)
     {
-      if (GetNameByCameraSide(camSide) == _currentCameraType)
+      if (GetNameByCameraSide(camSide) == cameraName)
       {
         return true;
       }

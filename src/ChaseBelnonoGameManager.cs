@@ -813,7 +813,7 @@ public class ChaseBelnonoGameManager : GameManager
 			
 			// This timer is only read in the tutorial, where it delays the completion screen by 3
 			// seconds.
-			_stateTimer.Start(ki_DelayToShowTutorialCompleteScreen);
+			_stateTimer.Start(kf_DelayToShowTutorialCompleteScreen);
 
 			_state = eState.ke_EndGameScreens;
 			break;
@@ -871,9 +871,9 @@ public class ChaseBelnonoGameManager : GameManager
 		return ManagerSingleton<TrackGenerator>.Instance.PathElementsObjects[ _pathIndexToMCStart ];
 	}
 
-	public bool MustSpawnNextBlock( SplineFollowerData SplineFollowerData )
+	public bool MustSpawnNextBlock( SplineFollowerData splineFollowerData )
 	{
-		if (SplineFollowerData.IsPath(null))
+		if (splineFollowerData.IsPath(null))
 		{
 			Debug.Log("Invalid Path Component");
 			return false;
@@ -889,7 +889,7 @@ public class ChaseBelnonoGameManager : GameManager
 		int pathIndex = 0;
 		foreach (PathComponent pc in ManagerSingleton<TrackGenerator>.Instance.PathElementsObjects)
 		{
-			if (SplineFollowerData.IsPath(pc))
+			if (splineFollowerData.IsPath(pc))
 			{
 				// A spawn is due when Belnono's path is one of the last _lastBlockReverseIndex
 				// blocks. With 8 blocks and an index of 2, that means he is on block 6 or block 7.
@@ -1329,5 +1329,5 @@ public class ChaseBelnonoGameManager : GameManager
 	private bool _isRideTimerActive;
 	
 	private const float kf_TimeToShowWinLosePopup = 2;
-	private const float ki_DelayToShowTutorialCompleteScreen = 3;
+	private const float kf_DelayToShowTutorialCompleteScreen = 3;
 }

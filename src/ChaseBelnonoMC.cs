@@ -652,13 +652,13 @@ public class ChaseBelnonoMC : Sellaria_GameObject
     {
         Vector3 pos = GetPosition();
 
-        ChaseBelnonoMC_Data ChaseBelnonoMCData = AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance;
+        ChaseBelnonoMC_Data lo_MCData = AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance;
 
-        pos.y -= ChaseBelnonoMCData.GroundTestOverlapSphereDepth;
+        pos.y -= lo_MCData.GroundTestOverlapSphereDepth;
         // Casts a sphere sunk below the character's position by the configured depth, filtered by
         // the active collider's mask. The depth and radius come from loaded data, so grounding
         // changes with that data and not with code.
-        Collider[] colliders = Physics.OverlapSphere(pos, ChaseBelnonoMCData.GroundTestSphereRadius, Collider.CollisionMask);
+        Collider[] colliders = Physics.OverlapSphere(pos, lo_MCData.GroundTestSphereRadius, Collider.CollisionMask);
 
         foreach (Collider collider in colliders)
         {

@@ -617,13 +617,13 @@ public class ChaseBelnonoMCControl : StateMachine
 	private void OnHitCoin(Coin coin)
 	{
 		// Coin value is truncated to a whole number before any multiplier is applied.
-		int lu32_value = (int)coin.Value;
+		int li_Value = (int)coin.Value;
 		if(IsPowerupActiveCapMultiplier())
 		{
-			lu32_value*=ki_CapMulipierAmount;
+			li_Value*=ki_CapMulipierAmount;
 		}
 		
-		GameData.Instance.AddCoins(lu32_value);
+		GameData.Instance.AddCoins(li_Value);
 		if(!((ChaseBelnonoGameManager)ManagerSingleton<GameManager>.Instance).IsTutorialLevel)
 		{
 			GameData.Instance.AddScore(AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.CoinScoreDuringRun);

@@ -6,14 +6,14 @@ public class CustomMessage<T> : CustomMessage
 {
 	private T	mo_MessageContent;
    	/// <summary>
-   	/// mb_HasMessage is the readable state for this frame; mb_Has marks a pending send waiting for
-   	/// the next Update.
+   	/// mb_HasMessage is the readable state for this frame; mb_HasBufferedMessage marks a pending
+   	/// send waiting for the next Update.
    	/// </summary>
    	private bool	mb_HasMessage; 		//True once the current message can be read
 
 
 	private T	mo_MessageContentBuffer;
-	private bool mb_Has;
+	private bool mb_HasBufferedMessage;
 
 
 	public CustomMessage()
@@ -49,7 +49,7 @@ public class CustomMessage<T> : CustomMessage
 	public void Send(T ao_Message)
 	{
 		mo_MessageContentBuffer = ao_Message;
-		mb_Has = true;
+		mb_HasBufferedMessage = true;
     }
 
     public bool Has()
@@ -73,11 +73,11 @@ public class CustomMessage<T> : CustomMessage
 		mb_HasMessage = false;
 		
 		//Only valid for a single frame
-		if(mb_Has)
+		if(mb_HasBufferedMessage)
 		{
 			mo_MessageContent = mo_MessageContentBuffer;
 			
-			mb_Has = false;
+			mb_HasBufferedMessage = false;
 			
 			mb_HasMessage = true;
 		}

@@ -36,11 +36,11 @@ public class DevSplash : SceneLoader
 		if (GUIHelper.CheckInternetAvailability(true))
 		{
 			AmpsGameManager instance = ManagerSingleton<AmpsGameManager>.Instance;
-			List<string> source = new List<string>();
-			source.Add(languagePackName);
+			List<string> assetNames = new List<string>();
+			assetNames.Add(languagePackName);
 			// If no download could be started, the global download is marked finished so
 			// WaitForDownload does not stall.
-			if (!instance.DownloadAsset(source))
+			if (!instance.DownloadAsset(assetNames))
 			{
 				ManagerSingletonPlugins<AmpsWrapper>.Instance.GlobalDownloadFinish();
 			}
@@ -106,10 +106,10 @@ public class DevSplash : SceneLoader
 				LocalAssetPathData splashImageAsset = ImageSourceTool.GetSplashImageAsset();
 				if (splashImageAsset != null)
 				{
-					GameObject gameObject = GameObject.Find("SplashScreenPanel");
-					if (gameObject != null)
+					GameObject splashScreenPanel = GameObject.Find("SplashScreenPanel");
+					if (splashScreenPanel != null)
 					{
-						ImageSourceTool.displayTexture = new ImageSourceTool.DisplayTextureDelegate(gameObject.GetComponentInChildren<ImageLoader>().displayTexture);
+						ImageSourceTool.displayTexture = new ImageSourceTool.DisplayTextureDelegate(splashScreenPanel.GetComponentInChildren<ImageLoader>().displayTexture);
 						ImageSourceTool.textureAsset = splashImageAsset;
 						ImageSourceTool.LoadTextureFromAsset(splashImageAsset.FileName, splashImageAsset.FilePath);
 					}

@@ -23,11 +23,11 @@ public class DoorClient : MonoBehaviour
 		{
 			return false;
 		}
-		Vector3 position = hit.position;
-		Vector3 position2 = base.transform.position;
+		Vector3 pathAheadPosition = hit.position;
+		Vector3 agentPosition = base.transform.position;
 		// Dot takes the xyz of the plane, dropping w, which is then added back as the offset.
-		float num = Vector3.Dot(position, plane) + plane.w;
-		float num2 = Vector3.Dot(position2, plane) + plane.w;
-		return num * num2 < 0f;
+		float aheadSide = Vector3.Dot(pathAheadPosition, plane) + plane.w;
+		float agentSide = Vector3.Dot(agentPosition, plane) + plane.w;
+		return aheadSide * agentSide < 0f;
 	}
 }

@@ -10,21 +10,21 @@ public class DownloadingScreen : UIWindow
 {
 	protected void Awake()
 	{
-		bool flag;
-		this._formatter = SellariaLocalization.Instance.GetValue("DownloadingScreen_Ratio_Label", out flag);
-		// The flag is true when the key is missing; the screen still continues.
-		if (flag)
+		bool isMissing;
+		this._formatter = SellariaLocalization.Instance.GetValue("DownloadingScreen_Ratio_Label", out isMissing);
+		// isMissing is true when the key is missing; the screen still continues.
+		if (isMissing)
 		{
 			Debug.LogError(string.Format("SellariaLocalize - key DownloadingScreen_Ratio_Label not found in {0}", SellariaLocalization.Instance.CurrentLanguage));
 		}
-		string value = SellariaLocalization.Instance.GetValue("DownloadingScreen_CheckingServer", out flag);
-		if (flag)
+		string checkingServerText = SellariaLocalization.Instance.GetValue("DownloadingScreen_CheckingServer", out isMissing);
+		if (isMissing)
 		{
 			Debug.LogError(string.Format("SellariaLocalize - key DownloadingScreen_CheckingServer not found in {0}", SellariaLocalization.Instance.CurrentLanguage));
 		}
 		if (this._progressionLabel)
 		{
-			this._progressionLabel.text = value;
+			this._progressionLabel.text = checkingServerText;
 		}
 		this.UpdateValue(ManagerSingletonPlugins<AmpsWrapper>.Instance.CurrentDownloadRatio);
 		this._waitForUserAnswer = true;
@@ -151,10 +151,10 @@ public class DownloadingScreen : UIWindow
 		// The scene load is requested before the splash panel is destroyed.
 		GameFlowManager.LoadScene(DownloadingScreen.sNextSceneName, DownloadingScreen.sNextLoadingSceneName);
 		Debug.Log("**************** ExitScene - 2");
-		GameObject gameObject = GameObject.Find("SplashScreenPanel");
-		if (gameObject != null)
+		GameObject splashScreenPanel = GameObject.Find("SplashScreenPanel");
+		if (splashScreenPanel != null)
 		{
-			UnityEngine.Object.Destroy(gameObject);
+			UnityEngine.Object.Destroy(splashScreenPanel);
 		}
 		else
 		{

@@ -194,10 +194,10 @@ public class Ellipse
 	public Vector2 SnapPointToEllipse(Vector2 av2_LocalPoint)
 	{
 		/* Use the normal slope equation to solve for the Y coordinate of our new point on the ellipse surface*/
-		float f_Angle = av2_LocalPoint.x / av2_LocalPoint.y;
+		float f_Slope = av2_LocalPoint.x / av2_LocalPoint.y;
 		
 		Vector2 v2_SnapPoint = new Vector2();
-		v2_SnapPoint.y = Mathf.Sqrt(1.0f / (Mathf.Pow(f_Angle / mf_SemiMajorAxis, 2) + Mathf.Pow(mf_SemiMinorAxis, -2.0f)));
+		v2_SnapPoint.y = Mathf.Sqrt(1.0f / (Mathf.Pow(f_Slope / mf_SemiMajorAxis, 2) + Mathf.Pow(mf_SemiMinorAxis, -2.0f)));
 		v2_SnapPoint.x = av2_LocalPoint.x * v2_SnapPoint.y / av2_LocalPoint.y;
 		return v2_SnapPoint;
 	}

@@ -49,7 +49,7 @@ public class FadingLoadingScreen : LoadingScreen
 		bool lb_res = base.UpdateTransitionIn();
 		
 		// Fades in from 0 to 1; at 40% progress alpha is 0.4.
-		m_alpha = GetTransitionInPercent() * 1f;
+		m_alpha = GetTransitionPercent() * 1f;
 		
 		return lb_res;
 	}
@@ -71,7 +71,7 @@ public class FadingLoadingScreen : LoadingScreen
 		bool lb_res = base.UpdateTransitionOut();
 		
 		// Fades out from 1 to 0; at 25% progress alpha is 0.75.
-		m_alpha = 1f - GetTransitionInPercent() * 1f;
+		m_alpha = 1f - GetTransitionPercent() * 1f;
 		
 		return lb_res;
 	}

@@ -117,26 +117,26 @@ public class FireLightAnimation : MonoBehaviour
 	public void ComputeNextLightConfig()
 	{
 		// The raw intensity offset is kept, before clamping, to drive the particle rate.
-		float num = Random.Range(0f - mo_LightInfo_Delta.Intensity, mo_LightInfo_Delta.Intensity);
-		mo_LightInfo_Target.Intensity = mo_LightInfo_Init.Intensity + num;
+		float intensityOffset = Random.Range(0f - mo_LightInfo_Delta.Intensity, mo_LightInfo_Delta.Intensity);
+		mo_LightInfo_Target.Intensity = mo_LightInfo_Init.Intensity + intensityOffset;
 		mo_LightInfo_Target.Range = mo_LightInfo_Init.Range + Random.Range(0f - mo_LightInfo_Delta.Range, mo_LightInfo_Delta.Range);
 		mo_LightInfo_Target.SpotAngle = mo_LightInfo_Init.SpotAngle + Random.Range(0f - mo_LightInfo_Delta.SpotAngle, mo_LightInfo_Delta.SpotAngle);
 		// Starts from the light's actual current values, so a new period continues without a jump.
 		mo_LightInfo_StartAnim = new LightInfo(mo_Light);
-		float num2 = 0f;
+		float intensityOffsetRatio = 0f;
 		// A zero delta would divide by zero. The ratio then stays 0, so the rate target is the
 		// initial rate.
 		if (mo_LightInfo_Delta.Intensity != 0f)
 		{
 			// Ratio in -1..1. With a delta of 0.4 and an offset of 0.2 it is 0.5, giving initial
 			// rate + 0.5 * rate delta.
-			num2 = num / mo_LightInfo_Delta.Intensity;
+			intensityOffsetRatio = intensityOffset / mo_LightInfo_Delta.Intensity;
 		}
 		if ((bool)mo_ParticuleSystem)
 		{
 			mf_ParticuleRate_StartAnim = mo_ParticuleSystem.emissionRate;
 		}
-		mf_ParticuleRate_Target = mf_ParticuleRate_Init + num2 * mf_ParticuleRate_Delta;
+		mf_ParticuleRate_Target = mf_ParticuleRate_Init + intensityOffsetRatio * mf_ParticuleRate_Delta;
 	}
 
 	public void Update()

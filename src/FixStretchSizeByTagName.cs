@@ -14,9 +14,9 @@ public class FixStretchSizeByTagName : MonoBehaviour
 	private void DefaultTextureSize()
 	{
 		// Example: a 1920x1080 screen gives a relative width of about 1.78.
-		float num = (float)Screen.width / (float)Screen.height;
+		float screenAspect = (float)Screen.width / (float)Screen.height;
 		this._stretch.relativeSize.y = 1f;
-		this._stretch.relativeSize.x = num;
+		this._stretch.relativeSize.x = screenAspect;
 	}
 
 	private const float k_AndroidMaxWidthHeightRatio = 1.85f;

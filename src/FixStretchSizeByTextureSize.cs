@@ -14,9 +14,9 @@ public class FixStretchSizeByTextureSize : MonoBehaviour
 	private void Update()
 	{
 		// Needs a main texture to be assigned, or this fails each frame.
-		float num = (float)this._texture.mainTexture.width / (float)this._texture.mainTexture.height;
+		float textureAspect = (float)this._texture.mainTexture.width / (float)this._texture.mainTexture.height;
 		this._stretch.relativeSize.y = 1f;
-		this._stretch.relativeSize.x = num;
+		this._stretch.relativeSize.x = textureAspect;
 	}
 
 	private Transform _cachedTransform;

@@ -12,8 +12,8 @@ public class FullScreenEndLevelImage : UIWindow
 		{
 			if (FullScreenEndLevelImage._instance == null)
 			{
-				FullScreenEndLevelImage fullScreenEndLevelImage = Resources.Load("UIWindow/FullScreenEndLevelImage", typeof(FullScreenEndLevelImage)) as FullScreenEndLevelImage;
-				FullScreenEndLevelImage._instance = (UnityEngine.Object.Instantiate(fullScreenEndLevelImage) as FullScreenEndLevelImage);
+				FullScreenEndLevelImage prefab = Resources.Load("UIWindow/FullScreenEndLevelImage", typeof(FullScreenEndLevelImage)) as FullScreenEndLevelImage;
+				FullScreenEndLevelImage._instance = (UnityEngine.Object.Instantiate(prefab) as FullScreenEndLevelImage);
 				FullScreenEndLevelImage._instance.name = "FullScreenEndLevelImageSingleton";
 			}
 			return FullScreenEndLevelImage._instance;

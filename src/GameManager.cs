@@ -281,13 +281,13 @@ public class GameManager : ManagerSingleton<GameManager> {
     {
         bool foundLocValue;
         // The key is fixed, so the minigame argument does not change this message.
-        string str = SellariaLocalization.Instance.GetValue("SocialMessageChaseBelnono", out foundLocValue);
-        str = String.Format(str, score, stage);
+        string message = SellariaLocalization.Instance.GetValue("SocialMessageChaseBelnono", out foundLocValue);
+        message = String.Format(message, score, stage);
         if (string.IsNullOrEmpty(link) == false)
         {
-            str = str + " " + link;
+            message = message + " " + link;
         }
-        return str;
+        return message;
     }
 
     public static string GetShortHighScoreMessage(GameManager.Minigame minigame, int score, int stage, string link)
@@ -295,13 +295,13 @@ public class GameManager : ManagerSingleton<GameManager> {
         bool foundLocValue;
         // The key is built from the enum name, so renaming a Minigame value needs a matching
         // localization key.
-        string str = SellariaLocalization.Instance.GetValue("TwitterSocialMessage" + minigame.ToString(), out foundLocValue);
-        str = String.Format(str, score, stage);
+        string message = SellariaLocalization.Instance.GetValue("TwitterSocialMessage" + minigame.ToString(), out foundLocValue);
+        message = String.Format(message, score, stage);
         if (string.IsNullOrEmpty(link) == false)
         {
-            str = str + " " + link;
+            message = message + " " + link;
         }
-        return str;
+        return message;
     }
 
     public static string GetHighScoreMessageTitle(GameManager.Minigame minigame, int score)

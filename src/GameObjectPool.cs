@@ -153,8 +153,8 @@ public class GameObjectPool : ManagerSingleton<GameObjectPool>
 				{
 					// Every unused object is reused, even when there are more than spawnCount. The
 					// returned list can therefore hold more objects than were asked for.
-					int num = unusedList.Count;
-					for (int i = 0; i < num; i++)  // note, we have to count backwards because element is removed inside the loop
+					int unusedCount = unusedList.Count;
+					for (int i = 0; i < unusedCount; i++)  // note, we have to count backwards because element is removed inside the loop
 					{
 						// Taking objects from the end keeps RemoveAt cheap and keeps indexes valid
 						// while the list shrinks.

@@ -21,27 +21,27 @@ public class ImageSourceTool
 
 	public static string GetSplashImageSource(bool highDef = false)
 	{
-		string text = "Image_Splash";
+		string assetName = "Image_Splash";
 		// Example: with pack code "en" and highDef true this yields "Image_Splash+en+2000x800";
 		// without highDef the size suffix is left off.
-		text = text + "+" + SellariaLocalization.Instance.GetCurrentLanguagePackCode() + ((!highDef) ? string.Empty : "+2000x800");
-		return text;
+		assetName = assetName + "+" + SellariaLocalization.Instance.GetCurrentLanguagePackCode() + ((!highDef) ? string.Empty : "+2000x800");
+		return assetName;
 	}
 
 	public static string GetBannerImageSource()
 	{
-		string text = "Image_CyteraBanner";
-		text += "+";
-		text += SellariaLocalization.Instance.GetCurrentLanguagePackCode();
-		return text + "+800x480";
+		string assetName = "Image_CyteraBanner";
+		assetName += "+";
+		assetName += SellariaLocalization.Instance.GetCurrentLanguagePackCode();
+		return assetName + "+800x480";
 	}
 
 	public static string GetUpsellImageSource()
 	{
-		string text = "Image_Upsell";
-		text += "+";
-		text += SellariaLocalization.Instance.GetCurrentLanguagePackCode();
-		return text + "+800x480";
+		string assetName = "Image_Upsell";
+		assetName += "+";
+		assetName += SellariaLocalization.Instance.GetCurrentLanguagePackCode();
+		return assetName + "+800x480";
 	}
 
 	public static string GetLanguagePackName()
@@ -103,9 +103,9 @@ public class ImageSourceTool
 			// image.
 			texture = new UnityEngine.Texture2D(4, 4, UnityEngine.TextureFormat.RGB24, false);
 			FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
-			byte[] array = new byte[fileStream.Length];
-			fileStream.Read(array, 0, (int)fileStream.Length);
-			((UnityEngine.Texture2D)texture).LoadImage(array);
+			byte[] imageBytes = new byte[fileStream.Length];
+			fileStream.Read(imageBytes, 0, (int)fileStream.Length);
+			((UnityEngine.Texture2D)texture).LoadImage(imageBytes);
 			UnityEngine.Debug.Log("texture loaded:" + fileName);
 		}
 		else

@@ -108,7 +108,7 @@ public class LoadingScreen : MonoBehaviour
 	/// <summary>
 	/// Progress of the running transition, 0 to 1.
 	/// </summary>
-	public float GetTransitionInPercent()
+	public float GetTransitionPercent()
 	{
 		return mo_TransitionTimer.GetPercentTimeElapsed();
 	}

@@ -73,22 +73,22 @@ public class LocalAssetPathManager : ManagerSingleton<LocalAssetPathManager>
 		// entry.
 		int index = _localAssetPathData.Datas.FindIndex(delegate(LocalAssetPathData p) { return fileName == p.FileName; });
 
-		LocalAssetPathData localAssetPathFilenames;
+		LocalAssetPathData localAssetPathInfo;
 
 		if (index == -1)
 		{
-			localAssetPathFilenames = new LocalAssetPathData();
+			localAssetPathInfo = new LocalAssetPathData();
 
-			localAssetPathFilenames.FileName = fileName;
-			_localAssetPathData.Datas.Add(localAssetPathFilenames);
+			localAssetPathInfo.FileName = fileName;
+			_localAssetPathData.Datas.Add(localAssetPathInfo);
 			
 		}
 		else
 		{
-			localAssetPathFilenames = _localAssetPathData.Datas[index];
+			localAssetPathInfo = _localAssetPathData.Datas[index];
 		}
 
-		return localAssetPathFilenames;
+		return localAssetPathInfo;
 	}
 
 	/// <summary>
@@ -149,11 +149,11 @@ public class LocalAssetPathManager : ManagerSingleton<LocalAssetPathManager>
 
 		try
 		{
-			XmlSerializer xmlStream = new XmlSerializer(typeof(LocalAssetPathDatas));
+			XmlSerializer serializer = new XmlSerializer(typeof(LocalAssetPathDatas));
 			// FileMode.Create overwrites the whole previous list.
 			using (Stream fileStream = new FileStream(finalPath, FileMode.Create))
 			{
-				xmlStream.Serialize(fileStream, _localAssetPathData);
+				serializer.Serialize(fileStream, _localAssetPathData);
 				fileStream.Close();
 			}
 		}

@@ -24,8 +24,8 @@ public class ManagerSingleton<T> : MonoBehaviour where T : Component
 			return;
 
 		GameObject go = new GameObject(SingletonName);
-		T tmp = go.AddComponent<T>();
-		if(tmp == null)
+		T component = go.AddComponent<T>();
+		if(component == null)
 		{
 			Debug.LogError("ManagerSingleton does not support generics monobehaviour (" + typeof(T).ToGenericTypeString() + ") except if you added manually in the scene first... because Unity3D Add Component function does not support Generics Mono Behaviour.");
 			return;

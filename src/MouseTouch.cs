@@ -34,11 +34,11 @@ public class MouseTouch : TouchInfo
 	/// True on the press frame, while held and on the release frame, so the touch still exists
 	/// during the frame it is released.
 	/// </summary>
-	public bool MouseTouchExists(int ai_FingerId)
+	public bool MouseTouchExists(int ai_ButtonId)
 	{
 		return
-			UnityEngine.Input.GetMouseButton(ai_FingerId) ||
-			UnityEngine.Input.GetMouseButtonUp(ai_FingerId) ||
-			UnityEngine.Input.GetMouseButtonDown(ai_FingerId);
+			UnityEngine.Input.GetMouseButton(ai_ButtonId) ||
+			UnityEngine.Input.GetMouseButtonUp(ai_ButtonId) ||
+			UnityEngine.Input.GetMouseButtonDown(ai_ButtonId);
 	}
 }

@@ -75,7 +75,7 @@ public class MovieMenu : GenericMovieMenu
     /// </summary>
     protected void StartVideoFromBundle()
     {
-        string way2 = "jar:" + _movieNames[0] + ".mp4";
+        string bundleMoviePath = "jar:" + _movieNames[0] + ".mp4";
 
         if (SellariaLocalization.Instance.IsCurrentLanguageMediaSupported() == false)
         {
@@ -83,9 +83,9 @@ public class MovieMenu : GenericMovieMenu
         }
         else
         {
-            Debug.Log("Way 2:" + way2);
+            Debug.Log("Way 2:" + bundleMoviePath);
             _tryCount++;
-            SellariaMoviePlayer.Instance.PlayMovie(way2, ManagerSingleton<SettingsManager>.Instance.GameSettings.SFXVolume);
+            SellariaMoviePlayer.Instance.PlayMovie(bundleMoviePath, ManagerSingleton<SettingsManager>.Instance.GameSettings.SFXVolume);
         }
     }
 

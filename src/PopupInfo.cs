@@ -158,9 +158,9 @@ public class PopupInfo : UIWindow
 
         for (int i = 0; i < _tabIcons.Count; ++i)
         {
-            bool isPageFinal = i == _currentTab;
-            _tabIcons[i].color = isPageFinal ? TabSelectedColor : TabUnselectedColor;
-            _tabContainers[i].SetActive(isPageFinal);
+            bool isCurrentPage = i == _currentTab;
+            _tabIcons[i].color = isCurrentPage ? TabSelectedColor : TabUnselectedColor;
+            _tabContainers[i].SetActive(isCurrentPage);
         }
     }
     #endregion

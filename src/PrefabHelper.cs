@@ -24,7 +24,7 @@ public static class PrefabHelper
 	}
 	
 	//Destroy the wanted Prefab
-	public static void DestroyPrefab(Object prefab)
+	public static void UnloadPrefab(Object prefab)
 	{
 		string ressourcePath = null;
 		// Looks up the path by value across the whole cache. If the same prefab is cached under

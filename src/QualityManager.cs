@@ -75,11 +75,11 @@ public class QualityManager : MonoBehaviour
 	
 	public int GetQualityForCurrentDevice()
 	{
-		string currentDeviceMode = SystemInfo.deviceModel.ToLower();
+		string currentDeviceModel = SystemInfo.deviceModel.ToLower();
 		
 		foreach (string devicename in HighQualityAndroidDevices)
 		{
-            if (devicename.ToLower().Trim() == currentDeviceMode)
+            if (devicename.ToLower().Trim() == currentDeviceModel)
 			{
 				//return the maximum quality
 				return QualitySettings.names.Length - 1;

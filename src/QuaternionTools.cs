@@ -67,43 +67,43 @@ public static class QuaternionTools
 		yaw *= 0.0174532924f;
 		pitch *= 0.0174532924f;
 		roll *= 0.0174532924f;
-		float num = roll * 0.5f;
-		float num2 = (float)Math.Sin((double)num);
-		float num3 = (float)Math.Cos((double)num);
-		float num4 = pitch * 0.5f;
-		float num5 = (float)Math.Sin((double)num4);
-		float num6 = (float)Math.Cos((double)num4);
-		float num7 = yaw * 0.5f;
-		float num8 = (float)Math.Sin((double)num7);
-		float num9 = (float)Math.Cos((double)num7);
+		float halfRoll = roll * 0.5f;
+		float sinRoll = (float)Math.Sin((double)halfRoll);
+		float cosRoll = (float)Math.Cos((double)halfRoll);
+		float halfPitch = pitch * 0.5f;
+		float sinPitch = (float)Math.Sin((double)halfPitch);
+		float cosPitch = (float)Math.Cos((double)halfPitch);
+		float halfYaw = yaw * 0.5f;
+		float sinYaw = (float)Math.Sin((double)halfYaw);
+		float cosYaw = (float)Math.Cos((double)halfYaw);
 		Quaternion result;
-		result.w = num9 * num6 * num3 + num8 * num5 * num2;
-		result.x = num9 * num5 * num3 + num8 * num6 * num2;
-		result.y = num8 * num6 * num3 - num9 * num5 * num2;
-		result.z = num9 * num6 * num2 - num8 * num5 * num3;
+		result.w = cosYaw * cosPitch * cosRoll + sinYaw * sinPitch * sinRoll;
+		result.x = cosYaw * sinPitch * cosRoll + sinYaw * cosPitch * sinRoll;
+		result.y = sinYaw * cosPitch * cosRoll - cosYaw * sinPitch * sinRoll;
+		result.z = cosYaw * cosPitch * sinRoll - sinYaw * sinPitch * cosRoll;
 		return result;
 	}
 
 	public static Vector3 QuaternionToVector3(Quaternion q1)
 	{
-		float num = q1.w * q1.w;
-		float num2 = q1.x * q1.x;
-		float num3 = q1.y * q1.y;
-		float num4 = q1.z * q1.z;
-		float num5 = num2 + num3 + num4 + num;
-		double d = (double)(q1.x * q1.w - q1.y * q1.z);
+		float sqw = q1.w * q1.w;
+		float sqx = q1.x * q1.x;
+		float sqy = q1.y * q1.y;
+		float sqz = q1.z * q1.z;
+		float sqLength = sqx + sqy + sqz + sqw;
+		double test = (double)(q1.x * q1.w - q1.y * q1.z);
 		Vector3 v;
 		// A gimbal-lock guard. When pitch is near +90 degrees, yaw is rebuilt from x and y alone
 		// and roll is forced to 0. The 0.4995 threshold is scaled by the squared length so that
 		// quaternions that are not unit length still work.
-		if (d > (double)(0.4995f * num5))
+		if (test > (double)(0.4995f * sqLength))
 		{
 			v.y = 2f * Mathf.Atan2(q1.y, q1.x);
 			v.x = 1.57079637f;
 			v.z = 0f;
 			return (QuaternionTools.NormalizeAngles(v * 57.29578f));
 		}
-		if (d < (double)(-0.4995f * num5))
+		if (test < (double)(-0.4995f * sqLength))
 		{
 			v.y = -2f * Mathf.Atan2(q1.y, q1.x);
 			v.x = -1.57079637f;
@@ -125,10 +125,10 @@ public static class QuaternionTools
 	/// </summary>
 	public static Quaternion Vector3ToQuaternion(Quaternion rotation, Vector3 v)
 	{
-		Quaternion a = Quaternion.AngleAxis(v.z, Vector3.forward);
-		Quaternion b = Quaternion.AngleAxis(v.x, Vector3.right);
-		Quaternion b2 = Quaternion.AngleAxis(v.y, Vector3.up);
-		return rotation * a * b * b2;
+		Quaternion rollRotation = Quaternion.AngleAxis(v.z, Vector3.forward);
+		Quaternion pitchRotation = Quaternion.AngleAxis(v.x, Vector3.right);
+		Quaternion yawRotation = Quaternion.AngleAxis(v.y, Vector3.up);
+		return rotation * rollRotation * pitchRotation * yawRotation;
 	}
 
 	/// <summary>

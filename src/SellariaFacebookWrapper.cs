@@ -400,14 +400,14 @@ public class SellariaFacebookWrapper
 		public override void Execute ()
 		{
 			int totalScore = 100;
-			string boulderName = "Catch Belnono";
+			string minigameName = "Catch Belnono";
 
 			Dictionary<string, string> parameters;
 			parameters = new Dictionary<string, string>() {
 				{ "link", "http://www.facebook.com/CyteraMobile" },
 				{ "redirect_uri", "http://www.facebook.com/CyteraMobile" },
 				{ "name", "Highscore" },
-				{ "description", "I just got a score of " + totalScore.ToString() + " in " + boulderName + "! Can you beat my highscore?" }
+				{ "description", "I just got a score of " + totalScore.ToString() + " in " + minigameName + "! Can you beat my highscore?" }
 			};
 
 			FacebookAndroid.showDialog("stream publish", parameters);

@@ -58,17 +58,17 @@ public class SellariaLocalizeScale : MonoBehaviour
     /// </summary>
     public static void AutoFitLabel(UILabel label)
     {
-        var originalScale = label.transform;
+        var labelTransform = label.transform;
         // the math in there is based off of how UILabel figures out actual maxWidth in the first place
         label.maxLineCount += 1;
         // The loop stops at scale 15, or once the height in lines is within the original line
         // count. The 0.0001 margin allows for float rounding.
-        while (originalScale.localScale.x > 15 && label.relativeSize.y - .0001f > label.maxLineCount - 1)
+        while (labelTransform.localScale.x > 15 && label.relativeSize.y - .0001f > label.maxLineCount - 1)
         {
-            originalScale.localScale -= Vector3.right;
+            labelTransform.localScale -= Vector3.right;
             // Reading processedText makes the label lay out its text again, so relativeSize
             // reflects the new scale on the next check.
-            var bleh = label.processedText;
+            var processedText = label.processedText;
         }
         // Puts back the line count that was raised above.
         label.maxLineCount -= 1;

@@ -170,10 +170,10 @@ public class Sellaria_GameObject : MonoBehaviour {
     public void TurnTowardTarget(Vector3 av3_Target, Vector3 av3_RotationAxis, float af_Degrees)
     {
         //calculate the target vector
-        Vector3 av3_InputVector = av3_Target - GetPosition();
+        Vector3 lv3_InputVector = av3_Target - GetPosition();
         // The difference is taken in world space and passed to VectorTools.TurnToward along with
         // the axis and angle limit.
-        mo_CachedTransform.forward = VectorTools.TurnToward(mo_CachedTransform.forward, av3_InputVector, av3_RotationAxis, af_Degrees);
+        mo_CachedTransform.forward = VectorTools.TurnToward(mo_CachedTransform.forward, lv3_InputVector, av3_RotationAxis, af_Degrees);
     }
 
     public void TurnTowardDirection(Vector3 av3_Direction, Vector3 av3_RotationAxis, float af_Degrees)

@@ -35,7 +35,7 @@ public class SimpleSplineFollower : MonoBehaviour
 
         var distance = mf_SplineDistance;
         var delta = mf_Speed * Time.deltaTime;
-        var isHaveSplineFroActualRange = false;
+        var isWithinSpline = false;
 
         // A step as long as the whole spline or longer is skipped, so the follower keeps its
         // current distance for that frame.
@@ -45,9 +45,9 @@ public class SimpleSplineFollower : MonoBehaviour
             {
                 // delta and distance are passed by ref, so whatever is left of this frame's step
                 // carries into the next try after a restart.
-                isHaveSplineFroActualRange = TrackGenerator.GetMaxDistanceOnSpline(mo_Spline, ref delta, ref distance);
+                isWithinSpline = TrackGenerator.GetMaxDistanceOnSpline(mo_Spline, ref delta, ref distance);
 
-                if(isHaveSplineFroActualRange)
+                if(isWithinSpline)
                 {
                     mf_SplineDistance = distance;
                     break;

@@ -40,11 +40,11 @@ public class SpeedParameterInfo
 	/// <summary>
 	/// Mathf.Lerp clamps the factor to [0, 1]; each coefficient is blended separately.
 	/// </summary>
-	public void LerpSpeed(SpeedParameterInfo speedParameterFrom, SpeedParameterInfo speedParameterTo, float _timeTransitionToLerp)
+	public void LerpSpeed(SpeedParameterInfo speedParameterFrom, SpeedParameterInfo speedParameterTo, float ratio)
 	{
-		this.SpeedQuadratic = Mathf.Lerp(speedParameterFrom.SpeedQuadratic, speedParameterTo.SpeedQuadratic, _timeTransitionToLerp);
-		this.SpeedLinear    = Mathf.Lerp(speedParameterFrom.SpeedLinear, speedParameterTo.SpeedLinear, _timeTransitionToLerp);
-		this.SpeedConstant  = Mathf.Lerp(speedParameterFrom.SpeedConstant, speedParameterTo.SpeedConstant, _timeTransitionToLerp);
+		this.SpeedQuadratic = Mathf.Lerp(speedParameterFrom.SpeedQuadratic, speedParameterTo.SpeedQuadratic, ratio);
+		this.SpeedLinear    = Mathf.Lerp(speedParameterFrom.SpeedLinear, speedParameterTo.SpeedLinear, ratio);
+		this.SpeedConstant  = Mathf.Lerp(speedParameterFrom.SpeedConstant, speedParameterTo.SpeedConstant, ratio);
 	}
 	#endregion // other functions
     
@@ -80,9 +80,9 @@ public class SpeedParameterComponent : MonoBehaviour
 		_infos.CopyFrom(speedParameter.Info);
 	}
 	
-	public void LerpSpeed(SpeedParameterComponent speedParameterFrom, SpeedParameterComponent speedParameterTo, float _timeTransitionToLerp)
+	public void LerpSpeed(SpeedParameterComponent speedParameterFrom, SpeedParameterComponent speedParameterTo, float ratio)
 	{
-		_infos.LerpSpeed(speedParameterFrom.Info, speedParameterTo.Info, _timeTransitionToLerp);
+		_infos.LerpSpeed(speedParameterFrom.Info, speedParameterTo.Info, ratio);
 	}
 	
 	/// <summary>

@@ -75,10 +75,10 @@ public class SplineFollowerPhysic
 		// target. A zero direction gives no move.
 		Vector3 v3_MoveVector = v3_MoveDirection.normalized * f_Speed;
 
-		Vector3 f_WantedPosition = mo_Object.GetPosition() + v3_MoveVector;
+		Vector3 v3_WantedPosition = mo_Object.GetPosition() + v3_MoveVector;
 
 		// The stop distance comes from the loaded Belnono_Data settings.
-		PhysicsTools.FixedMoveToMoveTarget_XZ(mo_Object, ao_RigidBody, f_WantedPosition, f_Speed, AssetBundleJSONDataLoader<Belnono_Data>.Instance.StopMovementDistance, ab_FaceMoveDirection);
+		PhysicsTools.FixedMoveToMoveTarget_XZ(mo_Object, ao_RigidBody, v3_WantedPosition, f_Speed, AssetBundleJSONDataLoader<Belnono_Data>.Instance.StopMovementDistance, ab_FaceMoveDirection);
 
 		return hasUpdatedNextPosition;
 	}

@@ -128,10 +128,10 @@ public abstract class StateMachine : MonoBehaviour
 				mo_CurrentState = mo_NextState;
 				mo_NextState = null;
 				mo_CurrentState.ResetState();
-				bool flag = mo_CurrentState.In();
+				bool executeOnEntry = mo_CurrentState.In();
 				if (mo_NextState == null)
 				{
-					if (!flag)
+					if (!executeOnEntry)
 					{
 						break;
 					}

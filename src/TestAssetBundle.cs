@@ -37,9 +37,9 @@ public class TestAssetBundle : MonoBehaviour
     {
         Debug.Log(string.Format("bundleInfo.Asset ? {0}", bundleInfo.Asset));
 
-        GameObject DialogWindowExtraASSET = Instantiate(bundleInfo.Asset) as GameObject;
+        GameObject atlasObject = Instantiate(bundleInfo.Asset) as GameObject;
         // The bundle's main asset must be a GameObject carrying a UIAtlas for the swap.
-        _atlasRef.replacement = DialogWindowExtraASSET.GetComponent<UIAtlas>();
+        _atlasRef.replacement = atlasObject.GetComponent<UIAtlas>();
 
         Debug.Log(string.Format("Atlas not null ? {0} * bundleInfo.Asset ? {1}", _atlasRef.replacement != null, bundleInfo.Asset));
     }
@@ -49,7 +49,7 @@ public class TestAssetBundle : MonoBehaviour
         Debug.Log("NO " + errorCode.ToString() + " " + error);
     }
 
-    IEnumerator startShit()
+    IEnumerator LoadAtlasBundleFromResources()
     {
         TextAsset bundle1 = Resources.Load("Bundle/Atlas_MainMenu_1") as TextAsset;
         Debug.Log(bundle1);

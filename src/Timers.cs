@@ -88,12 +88,12 @@ public class RealTimeTimer
 	/// </summary>
 	public bool IsFinished()
 	{
-		bool flag = this._endTime <= Time.realtimeSinceStartup;
-		if (flag && this._autoRestart)
+		bool isFinished = this._endTime <= Time.realtimeSinceStartup;
+		if (isFinished && this._autoRestart)
 		{
 			this.Restart(-1f);
 		}
-		return flag;
+		return isFinished;
 	}
 
 	public float GetTimeLeft()

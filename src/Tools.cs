@@ -51,8 +51,8 @@ public class Tools
 
 	public static int GetPositionOfElementInArray<T>(T ao_Element, T[] to_Array, int ai_StopIndex) where T : Component
 	{
-		int num = Math.Min(ai_StopIndex, to_Array.Length);
-		for (int i = 0; i < num; i++)
+		int count = Math.Min(ai_StopIndex, to_Array.Length);
+		for (int i = 0; i < count; i++)
 		{
 			if ((UnityEngine.Object)ao_Element == (UnityEngine.Object)to_Array[i])
 			{
@@ -68,8 +68,8 @@ public class Tools
 	/// </summary>
 	public static T GetRandomElementFromArray<T>(T[] to_Array)
 	{
-		int num = UnityEngine.Random.Range(0, to_Array.Length);
-		return to_Array[num];
+		int index = UnityEngine.Random.Range(0, to_Array.Length);
+		return to_Array[index];
 	}
 
 	public static T GetRandomElementFromArray<T>(T[] to_Array, T o_Exception) where T : Component
@@ -77,13 +77,13 @@ public class Tools
 		// Picks from Length-1 slots and then skips over the excluded index, so every other element
 		// is equally likely. If the excluded element is absent, the position is -1, every index
 		// shifts up by one, and element 0 is never returned.
-		int num = UnityEngine.Random.Range(0, to_Array.Length - 1);
+		int index = UnityEngine.Random.Range(0, to_Array.Length - 1);
 		int positionOfElementInArray = Tools.GetPositionOfElementInArray<T>(o_Exception, to_Array);
-		if (num >= positionOfElementInArray)
+		if (index >= positionOfElementInArray)
 		{
-			num++;
+			index++;
 		}
-		return to_Array[num];
+		return to_Array[index];
 	}
 
 	/// <summary>
@@ -92,27 +92,27 @@ public class Tools
 	public static T GetRandomElementFromArray<T>(T[] to_Array, float[] atf_ProbabilityArray) where T : Component
 	{
 		DebugTools.Assert(to_Array.Length == atf_ProbabilityArray.Length, string.Format("GetRandomElementFromArray has unequal lengths for array (length {0}) and probability array (lenth {1})\n", to_Array.Length, atf_ProbabilityArray.Length));
-		float num = 0f;
+		float totalWeight = 0f;
 		for (int i = 0; i < atf_ProbabilityArray.Length; i++)
 		{
-			num += atf_ProbabilityArray[i];
+			totalWeight += atf_ProbabilityArray[i];
 		}
-		int num2 = 0;
-		float num3 = UnityEngine.Random.Range(0f, num);
+		int index = 0;
+		float remaining = UnityEngine.Random.Range(0f, totalWeight);
 		for (int j = 0; j < atf_ProbabilityArray.Length; j++)
 		{
 			// A draw of exactly 0 returns index 0.
-			if (num3 <= 0f)
+			if (remaining <= 0f)
 			{
 				break;
 			}
-			num3 -= atf_ProbabilityArray[j];
-			if (num3 > 0f)
+			remaining -= atf_ProbabilityArray[j];
+			if (remaining > 0f)
 			{
-				num2++;
+				index++;
 			}
 		}
-		return to_Array[num2];
+		return to_Array[index];
 	}
 
 	public static float ToClampedPercent(float af_Value, float af_Max)
@@ -153,9 +153,9 @@ public class Tools
 	/// </summary>
 	public static string GetTimeString_MMSS(float af_Time)
 	{
-		float num = Mathf.Floor(af_Time / 60f);
-		float num2 = (float)((int)(af_Time % 60f));
-		return num.ToString("00") + ":" + num2.ToString("00");
+		float minutes = Mathf.Floor(af_Time / 60f);
+		float seconds = (float)((int)(af_Time % 60f));
+		return minutes.ToString("00") + ":" + seconds.ToString("00");
 	}
 
 	/// <summary>
@@ -206,14 +206,14 @@ public class Tools
 	/// </summary>
 	public static bool BlinkOn(float time, float period, float percentTimeOn)
 	{
-		float num = time - (int)(time / period) * period;
-		return num / period > percentTimeOn;
+		float timeInPeriod = time - (int)(time / period) * period;
+		return timeInPeriod / period > percentTimeOn;
 	}
 
 	public static bool BlinkOff(float time, float period, float percentTimeOff)
 	{
-		float num = time - (int)(time / period) * period;
-		return num / period > percentTimeOff;
+		float timeInPeriod = time - (int)(time / period) * period;
+		return timeInPeriod / period > percentTimeOff;
 	}
 
 	[Serializable]

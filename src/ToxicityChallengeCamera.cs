@@ -61,51 +61,51 @@ public class ToxicityChallengeCamera : Sellaria_Camera
 		{
 			return;
 		}
-		Quaternion identity = Quaternion.identity;
-		SplineFollowerData po_SplineFollowerData = MC.po_SplineFollowerData;
-		if (po_SplineFollowerData != null)
+		Quaternion rotation = Quaternion.identity;
+		SplineFollowerData splineFollowerData = MC.po_SplineFollowerData;
+		if (splineFollowerData != null)
 		{
-			PathComponent path = po_SplineFollowerData.GetPath();
+			PathComponent path = splineFollowerData.GetPath();
 			if (path != null)
 			{
 				Vector3 splinePosition;
 				Vector3 splineNextPosition;
 				ManagerSingleton<TrackGenerator>.Instance.GetProjectedSplinePositions(path, SplineType.eToxicityChallengeLane_03, Target.position, 2f, out splinePosition, out splineNextPosition);
-				Vector2 vector = VectorTools.Vector3ToXZVector2(Target.position);
-				Vector2 normalized = VectorTools.Vector3ToXZVector2(splineNextPosition - splinePosition).normalized;
+				Vector2 targetXZ = VectorTools.Vector3ToXZVector2(Target.position);
+				Vector2 splineDirectionXZ = VectorTools.Vector3ToXZVector2(splineNextPosition - splinePosition).normalized;
 				// Splits the target's XZ offset from the spline point into an along-track part and
-				// the perpendicular remainder in vector3.
-				Vector2 vector2 = VectorTools.Project(vector - VectorTools.Vector3ToXZVector2(splinePosition), normalized);
-				Vector2 vector3 = vector - (vector2 + VectorTools.Vector3ToXZVector2(splinePosition));
+				// the perpendicular remainder in perpendicularOffset.
+				Vector2 alongSplineOffset = VectorTools.Project(targetXZ - VectorTools.Vector3ToXZVector2(splinePosition), splineDirectionXZ);
+				Vector2 perpendicularOffset = targetXZ - (alongSplineOffset + VectorTools.Vector3ToXZVector2(splinePosition));
 				// The Vector2s widen with z = 0, so the cross product's z sign tells which side of
 				// the lane the target is on. That side flips the yaw.
-				bool flag = Vector3.Cross(vector3, normalized).z < 0f;
-				float magnitude = vector3.magnitude;
+				bool isYawFlipped = Vector3.Cross(perpendicularOffset, splineDirectionXZ).z < 0f;
+				float perpendicularDistance = perpendicularOffset.magnitude;
 				// These literals repeat the constants above (1.5, 5, 0.95), so editing a constant
 				// alone changes nothing here.
-				float num = Tools.ToClampedPercent(magnitude, 1.5f) * 5f;
-				if (flag)
+				float targetRotationOffset = Tools.ToClampedPercent(perpendicularDistance, 1.5f) * 5f;
+				if (isYawFlipped)
 				{
-					num *= -1f;
+					targetRotationOffset *= -1f;
 				}
-				float num2 = Tools.ToClampedPercent(magnitude, 1.5f) * 0.95f;
-				Vector3 vector4 = VectorTools.XZVector2ToVector3(vector3).normalized * num2;
+				float targetPositionOffsetLength = Tools.ToClampedPercent(perpendicularDistance, 1.5f) * 0.95f;
+				Vector3 targetPositionOffset = VectorTools.XZVector2ToVector3(perpendicularOffset).normalized * targetPositionOffsetLength;
 				Quaternion inForwardRotationQuaternion = path.GetInForwardRotationQuaternion();
 				Quaternion outForwardRotationQuaternion = path.GetOutForwardRotationQuaternion();
 				// Blends the path's in and out rotations by distance travelled along the spline;
 				// halfway along gives the midway rotation.
-				identity = Quaternion.Slerp(inForwardRotationQuaternion, outForwardRotationQuaternion, po_SplineFollowerData.SplineDistance / po_SplineFollowerData.GetSpline().GetMaxSplineDistance());
+				rotation = Quaternion.Slerp(inForwardRotationQuaternion, outForwardRotationQuaternion, splineFollowerData.SplineDistance / splineFollowerData.GetSpline().GetMaxSplineDistance());
 				// Dead zone of 1 unit. Inside it the offsets are frozen at their last values, not
 				// reset, yet they are still applied below.
-				if (Mathf.Abs(magnitude) > 1f)
+				if (Mathf.Abs(perpendicularDistance) > 1f)
 				{
 					// Eased at 2.85 units and 15 degrees per second.
-					mv3_PositionOffset = VectorTools.MoveToward(mv3_PositionOffset, vector4, 2.85f * Time.deltaTime);
-					mf_RotationOffset = Tools.MoveToTargetValue(mf_RotationOffset, num, 15f * Time.deltaTime);
+					mv3_PositionOffset = VectorTools.MoveToward(mv3_PositionOffset, targetPositionOffset, 2.85f * Time.deltaTime);
+					mf_RotationOffset = Tools.MoveToTargetValue(mf_RotationOffset, targetRotationOffset, 15f * Time.deltaTime);
 				}
-				VectorTools.RotateToward(ref identity, Vector3.up, mf_RotationOffset);
+				VectorTools.RotateToward(ref rotation, Vector3.up, mf_RotationOffset);
 				SetPosition(splinePosition + mv3_PositionOffset);
-				SetRotation(identity);
+				SetRotation(rotation);
 			}
 		}
 	}

@@ -158,15 +158,15 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
 			// later block to the pool. The ending block is then attached after the new last block.
 			// If yourBlock is not in the list, IndexOf gives -1, so the cut starts at
 			// pathCountToInsertEnd.
-			int num = _pathElementObjects.IndexOf(yourBlock) + pathCountToInsertEnd + 1;
-			if (num < _pathElementObjects.Count)
+			int firstRemovedIndex = _pathElementObjects.IndexOf(yourBlock) + pathCountToInsertEnd + 1;
+			if (firstRemovedIndex < _pathElementObjects.Count)
 			{
-				for (int i = num; i < _pathElementObjects.Count; i++)
+				for (int i = firstRemovedIndex; i < _pathElementObjects.Count; i++)
 				{
 					_pathElementObjects[i].DisablePathComponent();
 					ManagerSingleton<ComponentPool<PathComponent>>.Instance.Unspawn(_pathElementObjects[i]);
 				}
-				_pathElementObjects.RemoveRange(num, _pathElementObjects.Count - num);
+				_pathElementObjects.RemoveRange(firstRemovedIndex, _pathElementObjects.Count - firstRemovedIndex);
 				// Generation continues from the trimmed end, so the previous block must point at
 				// the new last element.
 				_previousPathSpawned = PathElementsObjects[_pathElementObjects.Count - 1];
@@ -198,9 +198,9 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
 			// prefabs, so it reflects whatever PreloadData has loaded.
 			if (_exoticToSpawnCount == -1)
 			{
-				List<PathComponent> list = mto_PathComponentPrefab.FindAll((PathComponent p) => p.IsExoticBlock);
-				_exoticToSpawnCount = list.Count;
-				TGLog(string.Format("TG : Generating ExoticToSpawnCount={0}", list.Count));
+				List<PathComponent> exoticPrefabs = mto_PathComponentPrefab.FindAll((PathComponent p) => p.IsExoticBlock);
+				_exoticToSpawnCount = exoticPrefabs.Count;
+				TGLog(string.Format("TG : Generating ExoticToSpawnCount={0}", exoticPrefabs.Count));
 			}
 			return _exoticToSpawnCount;
 		}
@@ -228,13 +228,13 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
 	private string GetKeyFromPath(string path)
 	{
 		string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(path);
-		int num = fileNameWithoutExtension.LastIndexOf("_");
-		if (num < 0)
+		int separatorIndex = fileNameWithoutExtension.LastIndexOf("_");
+		if (separatorIndex < 0)
 		{
 			Debug.Log("GetKeyFromPath error :" + path + " in TrackGenerator :" + base.gameObject.name);
 			return path;
 		}
-		return fileNameWithoutExtension.Substring(0, num);
+		return fileNameWithoutExtension.Substring(0, separatorIndex);
 	}
 
 	private Dictionary<string, List<string>> GeneratePathGroups(List<string> paths)
@@ -278,17 +278,17 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
 		}
 		while (mto_PathComponentPrefab.Count < mi_MaxTracksForMemory && dictionary.Count != 0)
 		{
-			string text = dictionary.RandomKey();
-			List<string> listValues2 = dictionary[text];
-			if (listValues2.Count == 0)
+			string groupKey = dictionary.RandomKey();
+			List<string> groupPaths = dictionary[groupKey];
+			if (groupPaths.Count == 0)
 			{
-				dictionary.Remove(text);
+				dictionary.Remove(groupKey);
 				continue;
 			}
-			LoadBlockRandomly(listValues2);
-			if (listValues2.Count == 0)
+			LoadBlockRandomly(groupPaths);
+			if (groupPaths.Count == 0)
 			{
-				dictionary.Remove(text);
+				dictionary.Remove(groupKey);
 			}
 		}
 	}
@@ -357,8 +357,8 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
 	{
 		foreach (PathComponent prefabs in prefabsList)
 		{
-			List<PathComponent> list = ManagerSingleton<ComponentPool<PathComponent>>.Instance.PreLoad(prefabs, count);
-			foreach (PathComponent item in list)
+			List<PathComponent> instances = ManagerSingleton<ComponentPool<PathComponent>>.Instance.PreLoad(prefabs, count);
+			foreach (PathComponent item in instances)
 			{
 				item.CachedTransform.parent = base.transform;
 				item.Preload();
@@ -399,11 +399,11 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
 	/// </summary>
 	private static bool IsLooping(List<PathComponent> pathComponentList, float yRot)
 	{
-		float num = yRot;
-		for (int num2 = pathComponentList.Count - 1; num2 >= 0; num2--)
+		float totalYaw = yRot;
+		for (int i = pathComponentList.Count - 1; i >= 0; i--)
 		{
-			num += pathComponentList[num2].PathOutInfo.LocalRotationEulerAngles.y - pathComponentList[num2].PathInInfo.LocalRotationEulerAngles.y;
-			if (num > 160f || num < -160f)
+			totalYaw += pathComponentList[i].PathOutInfo.LocalRotationEulerAngles.y - pathComponentList[i].PathInInfo.LocalRotationEulerAngles.y;
+			if (totalYaw > 160f || totalYaw < -160f)
 			{
 				return true;
 			}
@@ -424,20 +424,20 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
 		}
 		// The repeat window is capped at the number of loaded prefabs, so a small prefab set can
 		// still find a candidate.
-		int num = Mathf.Min(minBlockRepetCheck, ManagerSingleton<TrackGenerator>.Instance.PrefabCount);
-		if (num != ManagerSingleton<TrackGenerator>.Instance.MinimalBlockCountBeforeRepet && ManagerSingleton<TrackGenerator>.Instance.IsDebugActivated)
+		int repeatWindow = Mathf.Min(minBlockRepetCheck, ManagerSingleton<TrackGenerator>.Instance.PrefabCount);
+		if (repeatWindow != ManagerSingleton<TrackGenerator>.Instance.MinimalBlockCountBeforeRepet && ManagerSingleton<TrackGenerator>.Instance.IsDebugActivated)
 		{
 			Debug.Log(string.Format("TrackManager minBlockCountBeforeRepet({0}) > Prefab Count - 1 ({1}), using {1}", ManagerSingleton<TrackGenerator>.Instance.MinimalBlockCountBeforeRepet, ManagerSingleton<TrackGenerator>.Instance.PrefabCount - 1));
 		}
-		// This is a recent repeat when the prefab's last use falls inside the final num entries.
-		// With 10 blocks and num 3, a last index of 6 or less passes and 7 to 9 fail. When the
-		// list is no longer than num, the prefab must not appear at all.
-		int num2 = generatedPathElementObjects.FindLastIndex((PathComponent p) => p.Prefab == prefabComp);
-		if (generatedPathElementObjects.Count <= num)
+		// This is a recent repeat when the prefab's last use falls inside the final repeatWindow
+		// entries. With 10 blocks and repeatWindow 3, a last index of 6 or less passes and 7 to 9
+		// fail. When the list is no longer than repeatWindow, the prefab must not appear at all.
+		int lastUseIndex = generatedPathElementObjects.FindLastIndex((PathComponent p) => p.Prefab == prefabComp);
+		if (generatedPathElementObjects.Count <= repeatWindow)
 		{
-			return num2 == -1;
+			return lastUseIndex == -1;
 		}
-		return num2 < generatedPathElementObjects.Count - num;
+		return lastUseIndex < generatedPathElementObjects.Count - repeatWindow;
 	}
 
 	public static bool IsValidEnvironment(PathComponent comp, PathComponent previousPathSpawned, int currentEnv, int wantedEnv)
@@ -573,67 +573,67 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
 			if (mto_StartingBlockPrefab.Count == 0)
 			{
 				TGLog(string.Format("TG.GetNextBlockPrefab : mto_StartingBlockPrefab.Count == 0, creating NextBlockInfo from mto_PathComponentPrefab[0]={0}", mto_PathComponentPrefab[0]));
-				NextBlockInfo result2 = new NextBlockInfo(mto_PathComponentPrefab[0], mto_PathComponentPrefab[0].PathOutInfo.LocalRotationEulerAngles);
+				NextBlockInfo nextBlockInfo = new NextBlockInfo(mto_PathComponentPrefab[0], mto_PathComponentPrefab[0].PathOutInfo.LocalRotationEulerAngles);
 				TGLog("TG.GetNextBlockPrefab : nextBlockInfo created.");
-				return result2;
+				return nextBlockInfo;
 			}
 			return new NextBlockInfo(mto_StartingBlockPrefab[_initialBlockIndex], mto_StartingBlockPrefab[_initialBlockIndex].PathOutInfo.LocalRotationEulerAngles);
 		}
-		List<NextBlockInfo> list = new List<NextBlockInfo>();
-		int num = mi_MinimalBlockCountBeforeRepet + 1;
+		List<NextBlockInfo> validNextBlocks = new List<NextBlockInfo>();
+		int repeatWindow = mi_MinimalBlockCountBeforeRepet + 1;
 		TGLog(string.Format("TG.GetNextBlockPrefab : _initialBlockIndex={0}, mto_StartingBlockPrefab.Count={1}", _initialBlockIndex, mto_StartingBlockPrefab.Count));
 		// Tightens the repeat window one step per pass until some prefab qualifies. The window
 		// starts at mi_MinimalBlockCountBeforeRepet and falls to 0, where repetition is no longer
 		// checked. With the setting at 3, the passes try 3, 2, 1 and then 0, and the loop stops
-		// after the pass at 0 because num reaches -1.
-		while (list.Count == 0 && num != -1)
+		// after the pass at 0 because repeatWindow reaches -1.
+		while (validNextBlocks.Count == 0 && repeatWindow != -1)
 		{
-			num--;
-			foreach (PathComponent item2 in mto_PathComponentPrefab)
+			repeatWindow--;
+			foreach (PathComponent prefab in mto_PathComponentPrefab)
 			{
-				if (IsValidNextBlock(item2, _previousPathSpawned, _pathElementObjects, num, _currentEnvironment, _wantedEnvironment))
+				if (IsValidNextBlock(prefab, _previousPathSpawned, _pathElementObjects, repeatWindow, _currentEnvironment, _wantedEnvironment))
 				{
-					list.Add(new NextBlockInfo(item2, item2.PathOutInfo.LocalRotationEulerAngles));
+					validNextBlocks.Add(new NextBlockInfo(prefab, prefab.PathOutInfo.LocalRotationEulerAngles));
 				}
 			}
 		}
 		// No prefab passed even with the repeat check off. The fallback picks any prefab that is
 		// neither exotic nor no-ending, ignoring environment, layout and loop rules. If every
 		// prefab is exotic or no-ending, it returns prefab 0.
-		if (list.Count == 0)
+		if (validNextBlocks.Count == 0)
 		{
 			TGLog("TG.GetNextBlockPrefab : validNextBlocks.Count == 0");
 			if (ManagerSingleton<TrackGenerator>.Instance.IsDebugActivated)
 			{
 				Debug.LogError("Problems with settings on Track generator, did you forgot to add enough prefab in list ? Did you configure correctly PathComponent ?");
 			}
-			List<PathComponent> list2 = new List<PathComponent>();
-			list2.AddRange(mto_PathComponentPrefab);
-			list2.RemoveAll((PathComponent p) => p.IsExoticBlock || p.IsNoEndingBlock);
-			if (list2.Count == 0)
+			List<PathComponent> fallbackPrefabs = new List<PathComponent>();
+			fallbackPrefabs.AddRange(mto_PathComponentPrefab);
+			fallbackPrefabs.RemoveAll((PathComponent p) => p.IsExoticBlock || p.IsNoEndingBlock);
+			if (fallbackPrefabs.Count == 0)
 			{
 				Debug.LogError("No Ending Block on this TrackGenerator ?");
 				return new NextBlockInfo(mto_PathComponentPrefab[0], mto_PathComponentPrefab[0].PathOutInfo.LocalRotationEulerAngles);
 			}
-			PathComponent pathComponent = list2.RandomElement();
+			PathComponent pathComponent = fallbackPrefabs.RandomElement();
 			return new NextBlockInfo(pathComponent, pathComponent.PathOutInfo.LocalRotationEulerAngles);
 		}
 		// Runs after the repeat-window search. When a candidate leads out into the wanted
 		// environment, the list is narrowed to those candidates and the switch is committed: the
 		// current environment becomes the wanted one and the wanted value is cleared.
-		CheckAndUpdateForEnvironmentChange(list);
-		if (num != mi_MinimalBlockCountBeforeRepet && ManagerSingleton<TrackGenerator>.Instance.IsDebugActivated)
+		CheckAndUpdateForEnvironmentChange(validNextBlocks);
+		if (repeatWindow != mi_MinimalBlockCountBeforeRepet && ManagerSingleton<TrackGenerator>.Instance.IsDebugActivated)
 		{
-			Debug.LogWarning(string.Format("Warning your settings and the validation system (total path angle <= 180 + condition on block condition) can not be used currently mi_MinimalBlockCountBeforeRepet value, system has used {0} instead", num));
+			Debug.LogWarning(string.Format("Warning your settings and the validation system (total path angle <= 180 + condition on block condition) can not be used currently mi_MinimalBlockCountBeforeRepet value, system has used {0} instead", repeatWindow));
 		}
 		// Exotic blocks win whenever one qualifies and forcing is on. Without forcing, they win
 		// only while a request is pending and the requested index is below the last exotic.
-		bool flag = _isExoticAsapForced || (_spawnExoticRequestedIndex > _spawnedExoticCount - 1 && _spawnExoticRequestedIndex < ExoticToSpawnCount - 1);
-		if (flag && list.Exists((NextBlockInfo p) => p.Prefab.IsExoticBlock))
+		bool preferExotic = _isExoticAsapForced || (_spawnExoticRequestedIndex > _spawnedExoticCount - 1 && _spawnExoticRequestedIndex < ExoticToSpawnCount - 1);
+		if (preferExotic && validNextBlocks.Exists((NextBlockInfo p) => p.Prefab.IsExoticBlock))
 		{
-			list.RemoveAll((NextBlockInfo p) => !p.Prefab.IsExoticBlock);
+			validNextBlocks.RemoveAll((NextBlockInfo p) => !p.Prefab.IsExoticBlock);
 		}
-		return list.RandomElement();
+		return validNextBlocks.RandomElement();
 	}
 
 	public void RemoveFirstBlock()
@@ -656,7 +656,7 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
 		PathComponent prefab = nextBlockPrefab.Prefab;
 		// Checked before SpawnOne. A prefab with no preloaded instance left gets a fresh one that
 		// needs parenting and Preload, and its pool maximum is raised.
-		bool flag = !ManagerSingleton<ComponentPool<PathComponent>>.Instance.IsAvailablePreloaded(prefab);
+		bool isNewInstance = !ManagerSingleton<ComponentPool<PathComponent>>.Instance.IsAvailablePreloaded(prefab);
 		PathComponent pathComponent = ManagerSingleton<ComponentPool<PathComponent>>.Instance.SpawnOne(prefab);
 		if (_initialBlockIndex < mto_StartingBlockPrefab.Count)
 		{
@@ -675,7 +675,7 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
 		MoveObjectAtSpawnPosition(_previousPathSpawned, pathComponent, nextBlockPrefab.LocalRotationEulerAngles, base.transform.position);
 		pathComponent.Prefab = nextBlockPrefab.Prefab;
 		_previousPathSpawned = pathComponent;
-		if (flag)
+		if (isNewInstance)
 		{
 			pathComponent.CachedTransform.parent = base.transform;
 			pathComponent.Preload();
@@ -700,8 +700,8 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
 		quaternion = Quaternion.Inverse(quaternion) * previousPathComp.CachedTransform.rotation;
 		newPathComp.transform.rotation = QuaternionTools.Vector3ToQuaternion(quaternion, previousPathComp.NextOrientation);
 		Vector3 inPointWorldPosition = newPathComp.GetInPointWorldPosition();
-		Vector3 vector = inPointWorldPosition - newPathComp.CachedTransform.position;
-		newPathComp.transform.position = previousPathComp.GetOutPointWorldPosition() - vector;
+		Vector3 pivotToInPoint = inPointWorldPosition - newPathComp.CachedTransform.position;
+		newPathComp.transform.position = previousPathComp.GetOutPointWorldPosition() - pivotToInPoint;
 	}
 
 	/// <summary>
@@ -711,11 +711,11 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
 	/// </summary>
 	public static bool GetMaxDistanceOnSpline(SplineFrom3DPoint spline, ref float remainingDistance, ref float currentSplineDistance)
 	{
-		float num = currentSplineDistance + remainingDistance;
+		float targetDistance = currentSplineDistance + remainingDistance;
 		float maxSplineDistance = spline.GetMaxSplineDistance();
-		if (num < maxSplineDistance)
+		if (targetDistance < maxSplineDistance)
 		{
-			currentSplineDistance = num;
+			currentSplineDistance = targetDistance;
 			return true;
 		}
 		remainingDistance -= maxSplineDistance - currentSplineDistance;
@@ -733,14 +733,14 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
 		}
 		// A follower on a block that has already been removed, or a run past the last spline, is
 		// clamped to the end of the last block and false is returned.
-		int num = _pathElementObjects.IndexOf(pathComponent);
-		if (num == -1)
+		int currentIndex = _pathElementObjects.IndexOf(pathComponent);
+		if (currentIndex == -1)
 		{
 			pathComponent = _pathElementObjects[_pathElementObjects.Count - 1];
 			splineDistance = SplineFollowerData.GetSplineFromPath(pathComponent).GetMaxSplineDistance();
 			return false;
 		}
-		for (int i = num + 1; i < _pathElementObjects.Count; i++)
+		for (int i = currentIndex + 1; i < _pathElementObjects.Count; i++)
 		{
 			float currentSplineDistance = 0f;
 			if (GetMaxDistanceOnSpline(SplineFollowerData.GetSplineFromPath(_pathElementObjects[i]), ref remainingDistance, ref currentSplineDistance))
@@ -759,8 +759,8 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
 	{
 		float splineDistance;
 		PathComponent pathComponent;
-		bool nextFollowPosition = GetNextFollowPosition(SplineFollowerData, nextDistance, out splineDistance, out pathComponent);
-		if (nextFollowPosition)
+		bool found = GetNextFollowPosition(SplineFollowerData, nextDistance, out splineDistance, out pathComponent);
+		if (found)
 		{
 			SplineFollowerData.SplineDistance = splineDistance;
 			if (pathComponent != SplineFollowerData.GetPath())
@@ -769,15 +769,15 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
 			}
 			SplineFollowerData.SetPath(pathComponent);
 		}
-		return nextFollowPosition;
+		return found;
 	}
 
 	public bool UpdateFollowPosition(SplineFollowerData SplineFollowerData, Vector3 av3_CurrentPosition, float nextDistance)
 	{
 		float splineDistance;
 		PathComponent pathComponent;
-		bool nextFollowPosition = GetNextFollowPosition(SplineFollowerData, nextDistance, out splineDistance, out pathComponent);
-		if (nextFollowPosition)
+		bool found = GetNextFollowPosition(SplineFollowerData, nextDistance, out splineDistance, out pathComponent);
+		if (found)
 		{
 			SplineFollowerData.SplineDistance = splineDistance;
 			if (pathComponent != SplineFollowerData.GetPath())
@@ -786,24 +786,24 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
 			}
 			SplineFollowerData.SetPath(pathComponent);
 		}
-		return nextFollowPosition;
+		return found;
 	}
 
 	public float GetDistanceOfNearestPosition(SplineFollowerData SplineFollowerData, Vector3 currentPosition, float sqrMinDist, ref Vector3 nearestPosition, out PathComponent newPath)
 	{
 		newPath = null;
-		float num = -1f;
+		float nearestDistance = -1f;
 		for (int i = 0; i < _pathElementObjects.Count; i++)
 		{
 			SplineFrom3DPoint spline = _pathElementObjects[i].GetSpline(SplineFollowerData.SplineType, true);
-			float num2 = spline.CompareDistanceOfNearestPosition(currentPosition, ref sqrMinDist, ref nearestPosition);
-			if (num2 != -1f)
+			float distance = spline.CompareDistanceOfNearestPosition(currentPosition, ref sqrMinDist, ref nearestPosition);
+			if (distance != -1f)
 			{
 				newPath = _pathElementObjects[i];
-				num = num2;
+				nearestDistance = distance;
 			}
 		}
-		return num;
+		return nearestDistance;
 	}
 
 	public float GetDistanceOfNearestPosition(SplineFollowerData splineFollowerData, Vector3 currentPosition, out Vector3 nearestPosition, out PathComponent newPath)
@@ -815,11 +815,11 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
 		for (int i = 0; i < _pathElementObjects.Count; i++)
 		{
 			SplineFrom3DPoint spline = _pathElementObjects[i].GetSpline(splineFollowerData.SplineType, true);
-			float num = spline.CompareDistanceOfNearestPosition(currentPosition, ref sqrMinDist, ref nearestPosition);
-			if (num != -1f)
+			float distance = spline.CompareDistanceOfNearestPosition(currentPosition, ref sqrMinDist, ref nearestPosition);
+			if (distance != -1f)
 			{
 				newPath = _pathElementObjects[i];
-				result = num;
+				result = distance;
 			}
 		}
 		return result;
@@ -834,24 +834,24 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
 		float currentSplineDistance = 0f;
 		// Searches the current block and its two neighbours. The first block, or a block no longer
 		// in the list, is shifted to index 1, and the window is clipped at the end of the list.
-		int num = _pathElementObjects.IndexOf(currentBlock);
-		if (num <= 0)
+		int currentIndex = _pathElementObjects.IndexOf(currentBlock);
+		if (currentIndex <= 0)
 		{
-			num = 1;
+			currentIndex = 1;
 		}
-		for (int i = num - 1; i <= Mathf.Min(num + 1, _pathElementObjects.Count - 1); i++)
+		for (int i = currentIndex - 1; i <= Mathf.Min(currentIndex + 1, _pathElementObjects.Count - 1); i++)
 		{
-			SplineFrom3DPoint splineFrom3DPoint2 = _pathElementObjects[i].GetSpline(splineType, false);
-			if (splineFrom3DPoint2 == null)
+			SplineFrom3DPoint candidateSpline = _pathElementObjects[i].GetSpline(splineType, false);
+			if (candidateSpline == null)
 			{
 				Debug.Log(string.Format("PathComponent {0} (prefabName) has no spline flag with type {1}", _pathElementObjects[i].Prefab.name, splineType));
-				splineFrom3DPoint2 = _pathElementObjects[i].GetSpline(splineType, true);
+				candidateSpline = _pathElementObjects[i].GetSpline(splineType, true);
 			}
-			float num2 = splineFrom3DPoint2.CompareDistanceOfNearestPosition(currentPosition, ref sqrMinDist, ref pos);
-			if (num2 != -1f)
+			float distance = candidateSpline.CompareDistanceOfNearestPosition(currentPosition, ref sqrMinDist, ref pos);
+			if (distance != -1f)
 			{
-				splineFrom3DPoint = splineFrom3DPoint2;
-				currentSplineDistance = num2;
+				splineFrom3DPoint = candidateSpline;
+				currentSplineDistance = distance;
 				pathComponent = _pathElementObjects[i];
 			}
 		}
@@ -881,17 +881,17 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
 		int count = _pathElementObjects.Count;
 		for (i = 0; i < count; i++)
 		{
-			SplineFrom3DPoint splineFrom3DPoint2 = _pathElementObjects[i].GetSpline(splineType, false);
-			if (splineFrom3DPoint2 == null)
+			SplineFrom3DPoint candidateSpline = _pathElementObjects[i].GetSpline(splineType, false);
+			if (candidateSpline == null)
 			{
 				Debug.Log(string.Format("PathComponent {0} (prefabName) has no spline flag with type {1}", _pathElementObjects[i].Prefab.name, splineType));
-				splineFrom3DPoint2 = _pathElementObjects[i].GetSpline(splineType, true);
+				candidateSpline = _pathElementObjects[i].GetSpline(splineType, true);
 			}
-			float num = splineFrom3DPoint2.CompareDistanceOfNearestPosition(currentPosition, ref sqrMinDist, ref pos);
-			if (num != -1f)
+			float distance = candidateSpline.CompareDistanceOfNearestPosition(currentPosition, ref sqrMinDist, ref pos);
+			if (distance != -1f)
 			{
-				splineFrom3DPoint = splineFrom3DPoint2;
-				currentSplineDistance = num;
+				splineFrom3DPoint = candidateSpline;
+				currentSplineDistance = distance;
 				block = _pathElementObjects[i];
 			}
 		}

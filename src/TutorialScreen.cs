@@ -230,13 +230,13 @@ public class TutorialScreen : UIWindow
         }
     }
 
-    public void Enable(bool flag)
+    public void Enable(bool active)
     {
         using (List<GameObject>.Enumerator enumerator = this._toDisableOnTimerUnpause.GetEnumerator())
         {
             while (enumerator.MoveNext())
             {
-                enumerator.Current.SetActive(flag);
+                enumerator.Current.SetActive(active);
             }
         }
     }
