@@ -289,8 +289,7 @@ public class ATPGameManager : GameManager
       // Band width is 39 / ObstacleDensity; with the default 15 each band is 2.6 units wide.
       bandEnd = bandEnd + 39.0f / ObstacleDensity;
 
-      Array values = Enum.GetValues(typeof(Obstacle.ObstacleTypeMask));
-      var typesArray = values.Cast<Obstacle.ObstacleTypeMask>().ToList();
+      var typesArray = Enum.GetValues(typeof(Obstacle.ObstacleTypeMask)).Cast<Obstacle.ObstacleTypeMask>().ToList();
 
       bool added = false;
 

@@ -45,7 +45,7 @@ public class AboutMenu : UIWindow
 		}
 		// Both links open after the same short delay, and both are logged under the "Customer
 		// Support" page name.
-		base.StartCoroutine(this.LaunchDelayedWebPage(0.3f, "http://support.studio.example/"));
+		base.StartCoroutine(this.LaunchDelayedWebPage(kf_SecondsBeforeDelayedAction, "http://support.studio.example/"));
 	}
 
 	public void OnClickVisitUs()
@@ -58,7 +58,7 @@ public class AboutMenu : UIWindow
 		{
 			Debug.Log("Visit Us");
 		}
-		base.StartCoroutine(this.LaunchDelayedWebPage(0.3f, "http://home.studio.example/index"));
+		base.StartCoroutine(this.LaunchDelayedWebPage(kf_SecondsBeforeDelayedAction, "http://home.studio.example/index"));
 	}
 
 	private IEnumerator LaunchDelayedWebPage(float seconds, string url)

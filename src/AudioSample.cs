@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class AudioSample : MonoBehaviour, IPlayableAudio
 {
-    //In the editor, you can enter a valid path or a valid rezName
+    //In the editor, enter a dotted path in the audio tree, e.g. "SFX.UI.Tally.StarPop"
     public string Path = string.Empty;
 
     private AudioNode _audioNode;

@@ -106,14 +106,13 @@ public class BelnonoControl : StateMachine
 
 	public override bool CheckAndExecuteTransition(int au16_TransitionID)
 	{
-		// Cases use the literal bit values of eTransitions and must match them. ke_Death has no
-		// case, so it returns false.
+		// Each case is one eTransitions value; ke_Death has no case, so it returns false.
 		switch(au16_TransitionID)
 		{
-		case 1 << 2: return CheckAndExecuteTransition_HitObstacle();
-		case 1 << 3: return CheckAndExecuteTransition_DodgeObstacle();
-		case 1 << 1: return CheckAndExecuteTransition_End();
-		case 1 << 4: return CheckAndExecuteTransition_Run();
+		case (int)eTransitions.ke_HitObstacle: return CheckAndExecuteTransition_HitObstacle();
+		case (int)eTransitions.ke_DodgeObstacle: return CheckAndExecuteTransition_DodgeObstacle();
+		case (int)eTransitions.ke_End: return CheckAndExecuteTransition_End();
+		case (int)eTransitions.ke_Run: return CheckAndExecuteTransition_Run();
 		}
 
 		return false;

@@ -245,7 +245,7 @@ public class BelnonoState_Run : State
             && !mo_ControlledObject.StatusFlags.GetFlag(Belnono.eStatusFlags.ke_Win))
         {
             mo_ControlledObject.RunSpeed = Tools.MoveToTargetValue(mo_ControlledObject.RunSpeed,
-                                                                    mo_ControlledObject.TopSpeed * 2.0f,
+                                                                    mo_ControlledObject.TopSpeed * Belnono.kPercentMCSpeedDuringFailEndTransition,
                                                                     AssetBundleJSONDataLoader<Belnono_Data>.Instance.AccelerationPercent * mo_ControlledObject.TopSpeed * Time.fixedDeltaTime);
 
         }
@@ -348,9 +348,9 @@ public class BelnonoState_Run : State
                                             * AssetBundleJSONDataLoader<ChaseBelnonoMC_Data>.Instance.DistanceFromBelnonoForPounce;
 
 
-            // Difficulty is divided by 11 as its top level; integer division is avoided by the
-            // float literal.
-            float difficultyPercent = GameManager.SelectedDifficulty / 11.0f;
+            // Difficulty runs 0 to 10 and is divided by the level count of 11, so the top level
+            // gives 10/11; the float cast avoids integer division.
+            float difficultyPercent = GameManager.SelectedDifficulty / (float)GameManager.kNumDifficulty;
             float speedBoostMaxDistance = Mathf.Lerp(AssetBundleJSONDataLoader<Belnono_Data>.Instance.SpeedBoostMaxDistanceAtMinLevel, AssetBundleJSONDataLoader<Belnono_Data>.Instance.SpeedBoostMaxDistanceAtMaxLevel, difficultyPercent);
             float speedBoostMinDistance = Mathf.Lerp(AssetBundleJSONDataLoader<Belnono_Data>.Instance.SpeedBoostMinDistanceAtMinLevel, AssetBundleJSONDataLoader<Belnono_Data>.Instance.SpeedBoostMinDistanceAtMaxLevel, difficultyPercent);
 

@@ -964,7 +964,8 @@ public class BundleInfo
             if (!assetDependency.LoadDependencies(local))
                 return false;
 
-            // Only reload if it is currently loaded, there might be instances that are downloading at the moment.
+            // Start a load only if it is neither loaded nor already loading; another request may be
+            // downloading it.
             if (!assetDependency.IsLoaded)
             {
                 if (!local || assetDependency.HasLocalBundle)

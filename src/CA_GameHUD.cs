@@ -268,8 +268,7 @@ public class CA_GameHUD : UIWindow
 		if (_rideTimerSlider.sliderValue != data.RideTimerRatio)
 		{		
 			// Maps the ratio 0..1 onto 0.15..1; for example a ratio of 0.5 gives 0.575.
-			float percentPower = Tools.PercentToRange(data.RideTimerRatio, _rideTimerSlidePercentForZero, 1.0f);	
-			_rideTimerSlider.sliderValue = percentPower;
+			_rideTimerSlider.sliderValue = Tools.PercentToRange(data.RideTimerRatio, _rideTimerSlidePercentForZero, 1.0f);
 		}
 		
 		if( _rideIndicatorObject.activeSelf != data.IsRidingTime)
@@ -309,8 +308,7 @@ public class CA_GameHUD : UIWindow
 		if (_gameTimerSlider.sliderValue != data.GameTimerRatio)
 		{
 			// Same mapping as the ride timer: a ratio of 0 shows as 0.15, and 1 stays 1.
-			float percentPower = Tools.PercentToRange(data.GameTimerRatio, _timerSlidePercentForZero, 1.0f);	
-			_gameTimerSlider.sliderValue = percentPower; 
+			_gameTimerSlider.sliderValue = Tools.PercentToRange(data.GameTimerRatio, _timerSlidePercentForZero, 1.0f);
 		}
 
 		// Toggle the power-ups

@@ -632,8 +632,7 @@ public class CA_TallyScreen : UIWindow
 		// OnStateEnd runs for the old state before the new state starts, so end effects such as
 		// the high score reveal happen first. Open sets the state to None first so no end handler
 		// runs on the previous screen's state.
-		State lastState = _currentState;
-		OnStateEnd(lastState);
+		OnStateEnd(_currentState);
 		_currentState = newState;
 		OnStateStart(newState);
 		_timeSinceLastState = 0.0f;

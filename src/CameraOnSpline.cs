@@ -90,8 +90,7 @@ public class CameraOnSpline : CameraComponent
 		Vector3 pos = Vector3.zero;
 		float mcDistOnSpline = mcSpline.CompareDistanceOfNearestPosition(_mcTransform.position, ref deltaD, ref pos);
 		float ratio = mcDistOnSpline / mcSpline.GetMaxSplineDistance();
-		float value = _delatRatio.Evaluate(ratio);
-		return value;
+		return _delatRatio.Evaluate(ratio);
 	}
 
 	protected Vector3 GetPositionLookAt()

@@ -1317,7 +1317,9 @@ public class ChaseBelnonoGameManager : GameManager
 	
 	private bool _isTutorialLevel;
 
-	//used for determining when Belnono has almost caught the player
+	// Distances from the end of Belnono's spline at which the end sequence starts, on a win and on
+	// a fail; the end states also brake over them. The last is how far from the end of its own
+	// spline the main character finishes braking on a fail.
 	private float _endWinSequenceStartBreakingDistance = 20;
 	private float _endFailSequenceStartBreakingDistance = 35;
 	private float _endFailSequenceEndBreakingDistance = 10;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-///     Belnono Model Controller
+///     The main character (MC) of the chase
 /// </summary>
 public class ChaseBelnonoMC : Sellaria_GameObject
 {
@@ -786,10 +786,8 @@ public class ChaseBelnonoMC : Sellaria_GameObject
         // quarters of the way from 0 to 0.5. A zero TopSpeed would divide by zero here.
         float runPercent      = Tools.ToClampedPercent(RunSpeed / TopSpeed, accelerationValues[i - 1].Speed, accelerationValues[i].Speed);
         // A ratio at the upper end of the segment maps toward the upper entry's Acceleration. At
-        // the defaults above the value passed on is 0.75.
-        float accelerationPct = runPercent;
-
-        return Tools.PercentToRange(accelerationPct, accelerationValues[i - 1].Acceleration, accelerationValues[i].Acceleration);
+        // the defaults above runPercent is 0.75.
+        return Tools.PercentToRange(runPercent, accelerationValues[i - 1].Acceleration, accelerationValues[i].Acceleration);
     }
 
     public void SetKinematic(bool ab_IsKinematic)

@@ -65,7 +65,6 @@ public class ChaseBelnonoMCState_End : State {
             mo_ControlledObject.po_RunSample.Play();
         }
 
-        // In returns false here as in every state shown.
         return false;
     }
 

@@ -70,7 +70,7 @@ public class ChaseBelnonoMCState_RideBelnono : State
 		set { mi_CurrentLeanState = Mathf.Clamp(value, -ki_NumLeanStates, ki_NumLeanStates); }
 	}
 	private int mi_NumLeansForBelnono = 0;
-	private bool mb_BelnonoLeanDirection = false; //false left, true right.
+	private bool mb_BelnonoLeanDirection = false; //true left, false right.
 	private float mf_CharacterTargetLean;
 	private float mf_BelnonoLeanSpeedMin = 0;
 	private float mf_BelnonoLeanSpeedMax = 0;
@@ -284,8 +284,8 @@ public class ChaseBelnonoMCState_RideBelnono : State
                     }
                     break;
                 case eRideTutorialState.ke_GoodJob:
-                    // The lean must stay inside 0.22..0.77 for the whole time; the timer pauses
-                    // but is not reset while outside.
+                    // The timer advances only while the lean is inside 0.22..0.77; outside it
+                    // pauses but is not reset.
                     if (mf_CurrentLean >= 0.22f &&
                         mf_CurrentLean <= 0.77f)
                     {

@@ -15,8 +15,7 @@ public class ChaseBelnonoMCState_Run : State
 
     public override bool In()
     {
-        Vector3 lv3_WantedPosition = mo_ControlledObject.GetPosition();
-        mo_ControlledObject.SetPosition(lv3_WantedPosition);
+        mo_ControlledObject.SetPosition(mo_ControlledObject.GetPosition());
         
 		mo_ControlledObject.SplineFollowerPhysic.Init();
         

@@ -6,8 +6,7 @@ public class CyteraBanner : CDNUITexture
 	{
 		get
 		{
-			string text = "Image_CyteraBanner";
-			return text;
+			return "Image_CyteraBanner";
 		}
 	}
 
@@ -18,7 +17,7 @@ public class CyteraBanner : CDNUITexture
 		{
 			this.Show();
 			// Stretches the banner across the screen width while keeping the texture height.
-			this._texture.transform.localScale = new Vector3((float)Screen.width, (float)this._texture.mainTexture.height, this._texture.transform.localScale.z);
+			this._texture.transform.localScale = new Vector3(Screen.width, this._texture.mainTexture.height, this._texture.transform.localScale.z);
 		}
 	}
 

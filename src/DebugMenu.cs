@@ -34,7 +34,7 @@ public class DebugMenu : MonoBehaviour
 	public void IncreasePlayerLevel()
 	{
 		// Clamps the internal level to 0..19, which the label shows as 1..20.
-		int level = Mathf.Min(GameData.Instance.GetCurrentCharacterLevelProgression().Level + 1, 19);
+		int level = Mathf.Min(GameData.Instance.GetCurrentCharacterLevelProgression().Level + 1, GameManager.kMaxPlayerLevel);
 		GameData.Instance.GetCurrentCharacterLevelProgression().CumulativeScore = GameManager.GetCumulativeScoreForLevel(level);
 		GameData.Instance.RefreshLevel();
 	}

@@ -27,7 +27,7 @@ public class DebugTools {
     }
 
     //****************************************************
-    public static void DrawMarkerAtPosition(Vector3 av3_Position, Color ao_Color, int directionToDraw = 16383)
+    public static void DrawMarkerAtPosition(Vector3 av3_Position, Color ao_Color, int directionToDraw = (int)Direction3D.eAll)
     {
         DrawMarkerAtPosition(av3_Position, ao_Color, 0.5f, true, directionToDraw);
     }
@@ -65,7 +65,7 @@ public class DebugTools {
     }
 
     //****************************************************
-    public static void DrawMarkerAtPosition(Vector3 av3_Position, Color ao_Color, float af_Size, bool ab_DrawSecondaryLines, int directionToDraw = 16383)
+    public static void DrawMarkerAtPosition(Vector3 av3_Position, Color ao_Color, float af_Size, bool ab_DrawSecondaryLines, int directionToDraw = (int)Direction3D.eAll)
     {
 		// Returns early if no direction needs to be drawn, why bother.
 		if (directionToDraw == 0x0000)

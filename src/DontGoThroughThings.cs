@@ -85,9 +85,7 @@ public class DontGoThroughThings : MonoBehaviour
 			{
 				// Places the body a partial extent back along the move direction from the hit
 				// point, so it sits just before the surface instead of beyond it.
-				Vector3 v = hitInfo.point - movementThisStep / movementMagnitude * mf_PartialExtent;
-				
-				mo_RigidBody.position = v;
+				mo_RigidBody.position = hitInfo.point - movementThisStep / movementMagnitude * mf_PartialExtent;
 			}
 		}
 		

@@ -214,7 +214,7 @@ public class Ellipse
 			
 			Debug.DrawLine(point1, point2, ao_Color);
 	    }
-		DebugTools.DrawMarkerAtPosition(GetFocalPointOne(), ao_Color, 16383);
-		DebugTools.DrawMarkerAtPosition(GetFocalPointTwo(), ao_Color, 16383);
+		DebugTools.DrawMarkerAtPosition(GetFocalPointOne(), ao_Color, (int)Direction3D.eAll);
+		DebugTools.DrawMarkerAtPosition(GetFocalPointTwo(), ao_Color, (int)Direction3D.eAll);
 	}
 }

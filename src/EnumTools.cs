@@ -7,7 +7,7 @@ public static class EnumTools
 	/// </summary>
 	public static bool MaskOverlap(this int mask, int mask2)
 	{
-		return ((int)(mask & mask2)) != 0;
+		return (mask & mask2) != 0;
 	}
 
 	/// <summary>
@@ -15,6 +15,6 @@ public static class EnumTools
 	/// </summary>
 	public static bool TestMask(this int mask, int val)
 	{
-		return ((int)(mask & val)) == val;
+		return (mask & val) == val;
 	}
 }

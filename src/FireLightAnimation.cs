@@ -106,9 +106,9 @@ public class FireLightAnimation : MonoBehaviour
 		mo_LightInfo_Init = new LightInfo(mo_Light);
 		mo_LightInfo_StartAnim = new LightInfo(mo_Light);
 		mo_LightInfo_Target = new LightInfo(mo_Light);
-		// The particle system is optional. The bool cast is Unity's check that the object still
+		// The particle system is optional. The bool test is Unity's check that the object still
 		// exists.
-		if ((bool)mo_ParticuleSystem)
+		if (mo_ParticuleSystem)
 		{
 			mf_ParticuleRate_Init = mo_ParticuleSystem.emissionRate;
 		}
@@ -132,7 +132,7 @@ public class FireLightAnimation : MonoBehaviour
 			// rate + 0.5 * rate delta.
 			intensityOffsetRatio = intensityOffset / mo_LightInfo_Delta.Intensity;
 		}
-		if ((bool)mo_ParticuleSystem)
+		if (mo_ParticuleSystem)
 		{
 			mf_ParticuleRate_StartAnim = mo_ParticuleSystem.emissionRate;
 		}
@@ -151,7 +151,7 @@ public class FireLightAnimation : MonoBehaviour
 		mo_Light.intensity = Mathf.Lerp(mo_LightInfo_StartAnim.Intensity, mo_LightInfo_Target.Intensity, currentRatio);
 		mo_Light.range = Mathf.Lerp(mo_LightInfo_StartAnim.Range, mo_LightInfo_Target.Range, currentRatio);
 		mo_Light.spotAngle = Mathf.Lerp(mo_LightInfo_StartAnim.SpotAngle, mo_LightInfo_Target.SpotAngle, currentRatio);
-		if ((bool)mo_ParticuleSystem)
+		if (mo_ParticuleSystem)
 		{
 			mo_ParticuleSystem.emissionRate = Mathf.Lerp(mf_ParticuleRate_StartAnim, mf_ParticuleRate_Target, currentRatio);
 		}

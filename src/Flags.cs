@@ -65,11 +65,11 @@ public class Flags
 	{
 		if (ab_Set)
 		{
-			m_flags |= ((uint)1<<(int)au8_Flag);
+			m_flags |= ((uint)1<<au8_Flag);
 		}
 		else
 		{
-			m_flags &= ((uint)(~(1<<(int)au8_Flag)));
+			m_flags &= ((uint)(~(1<<au8_Flag)));
 		}
 	}
 
@@ -81,7 +81,7 @@ public class Flags
 	
 	public void ClearFlag(int au8_Flag)
 	{
-		m_flags &= ((uint)(~(1<<(int)au8_Flag)));
+		m_flags &= ((uint)(~(1<<au8_Flag)));
 	}
 
 	public void ClearAllFlags()

@@ -12,7 +12,7 @@ public class FullScreenEndLevelImage : UIWindow
 		{
 			if (FullScreenEndLevelImage._instance == null)
 			{
-				FullScreenEndLevelImage prefab = Resources.Load("UIWindow/FullScreenEndLevelImage", typeof(FullScreenEndLevelImage)) as FullScreenEndLevelImage;
+				FullScreenEndLevelImage prefab = Resources.Load(FullScreenEndLevelImage.kResourcePath, typeof(FullScreenEndLevelImage)) as FullScreenEndLevelImage;
 				FullScreenEndLevelImage._instance = (UnityEngine.Object.Instantiate(prefab) as FullScreenEndLevelImage);
 				FullScreenEndLevelImage._instance.name = "FullScreenEndLevelImageSingleton";
 			}

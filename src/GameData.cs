@@ -80,7 +80,7 @@ public class GameData
             {
                 LevelData = new List<RunData>();
                 // Eleven level slots per mini-game, for six mini-games below.
-                for (int index = 0; index < 11; ++index)
+                for (int index = 0; index < GameManager.kNumDifficulty; ++index)
                 {
                     LevelData.Add(new RunData());
                 }
@@ -91,7 +91,7 @@ public class GameData
         {
             MiniGamesUnlockDifficultyLevel = new List<int>();
             RunsBestData = new List<MiniGameBestData>();
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < (int)GameManager.Minigame.Count; i++)
             {
                 MiniGamesUnlockDifficultyLevel.Add(0);
                 MiniGameBestData runData = new MiniGameBestData();
@@ -228,7 +228,7 @@ public class GameData
         CharacterLevelProgressionTable = new List<CharacterLevelProgression>();
         // One progression entry per character; CurrentCharacter is used as the index, so it must
         // stay below 2.
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < (int)GameManager.Characters.Count; i++)
         {
             CharacterLevelProgressionTable.Add(new CharacterLevelProgression());
         }
@@ -282,7 +282,7 @@ public class GameData
     public void RefreshLevel()
     {
         // Level is capped at 19 whatever the cumulative score.
-        GetCurrentCharacterLevelProgression().Level = Mathf.Min(19, GameManager.GetLevelByCumulativeScore((int)GetCurrentCharacterLevelProgression().CumulativeScore));
+        GetCurrentCharacterLevelProgression().Level = Mathf.Min(GameManager.kMaxPlayerLevel, GameManager.GetLevelByCumulativeScore((int)GetCurrentCharacterLevelProgression().CumulativeScore));
     }
 
     public int GetMinigameTotalScore()

@@ -135,7 +135,7 @@ public class GameManager : ManagerSingleton<GameManager> {
 		int result = 0;
 		for( int i = 0; i < level; ++i )
 		{
-			// The int sum reaches about 2.1 billion at level 34 and overflows past that.
+			// The int sum reaches about 2.1 billion at level 49 and overflows from level 50.
 			result += ScoreToLevelUp[i];
 		}
 		return result;
@@ -307,7 +307,6 @@ public class GameManager : ManagerSingleton<GameManager> {
     public static string GetHighScoreMessageTitle(GameManager.Minigame minigame, int score)
     {
         bool foundLocValue;
-        string str = SellariaLocalization.Instance.GetValue("SocialTitleChaseBelnono", out foundLocValue);
-        return str;
+        return SellariaLocalization.Instance.GetValue("SocialTitleChaseBelnono", out foundLocValue);
     }
 }

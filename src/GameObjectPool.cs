@@ -9,7 +9,8 @@ using UnityEngine;
 public class GameObjectPool : ManagerSingleton<GameObjectPool>
 {
     /// <summary>
-    /// Indicates if OnSpawned-Message should be sent (Has only an influence on GameObjects, the first spawn always builds new instances so OnSpawned will be sent regardless of this flag)
+    /// Indicates if OnSpawned-Message should be sent. Newly created instances never receive
+    /// OnSpawned; only reused ones do, and only when this flag is set.
     /// </summary>
     public bool mo_SendBroadcastMessageEnabled = false;
 
@@ -154,7 +155,7 @@ public class GameObjectPool : ManagerSingleton<GameObjectPool>
 					// Every unused object is reused, even when there are more than spawnCount. The
 					// returned list can therefore hold more objects than were asked for.
 					int unusedCount = unusedList.Count;
-					for (int i = 0; i < unusedCount; i++)  // note, we have to count backwards because element is removed inside the loop
+					for (int i = 0; i < unusedCount; i++)
 					{
 						// Taking objects from the end keeps RemoveAt cheap and keeps indexes valid
 						// while the list shrinks.

@@ -13,7 +13,7 @@ public static class GameObjectTools
 		List<T> list = new List<T>();
 		foreach (Transform transf in parentTransform)
 		{
-			T component = (T)transf.GetComponent<T>();			
+			T component = transf.GetComponent<T>();			
 			if (component != null)
 			{
 				// An inactive child's component is skipped when asked, but its children are still
@@ -58,7 +58,7 @@ public static class GameObjectTools
 			GameObject gameObj = obj as GameObject;
 			if (gameObj)
 			{
-				T component = (T)gameObj.transform.GetComponent<T>();
+				T component = gameObj.transform.GetComponent<T>();
 				if (component != null)
 				{
 					list.Add(component);

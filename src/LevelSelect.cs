@@ -247,8 +247,8 @@ public class LevelSelect : UIWindow
 
     private void OnCapsuleClick(LevelCapsule capsule)
     {
-        // Level is 1-based here while the grid uses a 0-based index, so the click allows one level
-        // past the ones drawn as open.
+        // Level is 1-based here while the grid uses a 0-based index. The click allows the same
+        // levels that CreateCapsules draws as open.
         if (_unlockAllDifficulties || capsule.Level <= GameData.Instance.CurrentPlayerData.MiniGamesUnlockDifficultyLevel[0])
         {
             if (_isBusy)

@@ -32,7 +32,7 @@ public class PathComponent : MonoBehaviour
     // Splines
     //	Uses: required by SplineFollower.
     //	Method: AddSpline, GetSpline
-    //	Note: - Do not to use the Dictionnary public attribute (to allow replacing it by another (sorted ?) collection )
+    //	Note: - Do not to use the Dictionary public attribute (to allow replacing it by another (sorted ?) collection )
     //		 - SplineFollower has a public attribute describing the behavior when the type is not found.
     private Dictionary<SplineType,SplineFrom3DPoint> _splines = new Dictionary<SplineType,SplineFrom3DPoint>();
     
@@ -441,7 +441,7 @@ public class PathComponent : MonoBehaviour
     {
         if (_splines.ContainsKey(type))
         {
-            SplineFrom3DPoint spline = _splines[type] as SplineFrom3DPoint;
+            SplineFrom3DPoint spline = _splines[type];
             if (spline)
             {
                 return spline;
@@ -459,7 +459,7 @@ public class PathComponent : MonoBehaviour
         SplineFrom3DPoint spline;
         if (_splines.ContainsKey(type))
         {
-            spline = _splines[type] as SplineFrom3DPoint;
+            spline = _splines[type];
             if (spline)
             {
                 return spline;
@@ -475,7 +475,7 @@ public class PathComponent : MonoBehaviour
                 SplineType lastSplineType = (SplineType)lastSplineMask;
                 if (_splines.ContainsKey(lastSplineType))
                 {
-                    spline = _splines[lastSplineType] as SplineFrom3DPoint;
+                    spline = _splines[lastSplineType];
                     if (spline)
                     {
                         return spline;
@@ -487,12 +487,12 @@ public class PathComponent : MonoBehaviour
     }
 
     /// <summary>
-    /// A spline mask is accepted only if none of its flags below 1023 already has a spline, so one
-    /// spline never overwrites another's type.
+    /// A spline mask is accepted only if none of its flags below SplineType.eTypeAll already has a
+    /// spline, so one spline never overwrites another's type.
     /// </summary>
     private bool IsValidNewSplineMask(int key)
     {
-        for (int validityTestMask = 1; validityTestMask < 1023; validityTestMask <<= 1)
+        for (int validityTestMask = 1; validityTestMask < (int)SplineType.eTypeAll; validityTestMask <<= 1)
         {
             if (key.TestMask(validityTestMask))
             {
@@ -533,7 +533,7 @@ public class PathComponent : MonoBehaviour
     /// </summary>
     public void AddSpline(SplineFrom3DPoint spline, bool isReplace = false)
     {
-        for (int splineTypeTestMask = 1; splineTypeTestMask < 1023; splineTypeTestMask <<= 1)
+        for (int splineTypeTestMask = 1; splineTypeTestMask < (int)SplineType.eTypeAll; splineTypeTestMask <<= 1)
         {
             if (spline.SplineTypeMask.MaskOverlap(splineTypeTestMask))
             {

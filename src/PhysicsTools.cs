@@ -33,8 +33,8 @@ public class PhysicsTools
 	
 	public static Vector3 GetLaunchSpeed(Vector3 av3_StartPosition, Vector3 av3_Target, float af_HeightAboveTarget, float af_Gravity)
 	{
-		// Height the projectile falls from its peak to the target. With start y 0, target y 2 and
-		// 3 above the target, the apex is 5 above start and this is 3.
+		// Height the projectile rises from the start to its peak. With start y 0, target y 2 and
+		// 3 above the target, the apex is 5 above start and this is 5.
 		float lf_BallisticHeight = af_HeightAboveTarget - (av3_StartPosition.y - av3_Target.y);
 		
 		// Rise time comes from the apex above start, fall time from the apex above target.
@@ -88,9 +88,7 @@ public class PhysicsTools
 		// If both masses are zero or below the denominator is zero and the result is infinite or
 		// NaN, which the assert above only reports.
 		float lf_DotNormalNormal = Vector2.Dot(av2_ImpactNormal, av2_ImpactNormal *(lfInvMassObject1+lfInvMassObject2));
-		float lf_ImpluseMagnitude = lf_Dot/lf_DotNormalNormal;
-		
-		return lf_ImpluseMagnitude;
+		return lf_Dot/lf_DotNormalNormal;
 	}
 
 
@@ -115,8 +113,7 @@ public class PhysicsTools
 		{ 
 			if (ab_FaceMovementDirection)
 			{
-				Vector3 lv3_MoveDirection = lv3_TargetDelta;
-				ao_GameObject.FaceDirection(lv3_MoveDirection);
+				ao_GameObject.FaceDirection(lv3_TargetDelta);
 			}
 			
 			
@@ -174,8 +171,7 @@ public class PhysicsTools
 		{ 
 			if (ab_FaceMovementDirection)
 			{
-				Vector3 desiredQDirection = lv3_TargetDelta;
-				ao_GameObject.FaceDirection_XZ(desiredQDirection);
+				ao_GameObject.FaceDirection_XZ(lv3_TargetDelta);
 			}
 			
 			
@@ -231,8 +227,7 @@ public class PhysicsTools
 		{ 
 			if (ab_FaceMovementDirection)
 			{
-				Vector3 lv3_MoveDirection = lv3_TargetDelta;
-				ao_GameObject.FaceDirection(lv3_MoveDirection);
+				ao_GameObject.FaceDirection(lv3_TargetDelta);
 			}
 			
 			

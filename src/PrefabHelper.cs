@@ -23,7 +23,7 @@ public static class PrefabHelper
 		return obj;
 	}
 	
-	//Destroy the wanted Prefab
+	//Forget the cached prefab and unload it
 	public static void UnloadPrefab(Object prefab)
 	{
 		string ressourcePath = null;

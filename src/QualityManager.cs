@@ -44,7 +44,7 @@ public class QualityManager : MonoBehaviour
 		if (_instance != null)
 			return;
 		
-		GameObject prefabObject = Instantiate (Resources.Load ("Quality/QualitySettings")) as GameObject;
+		Instantiate (Resources.Load ("Quality/QualitySettings"));
 	}
 	
 	protected void Awake()

@@ -63,19 +63,18 @@ public static class QuaternionTools
 
 	public static Quaternion Vector3ToQuaternion(float yaw, float pitch, float roll)
 	{
-		// 0.0174532924 is pi/180, which converts degrees to radians.
-		yaw *= 0.0174532924f;
-		pitch *= 0.0174532924f;
-		roll *= 0.0174532924f;
+		yaw *= Mathf.Deg2Rad;
+		pitch *= Mathf.Deg2Rad;
+		roll *= Mathf.Deg2Rad;
 		float halfRoll = roll * 0.5f;
-		float sinRoll = (float)Math.Sin((double)halfRoll);
-		float cosRoll = (float)Math.Cos((double)halfRoll);
+		float sinRoll = (float)Math.Sin(halfRoll);
+		float cosRoll = (float)Math.Cos(halfRoll);
 		float halfPitch = pitch * 0.5f;
-		float sinPitch = (float)Math.Sin((double)halfPitch);
-		float cosPitch = (float)Math.Cos((double)halfPitch);
+		float sinPitch = (float)Math.Sin(halfPitch);
+		float cosPitch = (float)Math.Cos(halfPitch);
 		float halfYaw = yaw * 0.5f;
-		float sinYaw = (float)Math.Sin((double)halfYaw);
-		float cosYaw = (float)Math.Cos((double)halfYaw);
+		float sinYaw = (float)Math.Sin(halfYaw);
+		float cosYaw = (float)Math.Cos(halfYaw);
 		Quaternion result;
 		result.w = cosYaw * cosPitch * cosRoll + sinYaw * sinPitch * sinRoll;
 		result.x = cosYaw * sinPitch * cosRoll + sinYaw * cosPitch * sinRoll;
@@ -91,19 +90,19 @@ public static class QuaternionTools
 		float sqy = q1.y * q1.y;
 		float sqz = q1.z * q1.z;
 		float sqLength = sqx + sqy + sqz + sqw;
-		double test = (double)(q1.x * q1.w - q1.y * q1.z);
+		double test = q1.x * q1.w - q1.y * q1.z;
 		Vector3 v;
 		// A gimbal-lock guard. When pitch is near +90 degrees, yaw is rebuilt from x and y alone
 		// and roll is forced to 0. The 0.4995 threshold is scaled by the squared length so that
 		// quaternions that are not unit length still work.
-		if (test > (double)(0.4995f * sqLength))
+		if (test > 0.4995f * sqLength)
 		{
 			v.y = 2f * Mathf.Atan2(q1.y, q1.x);
 			v.x = 1.57079637f;
 			v.z = 0f;
 			return (QuaternionTools.NormalizeAngles(v * 57.29578f));
 		}
-		if (test < (double)(-0.4995f * sqLength))
+		if (test < -0.4995f * sqLength)
 		{
 			v.y = -2f * Mathf.Atan2(q1.y, q1.x);
 			v.x = -1.57079637f;
@@ -113,9 +112,9 @@ public static class QuaternionTools
 		// Components are shuffled into (w, z, x, y) order so the standard atan2/asin extraction
 		// below gives yaw, pitch and roll in the same axis order that Vector3ToQuaternion uses.
 		Quaternion quaternion = new Quaternion(q1.w, q1.z, q1.x, q1.y);
-		v.y = (float)Math.Atan2((double)(2f * (quaternion.x * quaternion.w) + 2f * (quaternion.y * quaternion.z)), (double)(1f - 2f * (quaternion.z * quaternion.z + quaternion.w * quaternion.w)));
-		v.x = (float)Math.Asin((double)(2f * (quaternion.x * quaternion.z - quaternion.w * quaternion.y)));
-		v.z = (float)Math.Atan2((double)(2f * (quaternion.x * quaternion.y + quaternion.z * quaternion.w)), (double)(1f - 2f * (quaternion.y * quaternion.y + quaternion.z * quaternion.z)));
+		v.y = (float)Math.Atan2(2f * (quaternion.x * quaternion.w) + 2f * (quaternion.y * quaternion.z), 1f - 2f * (quaternion.z * quaternion.z + quaternion.w * quaternion.w));
+		v.x = (float)Math.Asin(2f * (quaternion.x * quaternion.z - quaternion.w * quaternion.y));
+		v.z = (float)Math.Atan2(2f * (quaternion.x * quaternion.y + quaternion.z * quaternion.w), 1f - 2f * (quaternion.y * quaternion.y + quaternion.z * quaternion.z));
 		return (QuaternionTools.NormalizeAngles(v * 57.29578f));
 	}
 

@@ -5,8 +5,8 @@ public class Rotator : MonoBehaviour
 	private Transform	mo_Transform;
 	
 	/// <summary>
-	/// Passed as the point argument of RotateAround, so this is the angle in degrees per second
-	/// only about that call's built-in axis semantics; speed is negative by default.
+	/// The axis, through this object's position, that RotateAround turns the object about at
+	/// mf_RotationSpeed degrees per second; speed is negative by default.
 	/// </summary>
 	public Vector3		mv3_RotationAxis = new Vector3(0.0f, 0.0f, 1.0f);
 	

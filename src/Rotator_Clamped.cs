@@ -62,9 +62,6 @@ public class Rotator_Clamped :Rotator
                     lf_TargetAngle = lf_TargetAngle + 360;
                 }
 
-                // Unlike the positive branch, this branch unwraps the current angle rather than
-                // the target. Example: current 10, target 350 makes current 370, so the move runs
-                // 20 degrees downwards.
                 lf_NewAngle = lf_CurrentAngle + (lf_Speed * Time.deltaTime);
 
                 if (lf_NewAngle > lf_TargetAngle)
@@ -81,6 +78,9 @@ public class Rotator_Clamped :Rotator
             }
             else
             {
+                // Unlike the positive branch, this branch unwraps the current angle rather than
+                // the target. Example: current 10, target 350 makes current 370, so the move runs
+                // 20 degrees downwards.
                 if (lf_TargetAngle > lf_CurrentAngle)
                 {
                     lf_CurrentAngle = lf_CurrentAngle + 360;

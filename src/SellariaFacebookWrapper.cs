@@ -567,9 +567,7 @@ public class SellariaFacebookWrapper
 
 	public static bool isSessionValid()
 	{
-		bool b_valid = false;
-		b_valid = FacebookAndroid.isSessionValid();
-		return (b_valid);
+		return FacebookAndroid.isSessionValid();
 	}
 
 	public static void Logout()

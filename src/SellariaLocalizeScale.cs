@@ -169,7 +169,7 @@ public class SellariaLocalizeScale : MonoBehaviour
     {
         string output = name;
         Transform parent = thisTransform;
-        while ((bool)parent.parent)
+        while (parent.parent)
         {
             parent = parent.parent;
             output = string.Format("{0}/{1}", parent.name, output);

@@ -39,9 +39,7 @@ public class SellariaTwitterWrapper : ManagerSingleton<SellariaTwitterWrapper>
 
 	public bool IsLoggedIn()
 	{
-		bool b_valid = false;
-		b_valid = TwitterAndroid.isLoggedIn();
-		return (b_valid);
+		return TwitterAndroid.isLoggedIn();
 	}
 
 ///////////////////////////////////////////////////////////////////////////////////////////////

@@ -88,7 +88,7 @@ public abstract class Sellaria_Animation : MonoBehaviour
 	/// <summary>
 	/// Plays the animation.
 	/// </summary>
-	/// <param name='anim'>
+	/// <param name='asz_animationName'>
 	/// name of the animation.
 	/// </param>
 	public void PlayAnim(string asz_animationName)
@@ -104,7 +104,7 @@ public abstract class Sellaria_Animation : MonoBehaviour
 	/// <summary>
 	/// Plays the animation.
 	/// </summary>
-	/// <param name='anim'>
+	/// <param name='asz_animationName'>
 	/// name of the animation.
 	/// </param>
 	/// <param name='af_animSpeed'>
@@ -118,7 +118,7 @@ public abstract class Sellaria_Animation : MonoBehaviour
 	/// <summary>
 	/// Plays the animation.
 	/// </summary>
-	/// <param name='anim'>
+	/// <param name='asz_animationName'>
 	/// name of the animation.
 	/// </param>
 	/// <param name='af_animSpeed'>
@@ -149,11 +149,8 @@ public abstract class Sellaria_Animation : MonoBehaviour
 	/// <summary>
 	/// Crossfade to the animation.
 	/// </summary>
-	/// <param name='anim'>
+	/// <param name='asz_animationName'>
 	/// name of the animation.
-	/// </param>
-	/// <param name='af_animSpeed'>
-	/// the normalized global animation speed.
 	/// </param>
 	public void CrossFade(string asz_animationName, float af_CrossFadeTime)
 	{
@@ -163,11 +160,8 @@ public abstract class Sellaria_Animation : MonoBehaviour
 	/// <summary>
 	/// Crossfade to the animation.
 	/// </summary>
-	/// <param name='anim'>
+	/// <param name='asz_animationName'>
 	/// name of the animation.
-	/// </param>
-	/// <param name='af_animSpeed'>
-	/// the normalized global animation speed.
 	/// </param>
 	public void CrossFade(string asz_animationName, float af_CrossFadeTime, WrapMode ao_wrapMode)
 	{
@@ -177,7 +171,7 @@ public abstract class Sellaria_Animation : MonoBehaviour
 	/// <summary>
 	/// Crossfade to the animation.
 	/// </summary>
-	/// <param name='anim'>
+	/// <param name='asz_animationName'>
 	/// name of the animation.
 	/// </param>
 	/// <param name='af_animSpeed'>
@@ -191,7 +185,7 @@ public abstract class Sellaria_Animation : MonoBehaviour
 	/// <summary>
 	/// Crossfade to the animation.
 	/// </summary>
-	/// <param name='anim'>
+	/// <param name='asz_animationName'>
 	/// name of the animation.
 	/// </param>
 	/// <param name='af_animSpeed'>

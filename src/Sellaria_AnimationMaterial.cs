@@ -2,7 +2,9 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Plays material animations chosen by name from an inspector list and times them with a timer.
+/// Meant to play material animations chosen by name from an inspector list, but playback is not
+/// implemented: DoPlayAnim and DoCrossFade are empty and the timer is never started, so IsAnimDone
+/// is always true.
 /// </summary>
 public class Sellaria_AnimationMaterial : Sellaria_Animation
 {

@@ -214,7 +214,7 @@ public class Sellaria_Collider : MonoBehaviour
 			}
 		}
 		//else return null
-		return (T)(object)null;
+		return null;
 	}
 
 	/// <summary>
@@ -275,7 +275,7 @@ public class Sellaria_Collider : MonoBehaviour
 			}
 		}
 		//else return null
-		return (T)(object)null;
+		return null;
 	}
 
 	/// <summary>

@@ -81,14 +81,12 @@ public class ToxicityChallengeCamera : Sellaria_Camera
 				// the lane the target is on. That side flips the yaw.
 				bool isYawFlipped = Vector3.Cross(perpendicularOffset, splineDirectionXZ).z < 0f;
 				float perpendicularDistance = perpendicularOffset.magnitude;
-				// These literals repeat the constants above (1.5, 5, 0.95), so editing a constant
-				// alone changes nothing here.
-				float targetRotationOffset = Tools.ToClampedPercent(perpendicularDistance, 1.5f) * 5f;
+				float targetRotationOffset = Tools.ToClampedPercent(perpendicularDistance, kf_PerpendicularDistanceForMaxRotationOffset) * kf_MaxRotation;
 				if (isYawFlipped)
 				{
 					targetRotationOffset *= -1f;
 				}
-				float targetPositionOffsetLength = Tools.ToClampedPercent(perpendicularDistance, 1.5f) * 0.95f;
+				float targetPositionOffsetLength = Tools.ToClampedPercent(perpendicularDistance, kPerpendicularDistanceForMaxPositionOffset) * kMaxPositionOffset;
 				Vector3 targetPositionOffset = VectorTools.XZVector2ToVector3(perpendicularOffset).normalized * targetPositionOffsetLength;
 				Quaternion inForwardRotationQuaternion = path.GetInForwardRotationQuaternion();
 				Quaternion outForwardRotationQuaternion = path.GetOutForwardRotationQuaternion();
@@ -97,11 +95,10 @@ public class ToxicityChallengeCamera : Sellaria_Camera
 				rotation = Quaternion.Slerp(inForwardRotationQuaternion, outForwardRotationQuaternion, splineFollowerData.SplineDistance / splineFollowerData.GetSpline().GetMaxSplineDistance());
 				// Dead zone of 1 unit. Inside it the offsets are frozen at their last values, not
 				// reset, yet they are still applied below.
-				if (Mathf.Abs(perpendicularDistance) > 1f)
+				if (Mathf.Abs(perpendicularDistance) > kCameraAdjustmentDeadZone)
 				{
-					// Eased at 2.85 units and 15 degrees per second.
-					mv3_PositionOffset = VectorTools.MoveToward(mv3_PositionOffset, targetPositionOffset, 2.85f * Time.deltaTime);
-					mf_RotationOffset = Tools.MoveToTargetValue(mf_RotationOffset, targetRotationOffset, 15f * Time.deltaTime);
+					mv3_PositionOffset = VectorTools.MoveToward(mv3_PositionOffset, targetPositionOffset, kf_PositionOffsetCorrectionSpeed * Time.deltaTime);
+					mf_RotationOffset = Tools.MoveToTargetValue(mf_RotationOffset, targetRotationOffset, kf_RotationOffsetCorrectionSpeed * Time.deltaTime);
 				}
 				VectorTools.RotateToward(ref rotation, Vector3.up, mf_RotationOffset);
 				SetPosition(splinePosition + mv3_PositionOffset);

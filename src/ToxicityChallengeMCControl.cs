@@ -357,7 +357,7 @@ public class ToxicityChallengeMCControl :
 				pb_ChangeLaneRequested = false;
 			}
 		}
-	} //End of: UpdateRun
+	} //End of: FixedUpdateRun
 
 	/// <summary>
 	/// Updates the Fixed movement for jump state.
@@ -374,7 +374,7 @@ public class ToxicityChallengeMCControl :
 				pb_ChangeLaneRequested = false;
 			}
 		}
-	} //End of: UpdateRun
+	} //End of: FixedUpdateJump
 
 	/// <summary>
 	/// Adds one Urchin to MC.

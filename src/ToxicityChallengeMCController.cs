@@ -75,7 +75,7 @@ public class ToxicityChallengeMCController :
 	{
 		mo_Control = ao_Control;
 		Tools.AttachObjectToTarget( transform, ao_Control.transform );
-	} //End of: AttachToControlledObject
+	} //End of: AttachToControl
 
 	//====================================================
 	//Direct input control:

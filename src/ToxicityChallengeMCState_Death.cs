@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class ToxicityChallengeMCState_Death : State
 {
-	private const float mf_Decceleration = 5f;
+	private const float kf_Deceleration = 5f;
 
 	private ToxicityChallengeMCControl mo_Control;
 
@@ -34,7 +34,7 @@ public class ToxicityChallengeMCState_Death : State
 	public override bool Execute()
 	{
 		// Keeps slowing every frame, both before and after the timer finishes.
-		mo_ControlledObject.RunSpeed = Tools.MoveToTargetValue(mo_ControlledObject.RunSpeed, 0f, 5f * Time.deltaTime);
+		mo_ControlledObject.RunSpeed = Tools.MoveToTargetValue(mo_ControlledObject.RunSpeed, 0f, kf_Deceleration * Time.deltaTime);
 		mo_StateTimer.Update(Time.deltaTime);
 		if (mo_StateTimer.IsDone())
 		{

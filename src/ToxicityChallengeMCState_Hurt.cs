@@ -39,9 +39,9 @@ public class ToxicityChallengeMCState_Hurt : State
 
 	public override bool Execute()
 	{
-		// Transitions with mask 5u are checked first. If one fires, the rest is skipped for the
-		// state being left.
-		if (GetSM().ExecuteTransitions(5u))
+		// The Death and Jump transitions are checked first. If one fires, the rest is skipped for
+		// the state being left.
+		if (GetSM().ExecuteTransitions((uint)(ToxicityChallengeMCControl.eTransitions.ke_Death | ToxicityChallengeMCControl.eTransitions.ke_Jump)))
 		{
 			return false;
 		}
@@ -53,7 +53,7 @@ public class ToxicityChallengeMCState_Hurt : State
 		}
 		mo_Control.UpdateLaneChange();
 		mo_Control.UpdateRemoveUrchin();
-		mo_ControlledObject.SplineFollowerPhysic.Update(0.5f);
+		mo_ControlledObject.SplineFollowerPhysic.Update(ToxicityChallengeMC.kf_FollowNodeDistance);
 		return true;
 	}
 

@@ -24,8 +24,9 @@ public class ToxicityChallengeMCState_Idle : State
 
 	public override bool Execute()
 	{
-		// Uses the wide 65535u mask, against Hurt's 5u, so far more transitions can leave Idle.
-		if (GetSM().ExecuteTransitions(65535u))
+		// Uses the ke_All mask, against Hurt's Death and Jump only, so far more transitions can
+		// leave Idle.
+		if (GetSM().ExecuteTransitions((uint)ToxicityChallengeMCControl.eTransitions.ke_All))
 		{
 			return false;
 		}

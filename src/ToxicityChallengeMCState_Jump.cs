@@ -121,7 +121,7 @@ public class ToxicityChallengeMCState_Jump : State
 	} //End of: FixedExecute
 
 	/// <summary>
-	/// Rut this instance.
+	/// Out this instance.
 	/// </summary>
 	public override void Out()
 	{

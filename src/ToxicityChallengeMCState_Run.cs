@@ -52,9 +52,7 @@ public class ToxicityChallengeMCState_Run : State
 		if ( GetSM().ExecuteTransitions( ( uint ) ( ToxicityChallengeMCControl.eTransitions.ke_All & ~ToxicityChallengeMCControl.eTransitions.ke_Run ) ) )
 			return false;
 
-		// Literal 0.5 matches kf_FollowNodeDistance. The jump and slide states use the constant
-		// instead.
-		mo_ControlledObject.SplineFollowerPhysic.Update(0.5f);
+		mo_ControlledObject.SplineFollowerPhysic.Update(ToxicityChallengeMC.kf_FollowNodeDistance);
 
 		//Check for lane changes:
 		mo_Control.UpdateLaneChange();
@@ -78,7 +76,7 @@ public class ToxicityChallengeMCState_Run : State
 	} //End of: FixedExecute
 
 	/// <summary>
-	/// Rut this instance.
+	/// Out this instance.
 	/// </summary>
 	public override void Out()
 	{

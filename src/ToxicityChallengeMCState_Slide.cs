@@ -11,7 +11,7 @@ public class ToxicityChallengeMCState_Slide : State
 	private Timer mo_StateTimer;
 
 	/// <summary>
-	/// Assigned nowhere in the code shown.
+	/// Never assigned or read.
 	/// </summary>
 	private Vector3 mv3_TempStartPosition;
 
@@ -91,7 +91,7 @@ public class ToxicityChallengeMCState_Slide : State
 	} //End of: FixedExecute
 
 	/// <summary>
-	/// Rut this instance.
+	/// Out this instance.
 	/// </summary>
 	public override void Out()
 	{

@@ -536,8 +536,7 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
 	{
 		if (_wantedEnvironment != 0)
 		{
-			bool flag = validNextBlocks.Exists((NextBlockInfo p) => p.Prefab.PathOutInfo.EnvType.MaskOverlap(_wantedEnvironment));
-			if (flag)
+			if (validNextBlocks.Exists((NextBlockInfo p) => p.Prefab.PathOutInfo.EnvType.MaskOverlap(_wantedEnvironment)))
 			{
 				validNextBlocks.RemoveAll((NextBlockInfo p) => !p.Prefab.PathOutInfo.EnvType.MaskOverlap(_wantedEnvironment));
 				_currentEnvironment = _wantedEnvironment;
@@ -584,8 +583,8 @@ public class TrackGenerator : ManagerSingleton<TrackGenerator>
 		TGLog(string.Format("TG.GetNextBlockPrefab : _initialBlockIndex={0}, mto_StartingBlockPrefab.Count={1}", _initialBlockIndex, mto_StartingBlockPrefab.Count));
 		// Tightens the repeat window one step per pass until some prefab qualifies. The window
 		// starts at mi_MinimalBlockCountBeforeRepet and falls to 0, where repetition is no longer
-		// checked. With the setting at 3, the passes try 3, 2, 1 and then 0, and the loop stops
-		// after the pass at 0 because repeatWindow reaches -1.
+		// checked. With the setting at 3, the passes try 3, 2, 1, 0 and then -1: the loop stops
+		// only after a last pass at -1, which, like the pass at 0, does not check repetition.
 		while (validNextBlocks.Count == 0 && repeatWindow != -1)
 		{
 			repeatWindow--;

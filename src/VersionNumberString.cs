@@ -11,8 +11,7 @@ public class VersionNumberString : SellariaLocalize
         UILabel localLabel = _widget as UILabel;
 
         bool error;
-        SellariaLocalization instance = SellariaLocalization.Instance;
-        string versionString = instance.GetValue( key, out error);
+        string versionString = SellariaLocalization.Instance.GetValue( key, out error);
 
         // On a missing key the label keeps what the base localise set.
         if(error) 
@@ -24,7 +23,7 @@ public class VersionNumberString : SellariaLocalize
             return;
         }
 
-        //#776 - When using Machiya fonts for Taiwan TC, the blank space in this package version string text
+        //When using Machiya fonts for Taiwan TC, the blank space in this package version string text
         //displayed after the version number incorrectly trims the string - Localization has added a preceding space on this string as a hack/fix
                
         if( versionString.Contains( "{0}" ) )
