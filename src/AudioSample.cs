@@ -63,8 +63,8 @@ public class AudioSample : MonoBehaviour, IPlayableAudio
                     }
                     else
                     {
-                        // Clearing the sample drops the player; the next assignment builds a fresh
-                        // one.
+                        // Clearing the sample stops and drops the player; the next assignment
+                        // builds a fresh one.
                         _audioSample.Stop();
                         _audioSample = null;
                     }

@@ -116,8 +116,8 @@ public class DownloadingScreen : UIWindow
 			else
 			{
 				this._waitForUserAnswer = true;
-				bool flag;
-				PopupMenu.ShowPopup(SellariaLocalization.Instance.GetValue("Error_Download_Title", out flag), SellariaLocalization.Instance.GetValue("Error_Download_Content", out flag), new PopupMenu.PopupMenuClickDelegate(this.PopupMenuClickDelegate));
+				bool isMissing;
+				PopupMenu.ShowPopup(SellariaLocalization.Instance.GetValue("Error_Download_Title", out isMissing), SellariaLocalization.Instance.GetValue("Error_Download_Content", out isMissing), new PopupMenu.PopupMenuClickDelegate(this.PopupMenuClickDelegate));
 			}
 		}
 		else
