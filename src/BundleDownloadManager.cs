@@ -99,7 +99,7 @@ public class BundleDownloadManager : UnityService<BundleDownloadManager>
 					bool ready = true;
 					
 					// Every bundle and dependency must produce its asset. If any fails, the group
-					// is unloaded and the success callback is not invoked.
+					// is unloaded and the failure callback is invoked instead.
 					foreach(var bundleInfo in _bundles)
 					{
 						if (!bundleInfo.GetAssetFromWWW())
@@ -146,6 +146,10 @@ public class BundleDownloadManager : UnityService<BundleDownloadManager>
 					}
 					else
 					{
+						if (_onBundleLoadFailed != null)
+						{
+							_onBundleLoadFailed.Invoke(MainBundleInfo, BundleInfo.ErrorCode.BundleLoadError, "Error", _customData);
+						}
 						UnityService<BundleDownloadManager>.Instance.StartCoroutine(UnloadBundles());
 					}
 				}

@@ -167,6 +167,22 @@ public class DownloadsTests : GameTest
 		Assert.Equal(10, loaded);
 	}
 
+	// A, loaded on its own before, has let go of its download: the group can't take A's asset
+	// from it, and says so.
+	[Fact]
+	public void AGroupWithABundleThatGivesNoAssetIsReportedAsFailed()
+	{
+		UseCdn(Cdn("A:1", "B:1"));
+		BundleDownloadManager.Instance.LoadBundle("A", false);
+		Play("frames 5");
+		List<BundleInfo.ErrorCode> errors = new List<BundleInfo.ErrorCode>();
+		bool loaded = false;
+		BundleDownloadManager.Instance.LoadBundlesAndDependencies(new[] { "A", "B" }, false, (b, d) => loaded = true, (b, e, s, d) => errors.Add(e), null);
+		Play("frames 5");
+		Assert.False(loaded);
+		Assert.Equal(new[] { BundleInfo.ErrorCode.BundleLoadError }, errors);
+	}
+
 	[Fact]
 	public void ABundleTheCdnLacksIsReportedAsFailed()
 	{
