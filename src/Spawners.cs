@@ -22,12 +22,12 @@ public class MultiCollectableSpawner : MonoBehaviour
 
     public void Spawn()
     {
-        // Count acts as "no choice"; if the request leaves it so, no spawner matches and nothing
-        // spawns.
+        // Count acts as "no choice": a spawn forced or made with no request takes a random
+        // spawner of the list.
         CollectableType itemType = CollectableType.Count;
         if (IsAlwaysSpawned || CanSpawnRequest == null || CanSpawnRequest(_collectableSpawners, ref itemType))
         {
-            _itemIndex = _collectableSpawners.FindIndex(p => p.CollectableSpawnerType == itemType);
+            _itemIndex = itemType == CollectableType.Count ? Random.Range(0, _collectableSpawners.Count) : _collectableSpawners.FindIndex(p => p.CollectableSpawnerType == itemType);
             // The index is kept so that Unspawn disables the same spawner later.
             if (_itemIndex == -1 || _itemIndex >= _collectableSpawners.Count)
             {

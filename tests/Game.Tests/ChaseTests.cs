@@ -239,6 +239,12 @@ public class ChaseTests : GameTest
 		var spawners = TrackGenerator.Instance.gameObject.GetComponentsInChildren<CollectableSpawner>(true).Take(6).ToList();
 		CollectableType chosen = CollectableType.Count;
 		Assert.False(Manager.RequestMultiCollectableSpawnerSpawn(spawners, ref chosen));
+		// A group forced to spawn shows one of its power-ups all the same.
+		MultiCollectableSpawner group = TrackGenerator.Instance.gameObject.GetComponentsInChildren<MultiCollectableSpawner>()[0];
+		group.Unspawn();
+		group.IsAlwaysSpawned = true;
+		group.Spawn();
+		Assert.Single(group.GetComponentsInChildren<Collectable>());
 		GameData.Instance.AddScore(70000);
 		Assert.False(Manager.RequestMultiCollectableSpawnerSpawn(spawners, ref chosen));
 		Play("seconds 16");
