@@ -95,6 +95,15 @@ public class AudioSample : MonoBehaviour, IPlayableAudio
         CurrentAudioDataSample = null;
     }
 
+    // The player's fades and delayed start advance only when its owner updates it.
+    void Update()
+    {
+        if (_audioSample != null)
+        {
+            _audioSample.Update();
+        }
+    }
+
     public void UpdateVolume()
     {
         if(_audioSample != null)

@@ -141,6 +141,16 @@ public class BootAndMenuRulesTests : GameTest
 		StandIn.Frame();
 		Assert.True(music.isPlaying);
 		Assert.Equal(0.8f, music.volume, 4);
+
+		// A sound's own component fades it in from silence, and out until it stops.
+		AudioSample sample = new GameObject("Sample").AddComponent<AudioSample>();
+		sample.Path = "SFX.UI.Click";
+		sample.FadeIn(0f, 1f);
+		StandIn.RunSeconds(0.5f);
+		Assert.True(sample.IsPlaying());
+		sample.FadeOut(0.5f);
+		StandIn.RunSeconds(1f);
+		Assert.False(sample.IsPlaying());
 	}
 
 	[Fact]
