@@ -219,6 +219,11 @@ public class ChaseBelnonoCameraManager : CameraManager
     _wasRiding = false;
     _disableUpdate = false;
 
+    // Interest-point cameras are gathered again each round so the list matches the current
+    // children.
+    _cameraWithInterestPoints.Clear();
+    _cameraWithInterestPoints.AddRange(GameObjectTools.GetAllComponentsInChildren<CA_LerpCameraWithInterestPoint>(gameObject.transform));
+
     // The intro pose comes from the first camera found under the first path element; without one,
     // play starts on Normal at once.
     var listAllCamera = GameObjectTools.GetAllComponentsInChildren<Camera>(TrackGenerator.Instance.PathElementsObjects[0].transform);
@@ -236,10 +241,6 @@ public class ChaseBelnonoCameraManager : CameraManager
     // renders.
     cam.gameObject.SetActive(false);
 
-    // Interest-point cameras are gathered again each round so the list matches the current
-    // children.
-    _cameraWithInterestPoints.Clear();
-    _cameraWithInterestPoints.AddRange(GameObjectTools.GetAllComponentsInChildren<CA_LerpCameraWithInterestPoint>(gameObject.transform));
     ChangeCameraNow(kCameraNameIntro);
   }
 
