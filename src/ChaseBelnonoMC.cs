@@ -419,8 +419,18 @@ public class ChaseBelnonoMC : Sellaria_GameObject
 
     public void IgnoreCollisionWith(Collider ao_Collider, bool ab_Ignore)
     {
-        mo_ColliderNormal.IgnoreCollider(ao_Collider);
-        mo_ColliderSlide.IgnoreCollider(ao_Collider);
+        if (ab_Ignore)
+        {
+            mo_ColliderNormal.IgnoreCollider(ao_Collider);
+            mo_ColliderSlide.IgnoreCollider(ao_Collider);
+        }
+        else
+        {
+            mo_ColliderNormal.mto_IgnoredColliders.Remove(ao_Collider);
+            mo_ColliderSlide.mto_IgnoredColliders.Remove(ao_Collider);
+            Physics.IgnoreCollision(mo_ColliderNormal.GetCollider(), ao_Collider, false);
+            Physics.IgnoreCollision(mo_ColliderSlide.GetCollider(), ao_Collider, false);
+        }
     }
 
     public void ResetModelRotation()
