@@ -98,7 +98,7 @@ public class AnalyticsEvent : MonoBehaviour
         elvofenParamsList.Add(new ELVOFENParams("from_location", from_location));
         elvofenParamsList.Add(new ELVOFENParams("to_location", to_location));
         elvofenParamsList.Add(new ELVOFENParams("target_url", target_url));
-        ELVOFENAnalytics.Instance.LogEvent("timing", elvofenParamsList);
+        ELVOFENAnalytics.Instance.LogEvent("navigation_option", elvofenParamsList);
     }
 
     static public void SendTimingAction(string location, float elapsedTime)
